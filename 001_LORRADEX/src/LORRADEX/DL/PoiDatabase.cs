@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using LORRADEX.BL.Entity;
+using SQLite;
+
+namespace LORRADEX.DL
+{
+   /// <summary>
+   /// Async access to the Poi table. Unlike PoiDatabase, reads here return every row, including
+   /// deleted and hidden ones.
+   /// </summary>
+   public class PoiAsyncDatabase : SQLiteAsyncConnection
+    {
+        public PoiAsyncDatabase(string path) : base(path, true)
+        {
+            // Neither call is awaited, so the first query can run before the timeout is set or the
+            // table exists.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
+            CreateTableAsync<Poi>();
+        }
+
+        public Task<List<T>> GetItems<T>()
+            where T : Poi, new()
+        {
+            return Table<T>().ToListAsync();
+        }
+
+        public Task<T> GetItem<T>(int id)
+            where T : Poi, new()
+        {
+            // GetAsync throws when no row has this primary key; the sync GetItem returns null
+            // instead.
+            return GetAsync<T>(id);
+        }
+
+        public Task<int> InsertAllItem<T>(IEnumerable<T> items)
+        {
+            return this.InsertAllAsync(items);
+        }
+
+        public Task<int> UpdateAllItem<T>(IEnumerable<T> items)
+        {
+            return this.UpdateAllAsync(items);
+        }
+
+        public Task<int> InsertOrReplace<T>(IEnumerable<T> items)
+        {
+           return SqliteExtensions.InsertOrReplaceAllAsyncExt(this, items);
+        }
+
+        public Task<int> InsertItem<T>(T item)
+        {
+            return InsertAsync(item);
+        }
+
+        /// <summary>
+        /// An id of 0 means not yet stored: it inserts, and any other id updates the existing row.
+        /// </summary>
+        public Task<int> SaveItem<T>(T item)
+            where T : Poi
+        {
+            if (item.id != 0)
+            {
+                return UpdateAsync(item);
+            }
+            else
+            {
+                return InsertAsync(item);
+            }
+        }
+
+        public Task<int> DeleteItem<T>(int id)
+            where T : Poi, new()
+        {
+            // Only the primary key of the stub is used to find the row, so the other fields can
+            // stay at their defaults.
+            return DeleteAsync(new T() { id = id });
+        }
+
+        public Task<int> DeleteAllItem<T>()
+        {
+            return DeleteAllAsync<T>();
+        }
+    }
+
+    public class PoiDatabase : SQLiteConnection
+    {
+        /// <summary>
+        /// Static, so one lock is shared by every PoiDatabase instance in the process.
+        /// </summary>
+        static object locker = new object();
+
+        public PoiDatabase(string path) : base(path, true)
+        {
+            BusyTimeout = SqliteExtensions.BusyTimeout;
+            CreateTable<Poi>();
+        }
+
+        public IEnumerable<T> GetItems<T>()
+            where T : Poi, new()
+        {
+            lock (locker)
+            {
+                // Hides soft-deleted and invisible rows; use GetItem to reach them by id.
+                return Table<T>().Where(i => (i.deleted == false && i.visible == true)).ToList();
+            }
+        }
+
+        public IEnumerable<T> GetItemsByType<T>(int PoiType)
+            where T : Poi, new()
+        {
+            lock (locker)
+            {
+                return Table<T>().Where(i => i.poi_type == PoiType && i.deleted == false && i.visible == true).ToList();
+            }
+        }
+
+        public T GetItem<T>(int id)
+            where T : Poi, new()
+        {
+            lock (locker)
+            {
+                // Returns null rather than throwing when no row matches.
+                return Table<T>().FirstOrDefault(x => x.id == id);
+            }
+        }
+
+        public T GetItemByPoiId<T>(int id)
+          where T : Poi, new()
+        {
+            lock (locker)
+            {
+                return Table<T>().FirstOrDefault(x => x.poi_id == id);
+            }
+        }
+        public int InsertItem<T>(T item)
+        {
+            lock (locker)
+            {
+                return Insert(item);
+            }
+        }
+
+        public int InsertAllItem<T>(IEnumerable<T> items)
+        {
+            lock (locker)
+            {
+                return InsertAll(items);
+            }
+        }
+
+        public int SaveItem<T>(T item)
+            where T : Poi
+        {
+            int retVal = 0;
+            lock (locker)
+            {
+                // An item with id 0 is neither inserted nor updated, and 0 is returned.
+                if (item.id != 0)
+                {
+                    Update(item);
+                    // Returns the item's id, not the row count from Update; it is nonzero even if
+                    // no row matched.
+                    retVal = item.id;
+                }
+            }
+
+            return retVal;
+        }
+
+        public int DeleteItem<T>(int id)
+            where T : Poi, new()
+        {
+            lock (locker)
+            {
+                return Delete(new T() { id = id });
+            }
+        }
+
+        public int InsertOrReplaceItem<T>(IEnumerable<T> items)
+        {
+            // This call and DeleteAll below run without the lock, unlike the other members.
+            return InsertOrReplace(items);
+        }
+
+        public int DeleteAllItem<T>()
+        {
+            return DeleteAll<T>();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace LorbeVo
+{
+    /// <summary>
+    /// Identifies each screen; values are implicit, so inserting a member shifts every later one.
+    /// </summary>
+    public enum FragmentID
+    {
+        Home,
+        AroundMe,
+        Favourites,
+        Path,
+        FindLines,
+        FindStop,
+        FindPlace,
+        Tickets,
+        TravelCards,
+        LORRADEXPoint,
+        News,
+        Metro,
+        About,
+        Setup,
+        Preference,
+        NewsDetails,
+        MetroDetails,
+        BusDetails,
+        DynamicDetails,
+        FindPlaceFromAroundMe,
+        FindLinesMap,
+        NullFragment,
+        Radiobus,
+        AreaRiservata,
+        OrariPerViaggiare
+
+    }
+}
