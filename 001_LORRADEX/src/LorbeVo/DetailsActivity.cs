@@ -18,7 +18,6 @@ using Android.Gms.Maps.Model;
 using LorbeVo.MobileTicketing;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
-using LORRADEX.CoreShared.Models;
 using AndroidX.AppCompat.App;
 
 namespace LorbeVo
@@ -51,6 +50,16 @@ namespace LorbeVo
         public const int CustomPoiDetailsWebView = 210;
         public const int WalletSMSDetail = 220;
         public const int SetupFragment = 230;
+
+        // The callers' names for the extras and for the FRAGMENT_ID values above.
+        public const string DETAILS_INTENT_FRAGMENT_ID = "FRAGMENT_ID";
+        public const string DETAILS_INTENT_DETAILS_TITLE = "DETAILS_TITLE";
+        public const string DETAILS_INTENT_DETAILS_TICKET = "DETAILS_TICKET";
+        public const string DETAILS_INTENT_POI = "POI";
+        public const string DETAILS_INTENT_LINE_STATUS = "LINE_STATUS";
+        public enum FragmentType { BusDetailsLine = BusDetailsLineByLineId, WebUrlLine = InfoTrafficoNewsLineFragment }
+        public enum Fragments { WalletTicketFragment = TicketDett, BuyTicketSMSFragment = WalletSMSDetail }
+        public enum eDetailsType { DetailGenericContent = PoiDetailsLine, DetailWebPoi = PoiDetailsWebView, DetailCustomPoi = CustomPoiDetailsWebView }
 
         private const int PoiTypeMetroStop = 10;
         private const int PoiTypeBusStop = 11;
@@ -206,6 +215,11 @@ namespace LorbeVo
             SetFragmentToShow(id, view, null, null);
         }
 
+        public void SetFragmentToShow(int id, View view, Status status)
+        {
+            SetFragmentToShow(id, view, status, null);
+        }
+
         /// <summary>
         /// The id space is mixed. 10, 11 and 27 are POI type ids, forwarded unchanged by
         /// ShowDetailsOfPoi as FRAGMENT_ID, while the public constants from 100 upward are screen
@@ -354,7 +368,7 @@ namespace LorbeVo
                     m_closeActivityOnBackPressed = true;
                     break;
                 case InfoTrafficoNewsLineFragment:
-                    InfoTrafficoNewsLineFragment infoTrafficoNewsLineFragment = Fragments.InfoTrafficoNewsLineFragment.NewInstance(lineId);
+                    InfoTrafficoNewsLineFragment infoTrafficoNewsLineFragment = LorbeVo.Fragments.InfoTrafficoNewsLineFragment.NewInstance(lineId);
                     this.SupportFragmentManager
                         .BeginTransaction()
                         .Replace(Resource.Id.mainActivity, infoTrafficoNewsLineFragment, "InfoTrafficoNewsLineFragment")

@@ -17,7 +17,6 @@ using AndroidX.AppCompat.App;
 using Google.Android.Material.Dialog;
 using LORRADEX.CoreShared;
 using AndroidX.Core.App;
-using LORRADEX.CoreShared.Interfaces;
 using Android.App;
 
 namespace LorbeVo

@@ -29,7 +29,14 @@ namespace LorbeVo
         NullFragment,
         Radiobus,
         AreaRiservata,
-        OrariPerViaggiare
+        OrariPerViaggiare,
+        // Screens of DetailsActivity, with its FRAGMENT_ID values.
+        PoiDetail = DetailsActivity.PoiDetailsLine,
+        WebViewPoiDetail = DetailsActivity.PoiDetailsWebView,
+        WebViewCustomPoiDetail = DetailsActivity.CustomPoiDetailsWebView,
+        MapTitolo = DetailsActivity.BusDetailsLine,
+        BusDetailsAlert = DetailsActivity.InfoTrafficoNewsLineFragment,
+        walleSms = DetailsActivity.WalletSMSDetail
 
     }
 }

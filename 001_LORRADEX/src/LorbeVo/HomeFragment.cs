@@ -17,6 +17,8 @@ using Android.Widget;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
+using Action = System.Action;
 using LORRADEX.CoreShared.Utils;
 using LorbeVo.Adapters;
 using LorbeVo.Fragments;
@@ -807,7 +809,7 @@ namespace LorbeVo
 
             AppPreferences.CanTrackActivity = true;
 
-            ViewUtility.DisplayAlert
+            LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert
               (RequireActivity(),
               LocalizedString.Attenzione, LocalizedString.TracciamentoAlert,
               LocalizedString.Si, LocalizedString.No, () =>
@@ -978,7 +980,7 @@ namespace LorbeVo
                             {
                                 // Loads the tablet or smartphone map image from the first
                                 // NetworkLinesHome entry, whichever the device calls for.
-                                string layoutImageUrl = AppSettings.ServerUrl + (ViewUtility.IsTabletDevice == true ? resultMetroStatus.NetworkLinesHome.FirstOrDefault().Tablet : resultMetroStatus.NetworkLinesHome.FirstOrDefault().Smartphone);
+                                string layoutImageUrl = AppSettings.ServerUrl + (LORRADEX.CoreShared.Utils.ViewUtility.IsTabletDevice == true ? resultMetroStatus.NetworkLinesHome.FirstOrDefault().Tablet : resultMetroStatus.NetworkLinesHome.FirstOrDefault().Smartphone);
                                 ImageService.Instance.LoadUrl(layoutImageUrl).Into(imageViewUnderground);
                             }
                         }
@@ -1138,7 +1140,7 @@ namespace LorbeVo
 
                 if (banners != null)
                 {
-                    isTabletDevice = ViewUtility.IsTabletDevice;
+                    isTabletDevice = LORRADEX.CoreShared.Utils.ViewUtility.IsTabletDevice;
 
                     foreach (var bannerItem in banners.banners)
                     {
@@ -1217,7 +1219,7 @@ namespace LorbeVo
             this.flagFavStops = true;
 
             // Poi ids are sorted, and the backend returns the status of each favourite stop.
-            var poiStatus = await new WsMyStopsController().GetMyStopsInfo(FavouriteStops.GetAll().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
+            var poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
 
             if (poiStatus == null || poiStatus.Count == 0)
             {
@@ -1399,7 +1401,7 @@ namespace LorbeVo
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
             }));
 
-            var listFavPois = FavouritePois.GetAll().OrderBy(x => x.Poi_type).ThenBy(x => x.Poi_id).Select(x => x.Poi_id);
+            var listFavPois = DataFavouritePoisController.GetFavouritePois().OrderBy(x => x.Poi_type).ThenBy(x => x.Poi_id).Select(x => x.Poi_id);
 
             if (listFavPois == null || !listFavPois.Any())
             {

@@ -6,6 +6,7 @@ using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 
 namespace LorbeVo
 {

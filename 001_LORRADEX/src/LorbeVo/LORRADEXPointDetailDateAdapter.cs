@@ -2,6 +2,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using AndroidX.Core.Content;
 
 namespace LorbeVo

@@ -275,7 +275,7 @@ namespace LorbeVo
         {
             if (dataHasLoaded == 0)
             {
-                caricaWaiting = ViewUtility.DisplayAlert(Activity, LocalizedString.Attenzione, LocalizedString.CaricaWaiting);
+                caricaWaiting = LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(Activity, LocalizedString.Attenzione, LocalizedString.CaricaWaiting);
                 return;
             }
             if (pos > 0 && availableSlots != null && availableSlots.Count > 0)
@@ -347,7 +347,7 @@ namespace LorbeVo
                 return;
             }
 
-            ViewUtility.DisplayAlert(Activity,
+            LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(Activity,
                 LocalizedString.LorradexPoint,
                 string.Format(LocalizedString.LorradexPointPrenotaText, SelectedHourAndDate.ToStringExtended())
                 , LocalizedString.Si,

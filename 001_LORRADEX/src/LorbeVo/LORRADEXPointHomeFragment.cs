@@ -8,6 +8,7 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.SwipeRefreshLayout.Widget;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using Newtonsoft.Json;
 using Xamarin.Essentials;

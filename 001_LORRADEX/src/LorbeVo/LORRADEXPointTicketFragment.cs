@@ -10,6 +10,7 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.SwipeRefreshLayout.Widget;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
@@ -214,7 +215,7 @@ namespace LorbeVo
         {
             if (reservation.IsReservationCancellable)
             {
-                ViewUtility.DisplayAlert(this.Activity, LocalizedString.Attenzione, String.Format(LocalizedString.LorradexPointPrenotazioneAnnulla, reservation.BookingDateSlotToString), LocalizedString.Si, LocalizedString.No, async () =>
+                LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(this.Activity, LocalizedString.Attenzione, String.Format(LocalizedString.LorradexPointPrenotazioneAnnulla, reservation.BookingDateSlotToString), LocalizedString.Si, LocalizedString.No, async () =>
                 {
                     if (SharedUtility.IsConnectionAvailable())
                     {

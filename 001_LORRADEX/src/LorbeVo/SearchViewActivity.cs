@@ -20,7 +20,6 @@ using LORRADEX.CoreShared;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using static LORRADEX.CoreShared.Utils.SharedUtility;
 using static LORRADEX.CoreShared.Utils.ViewUtility;
-using LORRADEX.CoreShared.Model;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using SearchView = AndroidX.AppCompat.Widget.SearchView;
 

@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using Action = LORRADEX.CoreShared.Action;
 
 
-namespace LorbeVo
+namespace LorbeVo.Fragments
 {
     public class ShowResultPathFragment : Fragment
     {

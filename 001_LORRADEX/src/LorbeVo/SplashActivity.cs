@@ -9,6 +9,7 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using Com.Airbnb.Lottie;
 using Firebase.Messaging;

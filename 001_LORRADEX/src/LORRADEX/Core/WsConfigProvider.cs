@@ -3,6 +3,7 @@ using LORRADEX.Core.ServiceLayer;
 using Java.Util;
 using Newtonsoft.Json;
 using System;
+using System.Net.Http;
 using System.Threading.Tasks;
 using static Android.Icu.Text.Transliterator;
 
@@ -29,7 +30,7 @@ namespace LORRADEX.Core
             {
                 Url = $"{Site}",
                 UriAction = UriAction,
-                Method = "GET"
+                Method = HttpMethod.Get
             });
         }
 
@@ -43,7 +44,7 @@ namespace LORRADEX.Core
             {
                 Url = $"{Site}",
                 UriAction = UriAction,
-                Method = "GET",
+                Method = HttpMethod.Get,
                 ModificeSince = DateMinUpdate
             });
         }
@@ -55,7 +56,7 @@ namespace LORRADEX.Core
             {
                 Url = $"{Site}",
                 UriAction = UriAction,
-                Method = "GET"
+                Method = HttpMethod.Get
             });
         }
 
@@ -66,7 +67,7 @@ namespace LORRADEX.Core
             {
                 Url = $"{Site}",
                 UriAction = UriAction,
-                Method = "GET",
+                Method = HttpMethod.Get,
                 ModificeSince = DateMinUpdate
             });
         }

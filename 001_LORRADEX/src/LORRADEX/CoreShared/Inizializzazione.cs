@@ -228,7 +228,7 @@ namespace LORRADEX.CoreShared
 							// lookups below run against fresh Poi and PoiLinea data.
 							await Inizializzazione.SetupDB();
 
-							List<BL.Entity.Preferiti> pref = DataPreferitiController.GetPreferitis();
+							List<BL.Entity.Preferiti> pref = DataPreferitiController.GetPreferitis().ToList();
 
 							foreach (BL.Entity.Preferiti p in pref)
 							{
@@ -597,7 +597,7 @@ namespace LORRADEX.CoreShared
 		/// UpdateStatus is invoked on every exit path, and twice when an update runs (at the start
 		/// and at the end), so callers must allow repeated calls.
 		/// </summary>
-		public static async System.Threading.Tasks.Task UpdateDBService(Action UpdateStatus)
+		public static async System.Threading.Tasks.Task UpdateDBService(System.Action UpdateStatus)
 		{
 			ReplaceDB();
 

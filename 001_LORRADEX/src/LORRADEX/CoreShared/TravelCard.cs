@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Essentials;
+using LORRADEX.CoreShared.Utils;
 
 namespace LORRADEX.CoreShared
 {

@@ -15,5 +15,15 @@ namespace LORRADEX.CoreShared
 
         [JsonProperty("token")]
         public string token { get; set; }
+
+        public LORRADEX.BL.Entity.LoginStatus LoginStatus { get; set; }
+
+        public string AccessToken { get; set; }
+
+        public string RefreshToken { get; set; }
+
+        public string AlertId { get; set; }
+
+        public LORRADEX.BL.Entity.Message Message { get; set; }
     }
 }

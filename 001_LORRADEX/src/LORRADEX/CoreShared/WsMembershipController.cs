@@ -1,7 +1,5 @@
 using LORRADEX.BL.Entity;
-using LORRADEX.Core.BusinessLayer.Interface;
 using LORRADEX.Core.ServiceLayer;
-using LORRADEX.Core.ServiceLayer.Providers;
 using LORRADEX.CoreShared;
 using LORRADEX.CoreShared.Utils;
 using Newtonsoft.Json;

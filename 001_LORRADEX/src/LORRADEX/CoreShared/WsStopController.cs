@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using LORRADEX.BL.Entity;
-using LORRADEX.CoreShared.Services;
 using Newtonsoft.Json;
 
 namespace LORRADEX.CoreShared

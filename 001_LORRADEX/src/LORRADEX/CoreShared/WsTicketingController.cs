@@ -1,6 +1,4 @@
 using LORRADEX.BL.Entity;
-using LORRADEX.Core.BusinessLayer.Entity;
-using LORRADEX.Core.BusinessLayer.Interface;
 using LORRADEX.Core.BusinessLayer.Service;
 using LORRADEX.Core.ServiceLayer;
 using Newtonsoft.Json;

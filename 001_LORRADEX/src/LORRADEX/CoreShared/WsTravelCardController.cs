@@ -1,4 +1,3 @@
-using LORRADEX.Core.BusinessLayer.Interface;
 using LORRADEX.Core.ServiceLayer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -21,13 +21,13 @@ namespace LORRADEX.CoreShared
             // Fallback used only until a response arrives; both branches overwrite it.
             var retTs = new DateTime(1997, 1, 1, 0, 0, 0);
 
-            var myresponse = WsProvider.GetUpdateStatusJson(lang, lastUpdate);
+            var myresponse = WsProvider.GetUpdateStatusJsonAsync(lastUpdate).Result;
 
             if (myresponse.IsValid)
             {
 
                 var myupdatestatus = JsonConvert.DeserializeObject<UpdateStatus>(myresponse.Response);
-                retTs = myupdatestatus.lastmodified.ToDateTime();
+                retTs = myupdatestatus.LastModified.ToDateTime();
                 System.Console.WriteLine("WsUpdateGiromilanoController - GetUpdateStatus - ServerTS:" + retTs.ToString());
             }
             else

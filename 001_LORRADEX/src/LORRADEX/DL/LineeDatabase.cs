@@ -52,6 +52,22 @@ namespace LORRADEX.DL
         /// Names parsing to a nonzero int come first in numeric order, then the rest by name, e.g.
         /// "2","10","A" from "A","10","2". A name of "0" falls in the second group.
         /// </summary>
+        public IEnumerable<T> GetItemsByLineTypes<T>(int[] typeIds) where T : Linee, new()
+        {
+            lock (locker)
+            {
+                return OrderByName(Table<T>().Where(x => typeIds.Contains(x.line_type)).ToList());
+            }
+        }
+
+        public IEnumerable<T> GetItemsByLineIds<T>(int[] lineIds) where T : Linee, new()
+        {
+            lock (locker)
+            {
+                return OrderByName(Table<T>().Where(x => lineIds.Contains(x.id)).ToList());
+            }
+        }
+
         protected static IEnumerable<T> OrderByName<T>(IEnumerable<T> items) where T : Linee, new()
         {
             int tmpNumber;

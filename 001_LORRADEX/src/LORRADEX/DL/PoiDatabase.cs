@@ -126,6 +126,51 @@ namespace LORRADEX.DL
             }
         }
 
+        public IEnumerable<T> GetItemsByIds<T>(int[] ids, string strWhere)
+            where T : Poi, new()
+        {
+            return Filter(Where<T>(x => ids.Contains(x.id)), strWhere);
+        }
+
+        public IEnumerable<T> GetItemsByPoiObjectIds<T>(int[] ids, string strWhere)
+            where T : Poi, new()
+        {
+            return GetItemsByPoiObjectIds<T>(ids.Select(x => x.ToString()).ToArray(), strWhere);
+        }
+
+        public IEnumerable<T> GetItemsByPoiObjectIds<T>(string[] ids, string strWhere)
+            where T : Poi, new()
+        {
+            return Filter(Where<T>(x => ids.Contains(x.poi_object_id)), strWhere);
+        }
+
+        /// <summary>
+        /// ids and poiType go in pairs: a poi matches when its object id and its type are those of
+        /// one pair.
+        /// </summary>
+        public IEnumerable<T> GetItemsByPoiObjectIds<T>(string[] ids, string[] poiType)
+            where T : Poi, new()
+        {
+            var pairs = ids.Zip(poiType, (id, type) => id + "|" + type).ToList();
+            return Where<T>(x => ids.Contains(x.poi_object_id)).Where(x => pairs.Contains(x.poi_object_id + "|" + x.poi_type)).ToList();
+        }
+
+        List<T> Where<T>(System.Linq.Expressions.Expression<System.Func<T, bool>> predicate)
+            where T : Poi, new()
+        {
+            lock (locker)
+            {
+                return Table<T>().Where(predicate).Where(i => i.deleted == false && i.visible == true).ToList();
+            }
+        }
+
+        static IEnumerable<T> Filter<T>(List<T> items, string strWhere)
+            where T : Poi
+        {
+            // strWhere is a search text: the title must contain it, in any case.
+            return string.IsNullOrEmpty(strWhere) ? items : items.Where(x => (x.title ?? "").ToLower().Contains(strWhere.ToLower())).ToList();
+        }
+
         public T GetItemByPoiId<T>(int id)
           where T : Poi, new()
         {

@@ -110,6 +110,15 @@ namespace LORRADEX.DL
                 return Table<T>().Where(i => (i.line_id ==line_id)).ToList();
             }
         }
+        public IEnumerable<T> GetItemsByIds<T>(int[] line_ids)
+            where T : PoiLinea, new()
+        {
+            lock (locker)
+            {
+                return Table<T>().Where(i => line_ids.Contains(i.line_id)).OrderBy(x => x.line_id).ThenBy(x => x.sort).ToList();
+            }
+        }
+
         public IEnumerable<T> GetItemsByPoiId<T>(int poi_id)
             where T : PoiLinea, new()
         {

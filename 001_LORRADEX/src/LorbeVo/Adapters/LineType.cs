@@ -8,5 +8,7 @@ namespace LorbeVo.Adapters
     public enum LineType
     {
         Network = 0, Line=1, 
+        // The network section: its rows come from MetroStatus.NetworkLines.
+        METRO = Network
     }
 }

@@ -28,10 +28,12 @@ using Newtonsoft.Json;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using FFImageLoading;
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     /// <summary>
     /// visualizza POI intorno a me
     /// </summary>

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using LORRADEX.BL.Entity;
 using Android.Content;
-using LorbeVo.Controllers;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using Android.Content.PM;
 using Xamarin.Essentials;

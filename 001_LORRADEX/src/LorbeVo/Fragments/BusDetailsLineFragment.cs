@@ -13,6 +13,7 @@ using AndroidX.Fragment.App;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using LorbeVo.Adapters;
 using Cheesebaron.SlidingUpPanel;
@@ -21,6 +22,7 @@ using Xamarin.Essentials;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     /// <summary>
     /// Shows one line's stops in a list beside a map of its route. Phones use a sliding panel over
     /// the map, and tablets use a fixed side-by-side layout. Exactly one of slidingLayout and

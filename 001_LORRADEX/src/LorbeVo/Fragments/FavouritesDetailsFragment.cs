@@ -11,16 +11,12 @@ using Xamarin.Essentials;
 using System;
 using LORRADEX.CoreShared;
 using LORRADEX.CoreShared.Utils;
-using LORRADEX.CoreShared.Extensions;
 using LORRADEX.BL.Entity;
-using LORRADEX.Services;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using Newtonsoft.Json;
 using Android.Webkit;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using AndroidX.AppCompat.App;
-using LORRADEX.Core.Utils.Parsing;
-using LORRADEX.Core.BusinessLayer.Controller.Utils;
 
 namespace LorbeVo.Fragments
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using LorbeVo.Adapters;
 
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using LORRADEX.BL.Entity;
 

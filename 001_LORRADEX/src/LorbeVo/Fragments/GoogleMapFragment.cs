@@ -10,6 +10,7 @@ using Android.Widget;
 using AndroidX.Core.Content;
 using LORRADEX.BL.Entity;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -373,7 +374,7 @@ namespace LorbeVo.Fragments
          * @param idDetailPoi
          * @param zoomLevel
          */
-        public void OpenMarkerBalloonAndCenterMap(string idDetailPoi, float? zoomLevel)
+        public void OpenMarkerBalloonAndCenterMap(string idDetailPoi, float? zoomLevel = null)
         {
             if (markersDetailIdDictionary.ContainsKey(idDetailPoi))
             {
@@ -386,7 +387,7 @@ namespace LorbeVo.Fragments
         }
 
      
-        public void OpenMarkerBalloonAndCenterMap(int idPoi, float? zoomLevel)
+        public void OpenMarkerBalloonAndCenterMap(int idPoi, float? zoomLevel = null)
         {
             if (markerPoiIdDictionary.ContainsKey(idPoi))
             {

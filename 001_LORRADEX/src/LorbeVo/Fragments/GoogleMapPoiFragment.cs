@@ -16,6 +16,7 @@ using AndroidX.Fragment.App;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using FFImageLoading;
 using FFImageLoading.Svg.Platform;
@@ -30,6 +31,7 @@ using System.Threading.Tasks;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     public class GoogleMapPoiFragment : AndroidX.Fragment.App.Fragment, IOnMapReadyCallback
     {
         private const int ZOOM_LEVEL = 17;

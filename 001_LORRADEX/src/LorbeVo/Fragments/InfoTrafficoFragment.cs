@@ -152,7 +152,7 @@ namespace LorbeVo.Fragments
                         // cleared by a load that returns nothing.
                         if (myListNewsInfoTraffico != null && myListNewsInfoTraffico.Count > 0)
                         {
-                            m_adapter = new InfoTrafficoAdapter((Activity)Activity, myListNewsInfoTraffico);
+                            m_adapter = new InfoTrafficoAdapter((Android.App.Activity)Activity, myListNewsInfoTraffico);
                             ListAdapter = m_adapter;
                         }
                     });

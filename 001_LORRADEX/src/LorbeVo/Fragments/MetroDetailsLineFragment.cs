@@ -15,6 +15,7 @@ using Android.Views;
 
 using LORRADEX.BL.Entity;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using Android.Runtime;
@@ -24,6 +25,7 @@ using Android.Views.TextClassifiers;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
 	/// <summary>
 	/// Shows one metro line as a map plus an HTML description. Phones get a sliding panel over the
 	/// map and tablets a fixed side layout. Posting itself as the Runnable moves the panel to its

@@ -9,6 +9,7 @@ using AndroidX.RecyclerView.Widget;
 using System;
 using System.Linq;
 using LORRADEX.BL.Entity;
+using LineType = LorbeVo.Adapters.LineType;
 using Xamarin.Essentials;
 using static Android.Provider.ContactsContract.CommonDataKinds;
 using LORRADEX.CoreShared.Utils;

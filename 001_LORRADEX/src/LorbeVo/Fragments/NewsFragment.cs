@@ -8,7 +8,6 @@ using AndroidX.ViewPager.Widget;
 using Google.Android.Material.Tabs;
 using AndroidX.AppCompat.Widget;
 using Android.Util;
-using LORRADEX.CoreShared.Repository;
 using Xamarin.Essentials;
 
 namespace LorbeVo.Fragments

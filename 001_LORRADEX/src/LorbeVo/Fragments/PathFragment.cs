@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using LORRADEX.CoreShared.Utils;
 using Android.Util;
 using LorbeVo;
-using LorbeVo.Menu;
 using System.Linq;
 using LorbeVo.GlobalItems;
 using Xamarin.Essentials;
@@ -18,19 +17,17 @@ using Android.Gms.Common.Apis;
 using Android;
 using Android.Gms.Location;
 using static LorbeVo.Fragments.PathFragment;
-using LORRADEX_OBDERIX_Lib;
 using LORRADEX.BL.Entity;
 using LorbeVo.Adapters;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
-using DeviceChecker = LorbeVo.Menu.DeviceChecker;
-using WebViewActivity = LorbeVo.Menu.WebViewActivity;
+using WebViewActivity = LorbeVo.WebViewActivity;
 using Newtonsoft.Json;
-using GoogleApi = LORRADEX.CoreShared.GoogleApiManager;
 using LORRADEX.CoreShared;
 using AndroidX.Core.App;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
 	public class PathFragment : Fragment
 	{
 

@@ -8,7 +8,6 @@ using Android.Widget;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
-using LORRADEX.CoreShared.DataManagement;
 using LorbeVo.Adapters;
 using AndroidX.ConstraintLayout.Widget;
 using AndroidX.Fragment.App;

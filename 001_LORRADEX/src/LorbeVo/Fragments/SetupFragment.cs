@@ -13,13 +13,13 @@ using AndroidX.Fragment.App;
 using System;
 using System.Threading.Tasks;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
-using static Helper;
 using static AndroidX.AppCompat.Widget.Toolbar;
 using static Android.Views.View;
 using static Android.Widget.AdapterView;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     public class SetupFragment : Fragment
     {
         public static readonly string TAG = typeof(SetupFragment).Name.ToUpper();

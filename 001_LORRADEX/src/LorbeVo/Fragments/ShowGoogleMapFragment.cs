@@ -9,12 +9,12 @@ using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
+using Color = Android.Graphics.Color;
 using LORRADEX.CoreShared.Utils;
 using LORRADEX.BL.Entity;
 using LorbeVo.Adapters;
 using Android.App;
 using Android.Content;
-using LORRADEX.CoreShared.WebService.Requests;
 using AndroidX.Core.Content;
 using Google.Android.Material.BottomSheet;
 using Android.Graphics;
@@ -23,6 +23,7 @@ using Android.Util;
 
 namespace LorbeVo.Fragments
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     /// <summary>
     /// Journey detail screen: a map of the route plus the list of its steps. On phones the steps
     /// sit in a sliding panel and on tablets in a fixed layout. It is also its own map-ready

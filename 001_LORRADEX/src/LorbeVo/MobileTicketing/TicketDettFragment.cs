@@ -11,11 +11,11 @@ using LORRADEX.BL.Entity;
 using Xamarin.Essentials;
 using Google.Android.Material.Dialog;
 using LORRADEX.CoreShared;
+using Action = System.Action;
 using LORRADEX.CoreShared.Utils;
 using Android.Graphics;
 using System.Globalization;
 using FFImageLoading;
-using LorbeVo.Utils;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.Widget;
 using AndroidX.Fragment.App;
@@ -23,6 +23,7 @@ using Android.Content;
 
 namespace LorbeVo.MobileTicketing
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     public class TicketDettFragment : Fragment
     {
         public const string TICKET = "ticket";

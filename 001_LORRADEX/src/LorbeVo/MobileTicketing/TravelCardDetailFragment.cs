@@ -19,6 +19,7 @@ using Android.Content.Res;
 
 namespace LorbeVo.MobileTicketing
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     /// <summary>
     /// Shows one travel card: a photo header, a list that switches between travel history and
     /// receipts, renewal or purchase through WebViewActivity, and removal. The card comes from the

@@ -9,6 +9,7 @@ using LORRADEX.CoreShared;
 
 namespace LorbeVo.MobileTicketing
 {
+    using ViewUtility = LORRADEX.CoreShared.Utils.ViewUtility;
     /// <summary>
     /// Wallet landing page. FragmentID.Tickets shows ticket text with the optional SMS purchase
     /// entry; any other id shows the travel-card text.
@@ -131,7 +132,7 @@ namespace LorbeVo.MobileTicketing
         private void HandleLayoutSMS_Click(object sender, EventArgs e)
         {
             var intent = new Intent(Activity, typeof(DetailsActivity));
-            intent.PutExtra("FRAGMENT_ID", (int)Fragments.FragmentID.walleSms);
+            intent.PutExtra("FRAGMENT_ID", (int)FragmentID.walleSms);
             intent.PutExtra("DETAILS_TITLE", LocalizedString.AcquistaTestoSMS);
             StartActivityForResult(intent, 0);
         }

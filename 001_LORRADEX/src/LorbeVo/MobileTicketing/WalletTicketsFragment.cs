@@ -354,7 +354,7 @@ namespace LorbeVo.MobileTicketing
             {
                 // An unauthorised response logs the user out. Unlike other errors, it does not set
                 // the error flag, so no alert is shown for it.
-                AppPreferences.Logout();
+                AppPreferences.Logout(true);
                 FirebaseAnalyticsManager.TrackError(Activity, "WalletTicketsFragment - " + ex.Message);
             }
             catch (Exception e)
@@ -394,7 +394,7 @@ namespace LorbeVo.MobileTicketing
             catch (UnauthorizedAccessException ex)
             {
                 // Unauthorised logs out without raising the error alert, matching the to-use load.
-                AppPreferences.Logout();
+                AppPreferences.Logout(true);
                 FirebaseAnalyticsManager.TrackError(Activity, "WalletTicketsFragment - " + ex.Message);
             }
             catch (Exception e)

@@ -1,8 +1,6 @@
 using LORRADEX.BL.Entity;
 using LORRADEX.Core;
 using LORRADEX.CoreShared;
-using LORRADEX.CoreShared.DataModels;
-using LORRADEX.CoreShared.Models;
 using LORRADEX.CoreShared.Utils;
 using LorbeVo.Adapters;
 using Android.OS;

@@ -11,5 +11,17 @@ namespace LORRADEX.BL.Entity
 		[JsonProperty(PropertyName = "key")]
 		public string Key { get; set; }
 		public string RawStringValue { get; set; }
+
+		/// <summary>
+		/// The value as the config service sends it: a string or any JSON value.
+		/// </summary>
+		[JsonProperty(PropertyName = "value"), Ignore]
+		public Newtonsoft.Json.Linq.JToken RawValue { get; set; }
+
+		public void RawToString()
+		{
+			if (RawValue != null)
+				RawStringValue = RawValue.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)RawValue : RawValue.ToString(Formatting.None);
+		}
 	}
 }

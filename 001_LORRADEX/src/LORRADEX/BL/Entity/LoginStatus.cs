@@ -2,7 +2,7 @@ namespace LORRADEX.BL.Entity
 {
     public enum LoginStatus
     {
-        Ok = 0,
+        Success = 0,
         /// <summary>
         /// Any failure maps to 99; only 0 means success.
         /// </summary>

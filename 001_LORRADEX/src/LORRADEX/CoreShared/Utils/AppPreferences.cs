@@ -14,7 +14,6 @@ namespace LORRADEX.CoreShared.Utils
     using Java.Util;
     using Microsoft.AppCenter;
     using Microsoft.AppCenter.Crashes;
-    using Microsoft.IdentityModel.Tokens;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Xamarin.Essentials;
@@ -155,7 +154,7 @@ namespace LORRADEX.CoreShared.Utils
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.StackTrace);
-                    Preferences.Remove("nonce");
+                    Preferences.Remove("nonce", SharedName);
                 }
             }
             else
@@ -185,6 +184,17 @@ namespace LORRADEX.CoreShared.Utils
             get
             {
                 return Preferences.Get("access_token", string.Empty, SharedName);
+            }
+            set
+            {
+                if (!String.IsNullOrEmpty(value))
+                {
+                    Preferences.Set("access_token", value, SharedName);
+                }
+                else
+                {
+                    Preferences.Remove("access_token", SharedName);
+                }
             }
         }
 

@@ -16,6 +16,7 @@ using Xamarin.Essentials;
 
 namespace LORRADEX.CoreShared.Utils
 {
+    using Action = System.Action;
     /// <summary>
     /// Holds server-driven settings with built-in defaults, plus the static queue of work that
     /// waits for connectivity.
@@ -23,6 +24,7 @@ namespace LORRADEX.CoreShared.Utils
     public class SharedUtility
     {
         private static SharedUtility instance;
+        public enum TypePoi { Direction = 12 }
         public static bool IsAlertActive = false;
         public const string CustomUrlScheme = "atmapp";
         public const string UrlDev = "https://api-dev.transit.example";

@@ -7,7 +7,6 @@ namespace LORRADEX.CoreShared.Utils
     using AndroidX.AppCompat.App;
     using Google.Android.Material.Dialog;
     using Java.Lang;
-    using Microsoft.IdentityModel.Tokens;
     using Newtonsoft.Json;
     using Xamarin.Essentials;
     using static Android.Widget.DatePicker;
@@ -27,8 +26,6 @@ namespace LORRADEX.CoreShared.Utils
     using Google.Android.Material.BottomSheet;
     using static Android.Content.Res.Resources;
     using LORRADEX.Core.BusinessLayer;
-    using LORRADEX.Core.BusinessLayer.Classes.QR;
-    using LORRADEX.CoreShared.DTO;
     using Google.Android.Material.SwitchMaterial;
     using Android.Content.Res;
     using Google.Android.Material.Card;
@@ -149,7 +146,7 @@ namespace LORRADEX.CoreShared.Utils
             return alertView;
         }
 
-        public static AlertDialog DisplayAlert(Activity mainView, string title, string message, string textYes, string textNo, System.Action okTap, System.Action koTap)
+        public static AlertDialog DisplayAlert(Activity mainView, string title, string message, string textYes, string textNo, System.Action okTap, System.Action koTap = null)
         {
             if (mainView == null)
             {

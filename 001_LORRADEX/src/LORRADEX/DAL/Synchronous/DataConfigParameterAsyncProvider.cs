@@ -71,5 +71,10 @@ namespace LORRADEX.DAL.Synchronous
         {
             return DB.DeleteItem<ConfigParameter>(id);
         }
+
+        public override Task<int> DeleteItem(int id)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -30,6 +30,11 @@ namespace LORRADEX.DAL.Synchronous
 
 		}
 
+		public override PoiType GetByID (PoiType item)
+		{
+			return GetByID (item.id);
+		}
+
 		public PoiType GetByID (int id)
 		{
 			using (DB) {

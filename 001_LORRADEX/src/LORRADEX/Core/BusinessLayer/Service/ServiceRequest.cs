@@ -77,7 +77,12 @@ namespace LORRADEX.Core.BusinessLayer.Service
             Method = HttpMethod.Get;
             ContentType = ContentJson;
             Language = AppPreferences.LanguageApp;
-            Url = "https://backend.transit-app.example";
+            Url = Environment.GetEnvironmentVariable("LORRADEX_SERVICE_URL") ?? "https://backend.transit-app.example";
+        }
+
+        public ServiceRequest(string language) : this()
+        {
+            Language = language;
         }
 
         public string Parameters

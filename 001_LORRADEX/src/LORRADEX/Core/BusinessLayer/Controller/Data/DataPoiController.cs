@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using LORRADEX.BL.Entity;
 using LORRADEX.DAL;
@@ -45,6 +46,11 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
         public static IEnumerable<Poi> GetPois()
         {
             return PoiData.GetAll();
+        }
+
+        public static List<Poi> GetAllPois()
+        {
+            return PoiData.GetAll()?.ToList();
         }
 
         public static IEnumerable<Poi> GetPoisByType(int Type)

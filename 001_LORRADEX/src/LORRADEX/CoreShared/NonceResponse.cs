@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace LORRADEX.CoreShared
+{
+    public class NonceResponse
+    {
+        [JsonProperty("Nonce")]
+        public string Nonce { get; set; }
+    }
+}

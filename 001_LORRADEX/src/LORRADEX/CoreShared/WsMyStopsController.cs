@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using LORRADEX.BL.Entity;
+
+namespace LORRADEX.CoreShared
+{
+	/// <summary>
+	/// Status of the user's favourite stops and places, asked to the around-me status service.
+	/// </summary>
+	public class WsMyStopsController
+	{
+		/// <summary>
+		/// One PoiStatus per point id given; null when the service has none or fails.
+		/// </summary>
+		public Task<List<PoiStatus>> GetMyStopsInfo(IEnumerable<int> poiIds)
+		{
+			return new WsPoiController().GetAsyncAllPoiStatus(poiIds.Select(id => new Poi { id = id }).ToList(), CancellationToken.None);
+		}
+	}
+}

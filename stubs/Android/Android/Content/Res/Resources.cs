@@ -1,0 +1,50 @@
+// Stand-in for Android.Content.Res (Mono.Android): resources looked up in the app's Resource class and values XML.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Android.App;
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        public static readonly Resources Instance = new Resources();
+
+        public int GetIdentifier(string name, string defType, string defPackage) => Device.ResourceId(defType, name);
+
+        Dictionary<string, string> values;
+        /// <summary>A value of Resources/values/*.xml by kind and name ("string", "color", "dimen", ...).</summary>
+        public string Value(string kind, string name)
+        {
+            if (values == null)
+            {
+                var v = new Dictionary<string, string>();
+                var dir = Path.Combine(Device.ResourcesDir, "values");
+                if (Directory.Exists(dir))
+                    foreach (var f in Directory.GetFiles(dir, "*.xml"))
+                        foreach (var e in XDocument.Load(f).Root.Elements())
+                            v.TryAdd((e.Name.LocalName == "item" ? (string)e.Attribute("type") : e.Name.LocalName) + "/" + (string)e.Attribute("name"), e.Value);
+                values = v;
+            }
+            return values.TryGetValue(kind + "/" + name, out var r) ? r : null;
+        }
+
+        string Value(int id) { var (kind, name) = Device.ResourceName(id); return name == null ? null : Value(kind, name); }
+        public string GetString(int id) => Value(id) ?? Device.ResourceName(id).name ?? "";
+        public string GetString(int id, params object[] args) => string.Format(GetString(id), args);
+        public int GetColor(int id) => Graphics.Color.ParseColor(Value(id) is string s && s.StartsWith("#") ? s : "#000000").ToArgb();
+        public int GetColor(int id, Theme theme) => GetColor(id);
+        public float GetDimension(int id) => float.TryParse(new string((Value(id) ?? "0").TakeWhile(c => char.IsDigit(c) || c == '.').ToArray()), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var d) ? d * DisplayMetrics.Density : 0;
+        public int GetDimensionPixelSize(int id) => (int)GetDimension(id);
+        public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
+        public Configuration Configuration { get; } = new Configuration();
+
+        public class Theme : Java.Lang.Object { }
+    }
+
+    public class Configuration : Java.Lang.Object
+    {
+        public Java.Util.Locale Locale => Java.Util.Locale.Default;
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for Com.Airbnb.Lottie (Lottie binding) and Android.Animation: an animation ends at once; listeners get start and end.
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.Animation
+{
+    public class Animator : Java.Lang.Object
+    {
+        public interface IAnimatorListener
+        {
+            void OnAnimationStart(Animator animation);
+            void OnAnimationEnd(Animator animation);
+            void OnAnimationCancel(Animator animation);
+            void OnAnimationRepeat(Animator animation);
+        }
+    }
+    public class ValueAnimator : Animator { }
+    public class StateListAnimator : Java.Lang.Object { }
+}
+
+namespace Com.Airbnb.Lottie
+{
+    /// <summary>PlayAnimation plays nothing: on the main thread's next turn the listeners get start, then end.</summary>
+    public class LottieAnimationView : ImageView
+    {
+        public LottieAnimationView(Context context) : base(context) { }
+        public LottieAnimationView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
+        readonly List<Android.Animation.Animator.IAnimatorListener> listeners = new();
+        readonly Android.Animation.ValueAnimator animator = new();
+        public float Progress { get; set; }
+        public bool IsAnimating { get; private set; }
+        public int RepeatCount { get; set; }
+        public float Speed { get; set; } = 1;
+        public string Animation { get; private set; }
+        public void SetAnimation(string asset) => Animation = asset;
+        public void SetAnimation(int rawRes) => Animation = Device.ResourceName(rawRes).name;
+        public void AddAnimatorListener(Android.Animation.Animator.IAnimatorListener l) => listeners.Add(l);
+        public void RemoveAnimatorListener(Android.Animation.Animator.IAnimatorListener l) => listeners.Remove(l);
+        public void RemoveAllAnimatorListeners() => listeners.Clear();
+        public void PlayAnimation()
+        {
+            IsAnimating = true;
+            Device.Post(() =>
+            {
+                foreach (var l in listeners.ToArray()) l.OnAnimationStart(animator);
+                IsAnimating = false;
+                Progress = 1;
+                foreach (var l in listeners.ToArray()) l.OnAnimationEnd(animator);
+            });
+        }
+        public void ResumeAnimation() => PlayAnimation();
+        public void PauseAnimation() => IsAnimating = false;
+        public void CancelAnimation() { if (!IsAnimating) return; IsAnimating = false; foreach (var l in listeners.ToArray()) l.OnAnimationCancel(animator); }
+        protected internal override void Apply(System.Xml.Linq.XElement e) => Animation = Layouts.Attr(e, "lottie_fileName") ?? Layouts.Attr(e, "lottie_rawRes");
+    }
+}

@@ -1,0 +1,225 @@
+// Stand-in for Xamarin.Essentials (the package throws on this platform): phone APIs over the device state.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+
+namespace Xamarin.Essentials
+{
+    public static class AppInfo
+    {
+        public static string PackageName => Device.PackageName;
+        public static string Name => Device.AppName;
+        public static string VersionString => Device.VersionName;
+        public static Version Version => Version.Parse(Device.VersionName.Contains('.') ? Device.VersionName : Device.VersionName + ".0");
+        public static string BuildString => Device.VersionCode;
+    }
+
+    public static class VersionTracking
+    {
+        public static void Track()
+        {
+            var p = SharedPreferences.Open(Device.PackageName + ".xamarinessentials.versiontracking");
+            IsFirstLaunchEver = !p.Contains("versions");
+            p.PutString("versions", CurrentVersion).Commit();
+        }
+        public static bool IsFirstLaunchEver { get; private set; }
+        public static string CurrentVersion => AppInfo.VersionString;
+        public static string CurrentBuild => AppInfo.BuildString;
+    }
+
+    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+
+    public class ConnectivityChangedEventArgs : EventArgs
+    {
+        public ConnectivityChangedEventArgs(NetworkAccess access) { NetworkAccess = access; }
+        public NetworkAccess NetworkAccess { get; }
+    }
+
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess => Device.Online ? NetworkAccess.Internet : NetworkAccess.None;
+        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+        internal static void Changed() => ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(NetworkAccess));
+    }
+
+    public enum DeviceIdiom { Unknown, Phone, Tablet, Desktop, TV, Watch }
+    public enum DevicePlatform { Unknown, Android, iOS, UWP }
+    public enum DeviceType { Unknown, Physical, Virtual }
+
+    public static class DeviceInfo
+    {
+        public static DeviceIdiom Idiom => Device.Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
+        public static string Manufacturer => global::Android.OS.Build.Manufacturer;
+        public static string Model => global::Android.OS.Build.Model;
+        public static string Name => "Phone";
+        public static DevicePlatform Platform => DevicePlatform.Android;
+        public static string VersionString => global::Android.OS.Build.VERSION.Release;
+        public static DeviceType DeviceType => DeviceType.Virtual;
+    }
+
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density) { Width = width; Height = height; Density = density; }
+        public double Width { get; }
+        public double Height { get; }
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo
+        {
+            get { var m = global::Android.Content.Res.Resources.Instance.DisplayMetrics; return new DisplayInfo(m.WidthPixels, m.HeightPixels, m.Density); }
+        }
+        public static bool KeepScreenOn { get; set; }
+    }
+
+    public static class FileSystem
+    {
+        public static string AppDataDirectory => Device.Folder("files");
+        public static string CacheDirectory => Device.Folder("cache");
+        /// <summary>Opens a file of the app's Assets folder (Device.AssetsDir).</summary>
+        public static Task<Stream> OpenAppPackageFileAsync(string filename) =>
+            Task.FromResult<Stream>(File.OpenRead(Path.Combine(Device.AssetsDir, filename)));
+    }
+
+    public class Placemark
+    {
+        public string Thoroughfare { get; set; }
+        public string SubThoroughfare { get; set; }
+        public string Locality { get; set; }
+        public string SubLocality { get; set; }
+        public string FeatureName { get; set; }
+        public string PostalCode { get; set; }
+        public string CountryName { get; set; }
+        public string CountryCode { get; set; }
+        public string AdminArea { get; set; }
+    }
+
+    public static class Geocoding
+    {
+        /// <summary>The device's reverse geocoder; by default the coordinates themselves name the place.</summary>
+        public static Func<double, double, Placemark> Reverse = (lat, lon) => new Placemark
+        {
+            FeatureName = string.Format(CultureInfo.InvariantCulture, "{0:F5}, {1:F5}", lat, lon),
+            Locality = "Milano", CountryName = "Italia", CountryCode = "IT"
+        };
+        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude) =>
+            Task.FromResult<IEnumerable<Placemark>>(new[] { Reverse(latitude, longitude) });
+    }
+
+    public static class MainThread
+    {
+        public static bool IsMainThread => Device.IsMainThread;
+        /// <summary>Runs at once on the main thread, else posts to its queue.</summary>
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            if (Device.IsMainThread) action(); else Device.Post(action);
+        }
+        public static Task InvokeOnMainThreadAsync(Action action)
+        {
+            if (Device.IsMainThread) { action(); return Task.CompletedTask; }
+            var t = new TaskCompletionSource();
+            Device.Post(() => { try { action(); t.SetResult(); } catch (Exception e) { t.SetException(e); } });
+            return t.Task;
+        }
+    }
+
+    /// <summary>Preferences over the device's shared preferences (default file PACKAGE.xamarinessentials).</summary>
+    public static class Preferences
+    {
+        static SharedPreferences P(string shared) => SharedPreferences.Open(shared ?? Device.PackageName + ".xamarinessentials");
+        static T Read<T>(string shared, Func<SharedPreferences, T> f) { lock (typeof(Preferences)) return f(P(shared)); }
+        static void Write(string shared, Func<SharedPreferences, ISharedPreferencesEditor> f) { lock (typeof(Preferences)) f(P(shared)).Commit(); }
+
+        public static bool ContainsKey(string key, string sharedName = null) => Read(sharedName, p => p.Contains(key));
+        public static void Remove(string key, string sharedName = null) => Write(sharedName, p => p.Remove(key));
+        public static void Clear(string sharedName = null) => Write(sharedName, p => p.Clear());
+
+        public static string Get(string key, string defaultValue, string sharedName = null) => Read(sharedName, p => p.GetString(key, defaultValue));
+        public static bool Get(string key, bool defaultValue, string sharedName = null) => Read(sharedName, p => p.GetBoolean(key, defaultValue));
+        public static int Get(string key, int defaultValue, string sharedName = null) => Read(sharedName, p => p.GetInt(key, defaultValue));
+        public static long Get(string key, long defaultValue, string sharedName = null) => Read(sharedName, p => p.GetLong(key, defaultValue));
+        public static float Get(string key, float defaultValue, string sharedName = null) => Read(sharedName, p => p.GetFloat(key, defaultValue));
+        public static double Get(string key, double defaultValue, string sharedName = null) =>
+            double.TryParse(Get(key, (string)null, sharedName), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : defaultValue;
+        public static DateTime Get(string key, DateTime defaultValue, string sharedName = null) =>
+            ContainsKey(key, sharedName) ? DateTime.FromBinary(Get(key, 0L, sharedName)) : defaultValue;
+
+        public static void Set(string key, string value, string sharedName = null) => Write(sharedName, p => p.PutString(key, value));
+        public static void Set(string key, bool value, string sharedName = null) => Write(sharedName, p => p.PutBoolean(key, value));
+        public static void Set(string key, int value, string sharedName = null) => Write(sharedName, p => p.PutInt(key, value));
+        public static void Set(string key, long value, string sharedName = null) => Write(sharedName, p => p.PutLong(key, value));
+        public static void Set(string key, float value, string sharedName = null) => Write(sharedName, p => p.PutFloat(key, value));
+        public static void Set(string key, double value, string sharedName = null) => Set(key, value.ToString("R", CultureInfo.InvariantCulture), sharedName);
+        public static void Set(string key, DateTime value, string sharedName = null) => Set(key, value.ToBinary(), sharedName);
+    }
+
+    /// <summary>Secure storage: a preferences file of its own in the data folder (nothing is encrypted here).</summary>
+    public static class SecureStorage
+    {
+        static SharedPreferences P => SharedPreferences.Open(Device.PackageName + ".xamarinessentials.securestorage");
+        public static Task<string> GetAsync(string key) { lock (typeof(SecureStorage)) return Task.FromResult(P.GetString(key, null)); }
+        public static Task SetAsync(string key, string value)
+        {
+            if (value == null) throw new ArgumentNullException(nameof(value));
+            lock (typeof(SecureStorage)) P.PutString(key, value).Commit();
+            return Task.CompletedTask;
+        }
+        public static bool Remove(string key) { lock (typeof(SecureStorage)) { bool had = P.Contains(key); P.Remove(key).Commit(); return had; } }
+        public static void RemoveAll() { lock (typeof(SecureStorage)) P.Clear().Commit(); }
+    }
+
+    public static class Platform
+    {
+        public static Activity CurrentActivity => Device.Current;
+        public static void Init(Activity activity, global::Android.OS.Bundle bundle) { }
+        public static void Init(global::Android.App.Application application) { }
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults) { }
+    }
+
+    public static class Permissions
+    {
+    }
+
+    public static class ColorConverters
+    {
+        public static System.Drawing.Color FromHex(string hex) { var c = global::Android.Graphics.Color.ParseColor(hex); return System.Drawing.Color.FromArgb(c.ToArgb()); }
+    }
+
+    public static class ColorExtensions
+    {
+        public static global::Android.Graphics.Color ToPlatformColor(this System.Drawing.Color c) => new(c.ToArgb());
+    }
+
+    public enum BrowserLaunchMode { SystemPreferred, External }
+
+    public static class Browser
+    {
+        /// <summary>A web page the app opens outside itself: shown by the device, nothing is fetched.</summary>
+        public static Task<bool> OpenAsync(string uri, BrowserLaunchMode mode = BrowserLaunchMode.SystemPreferred)
+        {
+            Device.OpenExternal("browser " + uri);
+            return Task.FromResult(true);
+        }
+        public static Task<bool> OpenAsync(Uri uri, BrowserLaunchMode mode = BrowserLaunchMode.SystemPreferred) => OpenAsync(uri.ToString(), mode);
+    }
+}
+
+namespace Android.App
+{
+    public static partial class Device
+    {
+        public static string AppName = "LorbeVo", VersionName = "1.0", VersionCode = "1";
+        public static bool Tablet;
+        /// <summary>What went outside the app (web pages, calls, store links): shown by the shell, going nowhere.</summary>
+        public static readonly List<string> External = new();
+        public static void OpenExternal(string what) { lock (External) External.Add(what); Record("External " + what); }
+        /// <summary>Turns the network on or off; the app hears of it as Essentials does.</summary>
+        public static void SetOnline(bool online) { Online = online; Xamarin.Essentials.Connectivity.Changed(); }
+    }
+}
