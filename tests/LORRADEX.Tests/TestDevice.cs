@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Android.App;
 
 namespace LORRADEX.Tests
@@ -14,6 +15,8 @@ namespace LORRADEX.Tests
             Device.DataDir = Path.Combine(Path.GetTempPath(), "lorradex-tests", Guid.NewGuid().ToString("N"));
             Android.Content.SharedPreferences.Forget();
             Device.Reset();
+            // The device's main-thread context stays off the test runner's thread: awaits there would wait on a queue that nothing runs.
+            SynchronizationContext.SetSynchronizationContext(null);
             return Device.DataDir;
         }
     }

@@ -41,6 +41,8 @@ namespace LORRADEX.CoreShared
 
 		public const int DBSchemaVersion = 5;
 
+		private static readonly object UpdateLock = new object();
+
 		public static string DatabaseFilePath
 		{
 			get
@@ -610,6 +612,9 @@ namespace LORRADEX.CoreShared
 
 			// Se in corso: termino
 			// Se ultimo aggiornamento nella stessa ora: termino
+			// Checked and set under a lock: the home screen starts two updates at once (OnViewCreated and OnResume).
+			lock (UpdateLock)
+			{
 			if (AppPreferences.UpdateServiceIsRunning || AppPreferences.UpdateServiceLastCheck == DateTime.Now.ToString("yyyy-MM-dd HH"))
 			{
 				System.Console.WriteLine("Inizializzazione - Update cancelled: already running or already updated in the last 60 mins");
@@ -618,6 +623,7 @@ namespace LORRADEX.CoreShared
 			}
 
 			AppPreferences.UpdateServiceIsRunning = true;
+			}
 
 
 			UpdateStatus.Invoke();

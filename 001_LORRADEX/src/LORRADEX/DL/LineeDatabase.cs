@@ -56,7 +56,8 @@ namespace LORRADEX.DL
         {
             lock (locker)
             {
-                return OrderByName(Table<T>().Where(x => typeIds.Contains(x.line_type)).ToList());
+                var list = typeIds.ToList();
+                return OrderByName(Table<T>().Where(x => list.Contains(x.line_type)).ToList());
             }
         }
 
@@ -64,7 +65,8 @@ namespace LORRADEX.DL
         {
             lock (locker)
             {
-                return OrderByName(Table<T>().Where(x => lineIds.Contains(x.id)).ToList());
+                var list = lineIds.ToList();
+                return OrderByName(Table<T>().Where(x => list.Contains(x.id)).ToList());
             }
         }
 

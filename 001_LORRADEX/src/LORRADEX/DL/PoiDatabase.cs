@@ -129,7 +129,8 @@ namespace LORRADEX.DL
         public IEnumerable<T> GetItemsByIds<T>(int[] ids, string strWhere)
             where T : Poi, new()
         {
-            return Filter(Where<T>(x => ids.Contains(x.id)), strWhere);
+            var list = ids.ToList();
+            return Filter(Where<T>(x => list.Contains(x.id)), strWhere);
         }
 
         public IEnumerable<T> GetItemsByPoiObjectIds<T>(int[] ids, string strWhere)
@@ -141,7 +142,8 @@ namespace LORRADEX.DL
         public IEnumerable<T> GetItemsByPoiObjectIds<T>(string[] ids, string strWhere)
             where T : Poi, new()
         {
-            return Filter(Where<T>(x => ids.Contains(x.poi_object_id)), strWhere);
+            var list = ids.ToList();
+            return Filter(Where<T>(x => list.Contains(x.poi_object_id)), strWhere);
         }
 
         /// <summary>
@@ -152,7 +154,8 @@ namespace LORRADEX.DL
             where T : Poi, new()
         {
             var pairs = ids.Zip(poiType, (id, type) => id + "|" + type).ToList();
-            return Where<T>(x => ids.Contains(x.poi_object_id)).Where(x => pairs.Contains(x.poi_object_id + "|" + x.poi_type)).ToList();
+            var list = ids.ToList();
+            return Where<T>(x => list.Contains(x.poi_object_id)).Where(x => pairs.Contains(x.poi_object_id + "|" + x.poi_type)).ToList();
         }
 
         List<T> Where<T>(System.Linq.Expressions.Expression<System.Func<T, bool>> predicate)

@@ -115,7 +115,8 @@ namespace LORRADEX.DL
         {
             lock (locker)
             {
-                return Table<T>().Where(i => line_ids.Contains(i.line_id)).OrderBy(x => x.line_id).ThenBy(x => x.sort).ToList();
+                var list = line_ids.ToList();
+                return Table<T>().Where(i => list.Contains(i.line_id)).OrderBy(x => x.line_id).ThenBy(x => x.sort).ToList();
             }
         }
 

@@ -65,16 +65,18 @@ namespace Android.App
 
         /// <summary>
         /// The main thread's synchronization context, as Android's UI thread has: awaits and
-        /// TaskScheduler.FromCurrentSynchronizationContext come back through the queue. While the main
-        /// thread is blocked inside a queued item (a .Wait() on a task), posts run where they are
-        /// made, so such waits finish.
+        /// TaskScheduler.FromCurrentSynchronizationContext come back through the queue. When the main
+        /// thread is blocked (a .Wait() on a task, not the idle wait of RunUntilIdle), the continuations
+        /// posted here run on a helper thread instead, so such waits finish.
         /// </summary>
         sealed class MainContext : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object state)
             {
-                if (inItem && !IsMainThread && (MainThread.ThreadState & ThreadState.WaitSleepJoin) != 0) d(state);
-                else Device.Post(() => d(state));
+                Action a = () => d(state);
+                lock (queue) fromContext.Add(a);
+                Device.Post(a);
+                if (rescuer == null) lock (queue) if (rescuer == null) { rescuer = new Thread(Rescue) { IsBackground = true, Name = "main-thread rescuer" }; rescuer.Start(); }
             }
             public override void Send(SendOrPostCallback d, object state)
             {
@@ -86,7 +88,29 @@ namespace Android.App
             public override SynchronizationContext CreateCopy() => this;
         }
         static readonly MainContext context = new();
-        static volatile bool inItem;
+        static readonly HashSet<Action> fromContext = new();
+        static Thread rescuer;
+        static volatile bool idle;
+
+        static void Rescue()
+        {
+            int blocked = 0;
+            while (true)
+            {
+                Thread.Sleep(20);
+                blocked = !idle && (MainThread.ThreadState & ThreadState.WaitSleepJoin) != 0 ? blocked + 1 : 0;
+                if (blocked < 3) continue;
+                List<Action> run;
+                lock (queue)
+                {
+                    var due = queue.Where(q => q.due <= now && fromContext.Contains(q.run)).ToList();
+                    foreach (var q in due) { queue.Remove(q); fromContext.Remove(q.run); }
+                    run = due.Select(q => q.run).ToList();
+                }
+                foreach (var r in run)
+                    try { r(); } catch (Exception e) { Record("CRASH " + e); }
+            }
+        }
 
         /// <summary>Makes the calling thread the main thread (with its synchronization context).</summary>
         public static void TakeMainThread()
@@ -112,14 +136,13 @@ namespace Android.App
                 if (due.Count == 0) return false;
                 queue.Remove(due[0]);
                 run = due[0].run;
+                fromContext.Remove(run);
             }
-            var outer = inItem;
             var ctx = SynchronizationContext.Current;
-            inItem = true;
             SynchronizationContext.SetSynchronizationContext(context);
             try { run(); }
             catch (Exception e) { Record("CRASH " + e); Console.Error.WriteLine("Main thread: " + e); }
-            finally { inItem = outer; SynchronizationContext.SetSynchronizationContext(ctx); }
+            finally { SynchronizationContext.SetSynchronizationContext(ctx); }
             return true;
         }
 
@@ -152,7 +175,9 @@ namespace Android.App
                     }
                     continue;
                 }
+                idle = true;
                 Thread.Sleep(10);
+                idle = false;
             }
         }
 
@@ -201,7 +226,7 @@ namespace Android.App
         /// <summary>Forgets what the last run showed and opened; the data folder stays.</summary>
         public static void Reset()
         {
-            lock (queue) { queue.Clear(); now = 0; }
+            lock (queue) { queue.Clear(); fromContext.Clear(); now = 0; }
             Activities.Clear();
             lock (Dialogs) Dialogs.Clear();
             lock (Toasts) Toasts.Clear();

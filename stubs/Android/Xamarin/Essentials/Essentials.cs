@@ -108,8 +108,9 @@ namespace Xamarin.Essentials
             FeatureName = string.Format(CultureInfo.InvariantCulture, "{0:F5}, {1:F5}", lat, lon),
             Locality = "Milano", CountryName = "Italia", CountryCode = "IT"
         };
+        /// <summary>Answers off the main thread, as the phone's geocoder does.</summary>
         public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude) =>
-            Task.FromResult<IEnumerable<Placemark>>(new[] { Reverse(latitude, longitude) });
+            Task.Run<IEnumerable<Placemark>>(() => new[] { Reverse(latitude, longitude) });
     }
 
     public static class MainThread
@@ -163,12 +164,11 @@ namespace Xamarin.Essentials
     public static class SecureStorage
     {
         static SharedPreferences P => SharedPreferences.Open(Device.PackageName + ".xamarinessentials.securestorage");
-        public static Task<string> GetAsync(string key) { lock (typeof(SecureStorage)) return Task.FromResult(P.GetString(key, null)); }
+        public static Task<string> GetAsync(string key) => Task.Run(() => { lock (typeof(SecureStorage)) return P.GetString(key, null); });
         public static Task SetAsync(string key, string value)
         {
             if (value == null) throw new ArgumentNullException(nameof(value));
-            lock (typeof(SecureStorage)) P.PutString(key, value).Commit();
-            return Task.CompletedTask;
+            return Task.Run(() => { lock (typeof(SecureStorage)) P.PutString(key, value).Commit(); });
         }
         public static bool Remove(string key) { lock (typeof(SecureStorage)) { bool had = P.Contains(key); P.Remove(key).Commit(); return had; } }
         public static void RemoveAll() { lock (typeof(SecureStorage)) P.Clear().Commit(); }
