@@ -157,14 +157,18 @@ namespace Android.App
             long limit = Now + skipMs;
             long done = ThreadPool.CompletedWorkItemCount;
             var quietSince = DateTime.UtcNow;
+            var mainSince = DateTime.UtcNow;
             while (DateTime.UtcNow < end)
             {
-                if (RunOne()) { quietSince = DateTime.UtcNow; continue; }
+                if (RunOne()) { quietSince = mainSince = DateTime.UtcNow; continue; }
                 long c = ThreadPool.CompletedWorkItemCount;
                 bool background = c != done || ThreadPool.PendingWorkItemCount > 0 || Volatile.Read(ref busy) > 0;
                 done = c;
+                if (Volatile.Read(ref busy) > 0) mainSince = DateTime.UtcNow;
                 if (background) quietSince = DateTime.UtcNow;
-                else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= 150)
+                // A host that keeps the thread pool ticking (a test runner) is never quiet: a second with no
+                // main-thread work and no web request counts as quiet too.
+                if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= 150 || (DateTime.UtcNow - mainSince).TotalMilliseconds >= 1000)
                 {
                     lock (queue)
                     {

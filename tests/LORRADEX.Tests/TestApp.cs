@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using LORRADEX.CoreShared.Utils;
+using StandIn;
+
+namespace LORRADEX.Tests
+{
+    /// <summary>
+    /// Runs a test on a thread of its own that plays the phone's main thread: the app starts from its
+    /// launcher activity on a new device, against the web service stand-in, as a user who has already
+    /// answered the tracking question; the test drives it through the shell.
+    /// </summary>
+    static class TestApp
+    {
+        public static void Run(Action<Shell> test, string language = "it")
+        {
+            TestServer.Start();
+            Exception error = null;
+            var main = new Thread(() =>
+            {
+                try
+                {
+                    TestDevice.Fresh();
+                    Android.App.Device.Language = language;
+                    AppPreferences.CanTrackActivity = false;
+                    var shell = new Shell(typeof(LorbeVo.SplashActivity).Assembly);
+                    shell.Start();
+                    test(shell);
+                }
+                catch (Exception e) { error = e; }
+            });
+            main.Start();
+            main.Join();
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        }
+    }
+}
