@@ -27,7 +27,7 @@ namespace StandIn
     /// </summary>
     public class Shell
     {
-        public const string Help = "commands: screen | tap ID|TEXT | longtap ID | type ID TEXT | item LISTID N | menu ITEMID | back | dialog BUTTONTEXT | marker N | location LAT LON | push TYPE ID | wait | quit";
+        public const string Help = "commands: screen | tap ID|TEXT [N] | longtap ID | type ID TEXT | item LISTID N | menu ITEMID | link URL | back | dialog BUTTONTEXT | marker N [info] | location LAT LON | push TYPE ID | wait | quit";
         readonly Assembly app;
         int toasts, external, calls;
         public Shell(Assembly app) { this.app = app; }
@@ -60,6 +60,7 @@ namespace StandIn
                 case "tap":
                     if (Device.TopDialog is Dialog d && d.Press(rest)) return null;
                     if (Find(rest) is View v) { Tap(v); return null; }
+                    if (args.Length == 2 && int.TryParse(args[1], out int nth) && Find(args[0], nth) is View nv) { Tap(nv); return null; }
                     return Menu(rest) ? null : "nothing to tap named '" + rest + "' on the screen";
                 case "longtap":
                     if (Find(rest) is not View lv) return "no view '" + rest + "' on the screen";
@@ -70,7 +71,8 @@ namespace StandIn
                 case "type":
                     if (args.Length == 0) return "type ID TEXT";
                     var text = rest.Substring(args[0].Length).Trim();
-                    var t = Find(args[0]) ?? MenuItems().Select(m => m.item.ActionView).FirstOrDefault(x => x != null && (x.Id == Id(args[0]) || x.FindViewById(Id(args[0])) != null));
+                    var t = Find(args[0]) ?? MenuItems().Where(m => m.item.ItemId == Id(args[0])).Select(m => m.item.ActionView).FirstOrDefault(x => x != null)
+                        ?? MenuItems().Select(m => m.item.ActionView).FirstOrDefault(x => x != null && (x.Id == Id(args[0]) || x.FindViewById(Id(args[0])) != null));
                     if (t is SearchView sv) sv.SetQuery(text, false);
                     else if (t is TextView tv) tv.Text = text;
                     else return "no text field '" + args[0] + "' on the screen";
@@ -87,13 +89,20 @@ namespace StandIn
                         case null: return "no list '" + args[0] + "' on the screen";
                         default: return args[0] + " is no list";
                     }
+                case "link":
+                    // A tap on a link in the web page on the screen: the page's client may take it over.
+                    var pages = new List<View>();
+                    Walk(Root, pages.Add);
+                    if (pages.OfType<WebView>().FirstOrDefault() is not WebView page) return "no web page on the screen";
+                    page.Navigate(rest);
+                    return null;
                 case "menu": return Menu(rest) ? null : "no menu item '" + rest + "'";
                 case "dialog": return Device.TopDialog is Dialog dd ? (dd.Press(rest) ? null : "the dialog has no button '" + rest + "'") : "no dialog is open";
                 case "marker":
                     var map = Fragments().OfType<SupportMapFragment>().FirstOrDefault(f => f.IsVisible)?.Map;
                     if (map == null) return "no map on the screen";
-                    if (!int.TryParse(rest, out int m) || m < 0 || m >= map.Markers.Count) return "marker 0.." + (map.Markers.Count - 1);
-                    map.TapMarker(map.Markers[m]);
+                    if (args.Length == 0 || !int.TryParse(args[0], out int m) || m < 0 || m >= map.Markers.Count) return "marker 0.." + (map.Markers.Count - 1) + " [info]";
+                    if (args.Length > 1 && args[1] == "info") map.TapInfoWindow(map.Markers[m]); else map.TapMarker(map.Markers[m]);
                     return null;
                 case "location":
                     if (args.Length < 2 || !double.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
@@ -101,11 +110,14 @@ namespace StandIn
                     Device.SetLocation(lat, lon);
                     return null;
                 case "push":
-                    // A tap on the push notification: MainActivity gets the push extras (OnNewIntent if it runs, else OnCreate).
+                    // Firebase delivers a message to the app's messaging service, then a tap on the notification it showed.
                     if (args.Length < 2) return "push TYPE ID";
-                    var main = app.GetTypes().FirstOrDefault(x => x.Name == "MainActivity") ?? throw new InvalidOperationException("no MainActivity");
-                    Device.Launch(new Intent(Application.Context, main).PutExtra("PUSH_Data_Type", args[0]).PutExtra("PUSH_Data_Id", args[1])
-                        .AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop), null, -1);
+                    int shown = Device.Notifications.Count;
+                    Device.DeliverPush(new Firebase.Messaging.RemoteMessage(new Dictionary<string, string> { ["PUSH_Data_Type"] = args[0], ["PUSH_Data_Id"] = args[1] }, args[0], "push " + args[1]));
+                    Notification note;
+                    lock (Device.Notifications) note = Device.Notifications.Skip(shown).LastOrDefault();
+                    if (note == null) return "the app showed no notification";
+                    Device.TapNotification(note);
                     return null;
                 default: return "unknown command '" + verb + "'; " + Help;
             }
@@ -122,14 +134,14 @@ namespace StandIn
             return id != 0 ? id : Layouts.Ref("@android:id/" + name);
         }
 
-        /// <summary>A visible view by id name, else by its text.</summary>
-        static View Find(string key)
+        /// <summary>A visible view by id name, else by its text (the nth such view, counting from 0).</summary>
+        static View Find(string key, int nth = 0)
         {
             var all = new List<View>();
             Walk(Root, all.Add);
             int id = Id(key);
-            return all.FirstOrDefault(v => id != 0 && v.Id == id)
-                ?? all.FirstOrDefault(v => string.Equals(Text(v)?.Trim(), key, StringComparison.OrdinalIgnoreCase));
+            return all.Where(v => id != 0 && v.Id == id).Skip(nth).FirstOrDefault()
+                ?? all.Where(v => string.Equals(Text(v)?.Trim(), key, StringComparison.OrdinalIgnoreCase)).Skip(nth).FirstOrDefault();
         }
 
         static int? RowOf(AbsListView l, View row) => l.Rows.Where(r => r.Value == row).Select(r => (int?)r.Key).FirstOrDefault();
@@ -236,7 +248,7 @@ namespace StandIn
             Walk(row, v =>
             {
                 if (Text(v) is string t && t.Trim().Length > 0) bits.Add("\"" + Clip(t) + "\"");
-                if (v is CompoundButton c) bits.Add(c.Checked ? "[x]" : "[ ]");
+                if (v is CompoundButton c) bits.Add((c.Checked ? "[x]" : "[ ]") + (c.Enabled ? "" : " (disabled)"));
                 if (Image(v) is string img) bits.Add(img);
             });
             return string.Join(" ", bits);

@@ -21,6 +21,8 @@ public class Network
     public static Func<Line, bool> Alert = _ => false;
 
     public Dictionary<int, Poi> Pois = new();
+    /// <summary>The points by their stop code (poi_object_id), which the app's favourite stops keep.</summary>
+    public Dictionary<string, Poi> ByCode = new();
     public Dictionary<int, Line> Lines = new();
     public List<Stop> Stops = new();
     public DateTime LastUpdate;
@@ -43,8 +45,8 @@ public class Network
     {
         using var c = new SqliteConnection($"Data Source={DbPath};Mode=ReadOnly;Pooling=False");
         c.Open();
-        foreach (var r in Rows(c, "SELECT id, poi_type, title, descr, lat, lon, PoiJsonDetail FROM Poi WHERE deleted = 0 AND visible = 1"))
-            Pois[Convert.ToInt32(r[0])] = new Poi(Convert.ToInt32(r[0]), Convert.ToInt32(r[1]), (string)r[2], r[3] as string, Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), r[6] as string);
+        foreach (var r in Rows(c, "SELECT id, poi_type, title, descr, lat, lon, PoiJsonDetail, poi_object_id FROM Poi WHERE deleted = 0 AND visible = 1"))
+            ByCode[r[7] as string ?? ""] = Pois[Convert.ToInt32(r[0])] = new Poi(Convert.ToInt32(r[0]), Convert.ToInt32(r[1]), (string)r[2], r[3] as string, Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), r[6] as string);
         foreach (var r in Rows(c, "SELECT id, line_id, name, descr, veletta, line_type FROM Linee"))
             Lines[Convert.ToInt32(r[0])] = new Line(Convert.ToInt32(r[0]), (string)r[1], (string)r[2], (string)r[3], r[4] as string, Convert.ToInt32(r[5]));
         foreach (var r in Rows(c, "SELECT id, line_id, poi_id, sort, terminal FROM PoiLinea"))
@@ -105,6 +107,8 @@ public class Network
         var features = new JsonArray(Feature("LineString", new JsonArray(route.Select(p => (JsonNode)Coord(p)).ToArray()),
             new JsonObject { ["colore"] = Rgb(l), ["line_id"] = l.Id.ToString(), ["stop_id"] = route[0].Id.ToString() }));
         foreach (var p in route) features.Add(StopPoint(p, l.Descr, Stops.Any(s => s.LineId == l.Id && s.PoiId == p.Id && s.Terminal)));
+        // The client draws the last feature as the line's area (a polygon).
+        features.Add(Feature("Polygon", Ring(route), new JsonObject { ["colore"] = Rgb(l), ["line_id"] = l.Id.ToString() }));
         // The client builds the map bounds from (sud_ovest[0], nord_est[1]) and (nord_est[0], sud_ovest[1]).
         return new JsonObject
         {
@@ -114,17 +118,22 @@ public class Network
         };
     }
 
+    /// <summary>A polygon's coordinates: one ring round the stops.</summary>
+    static JsonArray Ring(List<Poi> r)
+    {
+        double s = r.Min(p => p.Lat) - 0.003, n = r.Max(p => p.Lat) + 0.003, w = r.Min(p => p.Lon) - 0.004, e = r.Max(p => p.Lon) + 0.004;
+        return new JsonArray(new JsonArray(new JsonArray(w, s), new JsonArray(e, s), new JsonArray(e, n), new JsonArray(w, n), new JsonArray(w, s)));
+    }
+
     /// <summary>A radiobus zone: a polygon around the line's stops, as the JSON string the client parses.</summary>
     public string Zone(Line l, int serviceId)
     {
         var r = Route(l.Id);
         if (r.Count == 0) return null;
-        double s = r.Min(p => p.Lat) - 0.003, n = r.Max(p => p.Lat) + 0.003, w = r.Min(p => p.Lon) - 0.004, e = r.Max(p => p.Lon) + 0.004;
-        var ring = new JsonArray(new JsonArray(w, s), new JsonArray(e, s), new JsonArray(e, n), new JsonArray(w, n), new JsonArray(w, s));
         return new JsonObject
         {
             ["type"] = "FeatureCollection",
-            ["features"] = new JsonArray(Feature("Polygon", new JsonArray(ring), new JsonObject { ["colore"] = Rgb(l), ["line_id"] = l.Id.ToString(), ["service_id"] = serviceId.ToString() }))
+            ["features"] = new JsonArray(Feature("Polygon", Ring(r), new JsonObject { ["colore"] = Rgb(l), ["line_id"] = l.Id.ToString(), ["service_id"] = serviceId.ToString() }))
         }.ToJsonString();
     }
 

@@ -42,7 +42,8 @@ app.MapPost("/v4/{lang}/membership/validateuser", async (HttpRequest r) =>
 {
     var b = await Body(r);
     var u = Users.FirstOrDefault(u => string.Equals((string)u["Email"], S(b, "Username"), StringComparison.OrdinalIgnoreCase) && (string)u["Password"] == S(b, "Password"));
-    return Json(u != null && !string.IsNullOrEmpty(S(b, "Nonce")) ? Issue(u) : new { LoginStatus = 99, status = 99 });
+    // 1: wrong email or password; 99: any other failure (no nonce).
+    return Json(string.IsNullOrEmpty(S(b, "Nonce")) ? new { LoginStatus = 99, status = 99 } : u == null ? new { LoginStatus = 1, status = 1 } : Issue(u));
 });
 app.MapPost("/v4/{lang}/membership/refreshtoken", async (HttpRequest r) =>
 {
@@ -453,6 +454,7 @@ DateTime AssetTs() { var t = Net().LastUpdate; return new DateTime(t.Year, t.Mon
 app.MapGet("/v4/{lang}/update/{ts}", (string ts) => Ts(ts) is DateTime d && AssetTs() > d ? Json(new { lastmodified = AssetTs().ToString("yyyy-MM-dd HH:mm", inv) }) : NotFound());
 app.MapGet("/v3/{lang}/update/db/{ts}", (HttpRequest r, string ts) => Ts(ts) is DateTime d && d <= AssetTs()
     ? Json(new { location = $"{Base(r)}/files/ATMDB.zip", lastmodified = AssetTs().ToString("yyyy-MM-dd HH:mm", inv) }) : NotFound());
+var cutZip = false;
 app.MapGet("/files/ATMDB.zip", () =>
 {
     var ms = new MemoryStream();
@@ -460,8 +462,12 @@ app.MapGet("/files/ATMDB.zip", () =>
     using (var entry = zip.CreateEntry("ATMDB.db").Open())
     using (var db = new FileStream(Network.DbPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
         db.CopyTo(entry);
-    return Results.File(ms.ToArray(), "application/zip", "ATMDB.zip");
+    var bytes = ms.ToArray();
+    if (cutZip) { cutZip = false; bytes = bytes[..(bytes.Length / 2)]; }
+    return Results.File(bytes, "application/zip", "ATMDB.zip");
 });
+// TEST ONLY: the next zipped database is served cut in half, as a broken upload would be.
+app.MapPost("/test/cut-update", () => { cutZip = true; return Results.Ok(); });
 
 // ---- lines and line shapes ----
 IResult Shape(int id, bool alt = false, int fromPoi = 0) => Net().Lines.GetValueOrDefault(id) is Line l && Net().Shape(l, alt, fromPoi) is JsonObject s ? Json(s) : NotFound();
@@ -493,7 +499,7 @@ app.MapPost("/v1/{lang}/poi/aroundme/status", async (HttpRequest r, string lang)
 app.MapPost("/v1/{lang}/poi/bookmarks/status", async (HttpRequest r, string lang) =>
 {
     var pairs = (S(await Body(r), "stops") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('|')).Where(x => x.Length == 2 && int.TryParse(x[0], out _) && int.TryParse(x[1], out _));
-    return Listed(pairs.Select(x => (P: Net().Pois.GetValueOrDefault(int.Parse(x[0])), L: int.Parse(x[1]))).Where(x => x.P != null).Select(x => PoiStatus(x.P, lang, x.L)));
+    return Listed(pairs.Select(x => (P: Net().ByCode.GetValueOrDefault(x[0]), L: int.Parse(x[1]))).Where(x => x.P != null).Select(x => PoiStatus(x.P, lang, x.L)));
 });
 app.MapGet("/v3/{lang}/stop/timetable/{id:int}", (string lang, int id) =>
 {

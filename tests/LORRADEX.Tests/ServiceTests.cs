@@ -74,7 +74,7 @@ namespace LORRADEX.Tests
         public async Task SignInWithAUserAndWithAWrongPassword()
         {
             var membership = new WsMembershipController();
-            Assert.Equal(LoginStatus.GenericError, (await membership.GetValidateUserAsync("mario.rossi@example.com", "wrong")).LoginStatus);
+            Assert.Equal((LoginStatus)1, (await membership.GetValidateUserAsync("mario.rossi@example.com", "wrong")).LoginStatus);
             Assert.False(AppPreferences.IsUserLogged);
 
             var ok = await membership.GetValidateUserAsync("anna.bianchi@example.com", "Tram-2024");

@@ -24,6 +24,8 @@ namespace LORRADEX.Tests
                     TestDevice.Fresh();
                     Android.App.Device.Language = language;
                     AppPreferences.CanTrackActivity = false;
+                    // A new app process starts with no section left from an earlier run.
+                    LorbeVo.MainActivity.lastSelectedSection = LorbeVo.FragmentID.NullFragment;
                     var shell = new Shell(typeof(LorbeVo.SplashActivity).Assembly);
                     shell.Start();
                     test(shell);

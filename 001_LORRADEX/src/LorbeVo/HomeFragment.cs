@@ -796,18 +796,25 @@ namespace LorbeVo
 
         }
 
+        private static readonly object trackingLock = new object();
+
         /// <summary>
         /// Asks only once, when no choice is stored yet. The value is set to true before the
         /// dialog, so a dismissed dialog is not shown again.
         /// </summary>
         private void RequestTrackingAuthorization()
         {
-            if (AppPreferences.CanTrackActivity.HasValue)
+            // Two refreshes (view created, activity resumed) run this on two worker threads, so
+            // the check and the set go together.
+            lock (trackingLock)
             {
-                return;
-            }
+                if (AppPreferences.CanTrackActivity.HasValue)
+                {
+                    return;
+                }
 
-            AppPreferences.CanTrackActivity = true;
+                AppPreferences.CanTrackActivity = true;
+            }
 
             LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert
               (RequireActivity(),
@@ -1388,14 +1395,14 @@ namespace LorbeVo
         /// </summary>
         protected async Task CallGetFavPois()
         {
-            async void hideFavPoisContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void hideFavPoisContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
                 this.favPoisSection.Visibility = ViewStates.Gone;
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
                 this.layoutFavPoisRoot.RemoveAllViews();
             }));
 
-            async void showFavPoisContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void showFavPoisContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
                 this.favPoisSection.Visibility = ViewStates.Visible;
                 this.progressBarFavPois.Visibility = ViewStates.Gone;

@@ -1050,19 +1050,19 @@ namespace LorbeVo
             lastSelectedSection = (isFromAroundMe == true) ? FragmentID.Path : FragmentID.AroundMe;
             Intent intent = new Intent(this, typeof(SearchViewActivity));
             intent.PutExtra("FRAGMENT_ID", (Int32)FragmentID.FindPlace);
-            // The request code is the numeric value of FragmentID.AroundMe, which is not 1, so the
+            // The request code is the numeric value of FragmentID.FindPlace, which is not 1, so the
             // result goes through the EXTRA_DATA switch in OnActivityResult.
-            StartActivityForResult(intent, (Int32)FragmentID.AroundMe);
+            StartActivityForResult(intent, (Int32)FragmentID.FindPlace);
         }
 
         private void CallSetupActivity()
         {
             Intent intent = new Intent(this, typeof(DetailsActivity));
-            intent.PutExtra("FRAGMENT_ID", (Int32)FragmentID.Setup);
+            intent.PutExtra("FRAGMENT_ID", DetailsActivity.SetupFragment);
             intent.PutExtra("DETAILS_TITLE", LORRADEX.CoreShared.LocalizedString.Profilo);
             // Uses the same request code as the search activity, so a profile result is routed
             // through the same EXTRA_DATA switch.
-            StartActivityForResult(intent, (Int32)FragmentID.AroundMe);
+            StartActivityForResult(intent, (Int32)FragmentID.FindPlace);
         }
 
         private Intent IntentOfBusMetroDetail(Poi poi)
@@ -1170,8 +1170,7 @@ namespace LorbeVo
         public void OnPoiSelected(Poi poi)
         {
             Intent intent = IntentOfBusMetroDetail(poi);
-            // This uses the AroundMe request code, not 1, so the result is routed through the
-            // EXTRA_DATA switch.
+            // FragmentID.AroundMe is 1, the POI detail request code, so an Ok result opens Path.
             StartActivityForResult(intent, (int)FragmentID.AroundMe);
         }
 

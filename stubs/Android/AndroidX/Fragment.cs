@@ -373,10 +373,10 @@ namespace AndroidX.Fragment.App
         internal override void DoPause() { SupportFragmentManager.Dispatch(4); base.DoPause(); }
         internal override void DoStop() { SupportFragmentManager.Dispatch(3); base.DoStop(); }
         internal override void DoDestroy() { SupportFragmentManager.Dispatch(0); base.DoDestroy(); }
-        internal override void DoResult(int requestCode, Result result, Intent data)
+        // As on Android, every result reaches the activity's OnActivityResult; its base call passes a result for a fragment on to it.
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            if (resultFragments.Remove(requestCode, out var f)) f.OnActivityResult(requestCode & 0xffff, result, data);
-            else base.DoResult(requestCode, result, data);
+            if (resultFragments.Remove(requestCode, out var f)) f.OnActivityResult(requestCode & 0xffff, resultCode, data);
         }
 
         static IEnumerable<Fragment> Visible(FragmentManager m) =>

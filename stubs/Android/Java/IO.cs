@@ -28,11 +28,13 @@ namespace Java.IO
     }
 
     public class IOException : System.IO.IOException { public IOException(string m = null) : base(m) { } }
+    public class EOFException : IOException { public EOFException(string m = null) : base(m) { } }
 
     public class FileOutputStream : Java.Lang.Object
     {
         readonly FileStream stream;
-        public FileOutputStream(string path) { stream = new FileStream(path, FileMode.Create); }
+        // Unbuffered, as Java's: what is written is in the file even if the stream is never closed.
+        public FileOutputStream(string path) { stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite, 1); }
         public FileOutputStream(File file) : this(file.Path) { }
         public void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
         public void Write(byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);

@@ -27,7 +27,9 @@ namespace Cheesebaron.SlidingUpPanel
         public bool SlidingEnabled { get; set; } = true;
         public Color CoveredFadeColor { get; set; }
         public Drawable ShadowDrawable { get; set; }
-        public View DragView { get; set; }
+        View dragView;
+        /// <summary>A tap on the drag view opens the panel (to the anchor, if set) or closes it.</summary>
+        public View DragView { get => dragView; set { dragView = value; if (value != null) value.Click += (s, e) => { if (!SlidingEnabled) return; if (IsExpanded || IsAnchored) CollapsePane(); else ExpandPane(AnchorPoint > 0 ? AnchorPoint : 1f); }; } }
         public bool IsExpanded => State == SlidingState.Expanded;
         public bool IsAnchored => State == SlidingState.Anchored;
         public event EventHandler<SlidingUpPanelEventArgs> PanelExpanded, PanelCollapsed, PanelAnchored, PanelSlide, PanelHidden;

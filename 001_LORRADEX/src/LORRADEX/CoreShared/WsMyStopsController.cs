@@ -12,11 +12,12 @@ namespace LORRADEX.CoreShared
 	public class WsMyStopsController
 	{
 		/// <summary>
-		/// One PoiStatus per point id given; null when the service has none or fails.
+		/// One PoiStatus (keyed by Poi.id) per stop code given, as favourites store it
+		/// (poi_object_id); null when the service has none or fails.
 		/// </summary>
 		public Task<List<PoiStatus>> GetMyStopsInfo(IEnumerable<int> poiIds)
 		{
-			return new WsPoiController().GetAsyncAllPoiStatus(poiIds.Select(id => new Poi { id = id }).ToList(), CancellationToken.None);
+			return new WsPoiController().GetAsyncAllPoiStatus(Core.BusinessLayer.Controller.Data.DataPoiController.GetPoisByPoiObjectIds(poiIds.ToArray()).ToList(), CancellationToken.None);
 		}
 	}
 }

@@ -49,8 +49,10 @@ namespace LORRADEX.CoreShared
             }
             catch (Exception e)
             {
-                // Any error stops extraction, leaving files already written in place.
+                // Any error stops extraction, leaving files already written in place; the caller
+                // hears of it, so that an archive cut short is not taken for the update.
                 System.Console.WriteLine("Decompress Error UnZip" + e);
+                throw;
             }
         }
 

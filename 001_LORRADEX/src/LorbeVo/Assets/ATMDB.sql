@@ -77,6 +77,8 @@ INSERT INTO Poi VALUES
  (208, 1208, '10208', 11, 'Parco Ovest', 'Bus 54', 45.4686, 9.1494, 0, 1, 1, NULL),
  (209, 1209, '10209', 11, 'Borgo San Pietro', 'Bus 401', 45.4200, 9.1800, 0, 1, 0, NULL),
  (210, 1210, '10210', 11, 'Cascina Nuova', 'Bus 401', 45.4000, 9.1850, 0, 1, 1, NULL),
+ (211, 1211, '10211', 11, 'Via dei Mille', 'Bus 54', 45.4700, 9.2150, 0, 1, 0, NULL),
+ (212, 1212, '10212', 11, 'Largo Fiera', 'Bus 54', 45.4740, 9.2080, 0, 1, 0, NULL),
  (301, 1301, '10301', 27, 'Borgo Orientale', 'Radiobus Q1', 45.4706, 9.2312, 0, 1, 1, NULL),
  (302, 1302, '10302', 27, 'Via delle Rose', 'Radiobus Q1', 45.4750, 9.2350, 0, 1, 0, NULL),
  (303, 1303, '10303', 27, 'Piazza del Mercato', 'Radiobus Q1', 45.4680, 9.2400, 0, 1, 0, NULL),
@@ -100,7 +102,8 @@ INSERT INTO Linee VALUES
  (30, 'Q1', 'Q1', 'Radiobus Q1 Borgo Orientale', 'Borgo Orientale', '<p>Radiobus di quartiere Q1, dalle 22:00 alle 2:00.</p>', 7);
 
 -- Stops of each line in order (sort 1..n); id is the stop id of the status service
--- (line id * 100 + sort); terminal marks the first and last stops.
+-- (line id * 100 + sort); terminal marks the first and last stops. Sort 0: a line's alternative
+-- path (bus 54 by Via dei Mille and Largo Fiera; ids from line id * 100 + 91).
 -- Columns: id, line_id, poi_id, sort, lorradex_stop_id, terminal.
 INSERT INTO PoiLinea VALUES
  (101, 1, 101, 1, '10101', 1), (102, 1, 102, 2, '10102', 0), (103, 1, 103, 3, '10103', 0),
@@ -112,7 +115,7 @@ INSERT INTO PoiLinea VALUES
  (1001, 10, 201, 1, '10201', 1), (1002, 10, 202, 2, '10202', 0), (1003, 10, 203, 3, '10203', 0),
  (1004, 10, 204, 4, '10204', 0), (1005, 10, 205, 5, '10205', 1),
  (2001, 20, 206, 1, '10206', 1), (2002, 20, 202, 2, '10202', 0), (2003, 20, 207, 3, '10207', 0),
- (2004, 20, 208, 4, '10208', 1),
+ (2004, 20, 208, 4, '10208', 1), (2091, 20, 211, 0, '10211', 0), (2092, 20, 212, 0, '10212', 0),
  (2101, 21, 205, 1, '10205', 1), (2102, 21, 209, 2, '10209', 0), (2103, 21, 210, 3, '10210', 1),
  (3001, 30, 301, 1, '10301', 1), (3002, 30, 302, 2, '10302', 0), (3003, 30, 303, 3, '10303', 0);
 

@@ -137,18 +137,18 @@ namespace LorbeVo.Fragments
 
         private void textFindStop_Click(object sender, EventArgs e)
         {
-            // The value passed is 3 for stops, 2 for lines and 1 for routes.
-            mCallback.FinishActivityWithParams(3);
+            // The value passed is the FragmentID MainActivity shows: FindStop, FindLines or Path.
+            mCallback.FinishActivityWithParams((int)FragmentID.FindStop);
         }
 
         private void textFindLine_Click(object sender, EventArgs e)
         {
-            mCallback.FinishActivityWithParams(2);
+            mCallback.FinishActivityWithParams((int)FragmentID.FindLines);
         }
 
         private void textPath_Click(object sender, EventArgs e)
         {
-            mCallback.FinishActivityWithParams(1);
+            mCallback.FinishActivityWithParams((int)FragmentID.Path);
         }
 
 

@@ -61,6 +61,9 @@ namespace LorbeVo.Fragments
 
         void SetupView()
         {
+            // SetupView runs on every OnStart: the taps' handlers of an earlier start go first.
+            foreach (var id in new[] { Resource.Id.buttonArea, Resource.Id.buttonLogout, Resource.Id.notLoggedLogin, Resource.Id.notLoggedRegister, Resource.Id.buttonReset, Resource.Id.trackingFooter, Resource.Id.layoutLanguage })
+                view.FindViewById<View>(id).Click -= SetupFragment_Click;
             view.FindViewById<TextView>(Resource.Id.versionTextview).Text = string.Format(LocalizedString.Versione, AppInfo.Version, AppInfo.BuildString, AppPreferences.DBVersion.ToString(), AppPreferences.UpdateServiceLastUpdated.FormatDateInText());
             view.FindViewById<TextView>(Resource.Id.NotificationLabel).Text = LocalizedString.PushNotifications;
             view.FindViewById<TextView>(Resource.Id.profileName).Text = AppPreferences.IsUserLogged ? AppPreferences.User.FullName : string.Empty;
@@ -116,8 +119,7 @@ namespace LorbeVo.Fragments
         public override void OnStart()
         {
             base.OnStart();
-            // SetupView runs on every OnStart and adds Click and CheckedChange handlers each time,
-            // so after a restart one tap raises the handler once per earlier start.
+            // SetupView runs on every OnStart and adds the CheckedChange handler each time.
             this.SetupView();
             PushNotificationsManager.Register(RequireContext());
             // A user who was logged out when the page opened and is logged in now has logged in

@@ -482,13 +482,13 @@ namespace LorbeVo.Fragments
                     if (AppPreferences.IsUserLogged == false)
                     {
                         var loginIntent = new Intent(Activity, typeof(MainActivity));
-                        // LineID holds JSON of a LinesResultData. If it fails to parse, the error
-                        // is only logged and the screen still closes.
+                        // LineID holds JSON of a Linee (ShowResultPathFragment). If it fails to
+                        // parse, the error is only logged and the screen still closes.
                         MainActivity.lastSelectedSection = FragmentID.Radiobus;
                         Activity.SetResult(Result.Canceled, loginIntent);
                         try
                         {
-                            PercorsoRadiobusActivity.linea = DataLineeController.GetLineaById(JsonConvert.DeserializeObject<LinesResultData>(action.LineID).LineId.ToString());
+                            PercorsoRadiobusActivity.linea = DataLineeController.GetLineaById(JsonConvert.DeserializeObject<Linee>(action.LineID).id);
                         }
                         catch (Exception e1)
                         {

@@ -143,8 +143,10 @@ namespace LorbeVo.MobileTicketing
         public override void OnDetach()
         {
             base.OnDetach();
-            // Cached QR data for all tickets is cleared when the fragment leaves its activity.
+            // Cached QR data for all tickets is cleared when the fragment leaves its activity,
+            // and the counter stops ticking on the view that is gone.
             DataTicketController.ClearAllQRCodeData();
+            expirationTimer?.Stop();
             mContext = null;
         }
 

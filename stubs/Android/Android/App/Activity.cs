@@ -166,10 +166,12 @@ namespace Android.App
         // The steps of the lifecycle, run by the device in the order Android runs them.
         internal virtual void DoCreate() { State = ActivityState.Created; OnCreate(null); OnPostCreate(null); }
         internal virtual void DoStart() { if (State == ActivityState.Stopped) OnRestart(); State = ActivityState.Started; OnStart(); }
-        internal virtual void DoResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); RebuildMenu(); }
+        // The options menu is built on the first resume; after that only InvalidateOptionsMenu builds it again, as on Android.
+        internal virtual void DoResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); if (OptionsMenu == null) RebuildMenu(); }
         internal virtual void DoPause() { State = ActivityState.Paused; OnPause(); }
         internal virtual void DoStop() { State = ActivityState.Stopped; OnStop(); }
-        internal virtual void DoDestroy() { State = ActivityState.Destroyed; OnDestroy(); }
+        // A destroyed activity's dialogs leave the screen with its windows (Android logs them as leaked; no dismiss callback).
+        internal virtual void DoDestroy() { State = ActivityState.Destroyed; OnDestroy(); lock (Device.Dialogs) Device.Dialogs.RemoveAll(d => d.Context == this); }
         internal virtual void DoResult(int requestCode, Result result, Intent data) => OnActivityResult(requestCode, result, data);
         internal void DoNewIntent(Intent intent) => OnNewIntent(intent);
         internal virtual bool DoMenuItem(IMenuItem item) => OnOptionsItemSelected(item);
@@ -195,10 +197,9 @@ namespace Android.App
                 Application.Context = a;
                 a.OnCreate();
             }
-            // Firebase hands the device's push token to the app's messaging service, if it has one.
-            foreach (var t in App.GetTypes().Where(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract))
-                ((Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(t)).OnNewToken(PushToken);
             Launch(new Intent(Application.Context, main) { Action = Intent.ActionMain }, null, -1);
+            // Firebase hands the device's push token to the app's messaging service, if it has one, once fetched: after the launcher started.
+            Post(() => { foreach (var s in MessagingServices()) s.OnNewToken(PushToken); });
             RunUntilIdle(timeoutMs);
             return Current;
         }
@@ -223,16 +224,23 @@ namespace Android.App
         {
             var attr = type.GetCustomAttribute<ActivityAttribute>();
             var prev = Current;
+            // A new intent for the activity on top goes to OnNewIntent only: Intent stays the one that started it (Android's getIntent()).
             if (prev != null && prev.GetType() == type && (attr?.LaunchMode == LaunchMode.SingleTop || intent.Flags.HasFlag(ActivityFlags.SingleTop)))
             {
-                prev.DoPause(); prev.Intent = intent; prev.DoNewIntent(intent); prev.DoResume();
+                prev.DoPause(); prev.DoNewIntent(intent); prev.DoResume();
                 return;
             }
             if (intent.Flags.HasFlag(ActivityFlags.ClearTop) && Activities.FirstOrDefault(a => a.GetType() == type) is Activity existing)
             {
                 foreach (var a in Activities.Skip(Activities.IndexOf(existing) + 1).Reverse().ToArray()) Destroy(a);
-                existing.DoStart(); existing.Intent = intent; existing.DoNewIntent(intent); existing.DoResume();
-                return;
+                if (attr?.LaunchMode == LaunchMode.SingleTop || intent.Flags.HasFlag(ActivityFlags.SingleTop))
+                {
+                    existing.DoStart(); existing.Intent = intent; existing.DoNewIntent(intent); existing.DoResume();
+                    return;
+                }
+                // A standard activity is finished too and made again with the new intent.
+                Destroy(existing);
+                prev = null;
             }
             if (prev?.State == ActivityState.Resumed) prev.DoPause();
             var act = (Activity)Activator.CreateInstance(type);

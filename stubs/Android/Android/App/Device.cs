@@ -238,6 +238,7 @@ namespace Android.App
             lock (External) External.Clear();
             lock (Notifications) Notifications.Clear();
             LocationCallbacks.Clear();
+            Online = true;
             TakeMainThread();
         }
 

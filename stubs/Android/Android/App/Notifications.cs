@@ -1,4 +1,4 @@
-// Stand-in for Android.App notifications and date picker dialog, Android.Media sounds (Mono.Android): channels and notifications are recorded.
+// Stand-in for Android.App notifications (and the pending intents they start) and date picker dialog, Android.Media sounds (Mono.Android): channels and notifications are recorded.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -32,6 +32,18 @@ namespace Android.App
         public string ChannelId { get; init; }
         public string Title { get; init; }
         public string Text { get; init; }
+        public bool AutoCancel { get; init; }
+        public PendingIntent ContentIntent { get; init; }
+    }
+
+    [Flags] public enum PendingIntentFlags { OneShot = 0x40000000 }
+
+    /// <summary>An intent the system starts later for the app (here: an activity, when a notification is tapped).</summary>
+    public class PendingIntent : Java.Lang.Object
+    {
+        Intent intent;
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new() { intent = intent };
+        public void Send() => Device.Launch(intent, null, -1);
     }
 
     public class NotificationManager : Java.Lang.Object
@@ -47,6 +59,13 @@ namespace Android.App
     {
         public static readonly Dictionary<string, NotificationChannel> Channels = new();
         public static readonly List<Notification> Notifications = new();
+
+        /// <summary>A tap on a notification: its intent starts; an auto-cancel one leaves the list.</summary>
+        public static void TapNotification(Notification n)
+        {
+            if (n.AutoCancel) lock (Notifications) Notifications.Remove(n);
+            n.ContentIntent?.Send();
+        }
     }
 
     /// <summary>A date dialog: its OK button hands the picker's date to the listener.</summary>

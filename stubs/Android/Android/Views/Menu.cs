@@ -115,7 +115,9 @@ namespace Android.Views
         public IMenuItem SetTitle(string title) { Title = title; return this; }
         public IMenuItem SetTitle(int resId) => SetTitle(menu.Context.GetString(resId));
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetChecked(bool c) { IsChecked = c; return this; }
+        /// <summary>An item of a group with checkableBehavior="single": checking it unchecks the others.</summary>
+        internal bool Single;
+        public IMenuItem SetChecked(bool c) { if (c && Single) foreach (var o in menu.Items) if (o.Single && o.GroupId == GroupId) o.IsChecked = false; IsChecked = c; return this; }
         public IMenuItem SetCheckable(bool c) { IsCheckable = c; return this; }
         public IMenuItem SetEnabled(bool e) { IsEnabled = e; return this; }
         public IMenuItem SetIcon(int resId) { Icon = new Drawable(resId); return this; }
@@ -172,6 +174,7 @@ namespace Android.Views
                 if (Layouts.Attr(e, "visible") == "false") item.SetVisible(false);
                 if (Layouts.Attr(e, "enabled") == "false") item.SetEnabled(false);
                 if (Layouts.Attr(e, "checkable") == "true") item.SetCheckable(true);
+                item.Single = parent.Name.LocalName == "group" && Layouts.Attr(parent, "checkableBehavior") == "single";
                 if (Layouts.Attr(e, "checked") == "true") item.SetChecked(true);
                 if (Layouts.Attr(e, "icon") is string icon) item.SetIcon(Layouts.Ref(icon));
                 if (Layouts.Attr(e, "actionViewClass") is string cls) item.SetActionView(Layouts.Create(cls, context));

@@ -297,6 +297,8 @@ namespace Android.Widget
             var v = Row(position);
             if (v == null) return false;
             if (RawAdapter is IListAdapter la && !la.IsEnabled(position)) return false;
+            // A row that has its own click listener takes the tap; the list's item click does not fire.
+            if (v.HasOnClickListeners) return v.PerformClick();
             return PerformItemClick(v, position + headers.Count, RawAdapter.GetItemId(position));
         }
 

@@ -271,7 +271,10 @@ namespace Android.Widget
     {
         public ViewAnimator(Context context) : base(context) { }
         public ViewAnimator(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public int DisplayedChild { get; set; }
+        int displayed;
+        // As on Android, only the displayed child is shown; the others are gone.
+        public int DisplayedChild { get => displayed; set { displayed = value; for (int i = 0; i < ChildCount; i++) GetChildAt(i).Visibility = i == value ? ViewStates.Visible : ViewStates.Gone; } }
+        public override void AddView(View child, int index) { base.AddView(child, index); child.Visibility = ChildCount == 1 ? ViewStates.Visible : ViewStates.Gone; }
         public View CurrentView => GetChildAt(DisplayedChild);
         public void ShowNext() => DisplayedChild = (DisplayedChild + 1) % Math.Max(1, ChildCount);
         public void ShowPrevious() => DisplayedChild = (DisplayedChild + ChildCount - 1) % Math.Max(1, ChildCount);

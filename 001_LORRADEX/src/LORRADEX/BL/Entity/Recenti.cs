@@ -5,6 +5,7 @@ namespace LORRADEX.BL.Entity
 {
 	/// <summary>
 	/// A recently searched stop (indFermata) or place. idPoi is the Poi id, id_Poi its poi_id.
+	/// A new one is seen now (FindStopFragment dates only the ones it updates; lists show the latest first).
 	/// </summary>
 	public class Recenti
 	{
@@ -18,6 +19,6 @@ namespace LORRADEX.BL.Entity
 		public double lon { get; set; }
 		public bool indFermata { get; set; }
 		public bool indSee { get; set; }
-		public DateTime DataVisualizzazione { get; set; }
+		public DateTime DataVisualizzazione { get; set; } = DateTime.Now;
 	}
 }
