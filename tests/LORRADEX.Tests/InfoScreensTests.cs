@@ -37,7 +37,8 @@ namespace LORRADEX.Tests
         [Fact]
         public void TimetablesAndAboutPagesAndNoConnection() => TestApp.Run(shell =>
         {
-            Assert.Contains(SharedUtility.Instance().OrariPerViaggiareInfoIT, shell.Run("menu nav_orari_per_viaggiare"));
+            Assert.Contains("WebView#webView " + SharedUtility.Instance().InfoUrlIT, shell.Run("tap textViewTravelWithLorradex"));
+            Assert.Contains("WebView#webView " + SharedUtility.Instance().OrariPerViaggiareInfoIT, shell.Run("menu nav_orari_per_viaggiare"));
             Assert.Contains("WebView#webView " + SharedUtility.Instance().InfoUrlIT, shell.Run("menu nav_about"));
             Device.SetOnline(false);
             var offline = shell.Run("menu nav_orari_per_viaggiare");

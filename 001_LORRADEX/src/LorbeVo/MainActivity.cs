@@ -93,6 +93,7 @@ namespace LorbeVo
 
 
             RequestPermissions();
+            LocationManager.InitLocation(this);
 
             // Define the toolbar
             toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
@@ -429,6 +430,7 @@ namespace LorbeVo
         protected override void OnDestroy()
         {
             CancelTasks();
+            LocationManager.StopUpdatingLocation();
             base.OnDestroy();
         }
 
