@@ -273,7 +273,7 @@ public class Network
             ["time"] = $"{Math.Ceiling(Minutes(legs, after))} min",
             ["distance"] = $"{dist / 1000:0.0} km".Replace(',', '.'),
             ["total_walk_meters"] = $"{walk:0} m",
-            ["ticket_info"] = legs.Count == 0 ? null : new JsonObject
+            ["ticket_info"] = legs.Count == 0 ? new JsonObject { ["price"] = "" } : new JsonObject
             {
                 ["description"] = tariff["Description"]?.DeepClone(), ["duration"] = tariff["DurationMinutes"]?.DeepClone(), ["price"] = tariff["Price"]?.DeepClone(),
                 ["can_buy"] = true, ["journey_id"] = n, ["tariff_id"] = tariff["TariffId"]?.DeepClone()

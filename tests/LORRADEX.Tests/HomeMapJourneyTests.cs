@@ -1,6 +1,8 @@
 using System;
 using System.Text.RegularExpressions;
 using Android.App;
+using LORRADEX.Core.BusinessLayer.Controller.Data;
+using LORRADEX.CoreShared;
 using LORRADEX.CoreShared.Utils;
 using LorbeVo;
 using Xunit;
@@ -84,6 +86,57 @@ namespace LORRADEX.Tests
             var map = shell.Run("item listViewRoutes 1");
             Assert.Matches(@"map: \d+ markers, [1-9]\d* lines", map);
             Assert.Contains("Take Tram 9 Stazione Nord - Porta Sud towards Stazione Nord", map);
+        }, language: "en");
+
+        [Fact]
+        public void AroundMeListsTheStopsNearTheDeviceAndHidesATypeChosenInTheChooser() => TestApp.Run(shell =>
+        {
+            Device.SetLocation(45.4850, 9.2045); // 40 m from Stazione Nord M2, 80 m from its tram 9 stop
+            shell.Run("tap layout_around");
+            var list = shell.Run("tap layoutSlide");
+            Assert.Matches(@"\[0\] <icon10> ""Stazione Nord""\s+\[1\] ""M2 to Navigli Sud"".*\s+\[2\] <icon11> ""Stazione Nord""", list);
+            Assert.DoesNotContain("Piazza Centrale", list);
+
+            Assert.Contains("CheckBox \"Bus\" [x]", shell.Run("tap imageButton6"));
+            shell.Run("tap Bus");
+            Assert.DoesNotContain("Tram 9", shell.Run("back"));
+            shell.Run("tap layoutSlide");
+            list = shell.Run("tap layoutSlide");
+            Assert.Contains("\"M2 to Navigli Sud\"", list);
+            Assert.DoesNotContain("9 to Porta Sud", list);
+        }, language: "en");
+
+        static string Pick(StandIn.Shell shell, string field, string stop)
+        {
+            shell.Run("tap " + field);
+            shell.Run("type action_search " + stop);
+            return shell.Run("item listViewCommands 0");
+        }
+
+        [Fact]
+        public void JourneyWithoutToOrToEqualFromGivesTheMessage() => TestApp.Run(shell =>
+        {
+            shell.Run("tap layout_rout");
+            Pick(shell, "search_from_text", "Porta Sud");
+            Assert.Contains(LocalizedString.SelezionaA, shell.Run("tap show_path_text"));
+            shell.Run("dialog OK");
+            Pick(shell, "search_to_text", "Porta Sud");
+            // The code has no check of its own for to equal to from: the results open, the first a walk of nothing.
+            Assert.Contains("[0] \"Solution 1 - 0 min\"\n      [1] \"0 m\" \"0 min\"", shell.Run("tap show_path_text"));
+        }, language: "en");
+
+        [Fact]
+        public void ACalculatedJourneyIsKeptInRecentsAndRecalculatedFromThere() => TestApp.Run(shell =>
+        {
+            shell.Run("tap layout_rout");
+            Pick(shell, "search_from_text", "Porta Sud");
+            Pick(shell, "search_to_text", "Via Roma");
+            Assert.Contains("== ShowResultPathActivity", shell.Run("tap show_path_text"));
+            Assert.Contains("[1] \"From\" \"To\" \"Porta Sud (Tram 9, Bus 401)\" \"Tabaccheria Via Roma (Biglietti)\"", shell.Run("back"));
+            var again = shell.Run("item listFavourites 1");
+            Assert.Contains("tv_start_descr \"Porta Sud (Tram 9, Bus 401)\"", again);
+            Assert.Contains("tv_end_descr \"Tabaccheria Via Roma (Biglietti)\"", again);
+            Assert.Single(DataRecentiPercorsoController.GetRecentiPercorsos());
         }, language: "en");
     }
 }

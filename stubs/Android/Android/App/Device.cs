@@ -238,7 +238,7 @@ namespace Android.App
             lock (External) External.Clear();
             lock (Notifications) Notifications.Clear();
             LocationCallbacks.Clear();
-            Online = true;
+            Online = true; Latitude = 45.464228; Longitude = 9.190017;
             TakeMainThread();
         }
 
