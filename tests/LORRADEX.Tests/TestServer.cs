@@ -19,12 +19,25 @@ namespace LORRADEX.Tests
         static string url;
         static Process server;
 
+        /// <summary>
+        /// The planner's night notice, the radiobus pickup time that the app proposes and the Point's free
+        /// slots depend on the hour: the run (and the stand-in, which inherits TZ) sees a time zone in
+        /// which it is about noon, whatever the machine's hour.
+        /// </summary>
+        static void NoonZone()
+        {
+            int offset = (48 - DateTime.UtcNow.Hour) % 24 - 12;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+            TimeZoneInfo.ClearCachedData();
+        }
+
         /// <summary>The stand-in's base address; starts it on the first call.</summary>
         public static string Start()
         {
             lock (typeof(TestServer))
             {
                 if (url != null && !server.HasExited) return url;
+                NoonZone();
                 var listener = new TcpListener(IPAddress.Loopback, 0);
                 listener.Start();
                 var port = ((IPEndPoint)listener.LocalEndpoint).Port;
