@@ -27,7 +27,7 @@ namespace StandIn
     /// </summary>
     public class Shell
     {
-        public const string Help = "commands: screen | tap ID|TEXT [N] | longtap ID | type ID TEXT | item LISTID N | menu ITEMID | link URL | back | dialog BUTTONTEXT | marker N [info] | location LAT LON | push TYPE ID | wait | quit";
+        public const string Help = "commands: screen | tap ID|TEXT [N] | longtap ID | type ID TEXT | item LISTID N | menu ITEMID | link URL | back | dialog BUTTONTEXT | marker N [info] | location LAT LON | push TYPE ID | pull ID | wait | quit";
         readonly Assembly app;
         int toasts, external, calls;
         public Shell(Assembly app) { this.app = app; }
@@ -44,9 +44,10 @@ namespace StandIn
             var parts = command.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             string verb = parts.Length > 0 ? parts[0].ToLowerInvariant() : "", rest = parts.Length > 1 ? parts[1].Trim() : "";
             string error = null;
+            int working = Device.Working();
             try { error = Do(verb, rest); }
             catch (Exception e) { Device.Record("CRASH " + e); Console.Error.WriteLine("Shell: " + e); }
-            if (verb == "wait") Device.RunUntilIdle(30000, 60000); else Device.RunUntilIdle();
+            if (verb == "wait") Device.RunUntilIdle(30000, 60000, working); else Device.RunUntilIdle(baseline: working);
             return (error == null ? "" : "! " + error + "\n") + Screen();
         }
 
@@ -75,6 +76,10 @@ namespace StandIn
                         ?? MenuItems().Select(m => m.item.ActionView).FirstOrDefault(x => x != null && (x.Id == Id(args[0]) || x.FindViewById(Id(args[0])) != null));
                     if (t is SearchView sv) sv.SetQuery(text, false);
                     else if (t is TextView tv) tv.Text = text;
+                    else if (t is DatePicker dp && DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) dp.UpdateDate(date.Year, date.Month - 1, date.Day);
+                    else if (t is TimePicker tp && TimeSpan.TryParse(text, CultureInfo.InvariantCulture, out var time)) { tp.Hour = time.Hours; tp.Minute = time.Minutes; }
+                    else if (t is NumberPicker np && (np.DisplayedValues == null ? int.TryParse(text, out int number) ? number : -1 : Array.FindIndex(np.DisplayedValues, x => string.Equals(x, text, StringComparison.OrdinalIgnoreCase)) + np.MinValue) is int value && value >= np.MinValue && value <= np.MaxValue) np.Value = value;
+                    else if (t is DatePicker || t is TimePicker || t is NumberPicker) return "'" + text + "' is no value of " + args[0] + " (a date yyyy-mm-dd, a time HH:MM, a value the picker shows)";
                     else return "no text field '" + args[0] + "' on the screen";
                     return null;
                 case "item":
@@ -97,6 +102,10 @@ namespace StandIn
                     page.Navigate(rest);
                     return null;
                 case "menu": return Menu(rest) ? null : "no menu item '" + rest + "'";
+                case "pull":
+                    if (Find(rest) is not AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout sr) return "no list to pull '" + rest + "' on the screen";
+                    sr.Pull();
+                    return null;
                 case "dialog": return Device.TopDialog is Dialog dd ? (dd.Press(rest) ? null : "the dialog has no button '" + rest + "'") : "no dialog is open";
                 case "marker":
                     var map = Fragments().OfType<SupportMapFragment>().FirstOrDefault(f => f.IsVisible)?.Map;
@@ -134,14 +143,15 @@ namespace StandIn
             return id != 0 ? id : Layouts.Ref("@android:id/" + name);
         }
 
-        /// <summary>A visible view by id name, else by its text (the nth such view, counting from 0).</summary>
+        /// <summary>A visible view by id name, else by its text, else one with no id by its type (a dialog's DatePicker; the nth such view, counting from 0).</summary>
         static View Find(string key, int nth = 0)
         {
             var all = new List<View>();
             Walk(Root, all.Add);
             int id = Id(key);
             return all.Where(v => id != 0 && v.Id == id).Skip(nth).FirstOrDefault()
-                ?? all.Where(v => string.Equals(Text(v)?.Trim(), key, StringComparison.OrdinalIgnoreCase)).Skip(nth).FirstOrDefault();
+                ?? all.Where(v => string.Equals(Text(v)?.Trim(), key, StringComparison.OrdinalIgnoreCase)).Skip(nth).FirstOrDefault()
+                ?? all.Where(v => v.Id == View.NoId && v.GetType().Name.Equals(key, StringComparison.OrdinalIgnoreCase)).Skip(nth).FirstOrDefault();
         }
 
         static int? RowOf(AbsListView l, View row) => l.Rows.Where(r => r.Value == row).Select(r => (int?)r.Key).FirstOrDefault();
@@ -181,7 +191,9 @@ namespace StandIn
             var hit = items.FirstOrDefault(m => id != 0 && m.item.ItemId == id);
             if (hit.item == null && id != 0 && Device.TapMenu(id)) return true;
             if (hit.item == null) hit = items.FirstOrDefault(m => string.Equals(m.item.Title, key, StringComparison.OrdinalIgnoreCase));
-            return hit.item != null && hit.tap();
+            if (hit.item == null) return false;
+            hit.tap();
+            return true;
         }
 
         static void All(View v, List<View> into)
@@ -213,6 +225,9 @@ namespace StandIn
             SearchView s => s.Query,
             Toolbar t => t.Title,
             TextView t => t.Text,
+            DatePicker d => d.DateTime.ToString("yyyy-MM-dd"),
+            TimePicker t => $"{t.Hour:00}:{t.Minute:00}",
+            NumberPicker n => n.DisplayedValues is string[] shown && n.Value - n.MinValue is int i && i >= 0 && i < shown.Length ? shown[i] : n.Value.ToString(),
             _ => null
         };
 
@@ -235,6 +250,7 @@ namespace StandIn
             if (Image(v) is string img) sb.Append(' ').Append(img);
             if (!v.Enabled) sb.Append(" (disabled)");
             if (v is WebView w) sb.Append(' ').Append(w.Data != null ? "html \"" + Clip(Regex.Replace(Regex.Replace(w.Data, "<[^>]*>", " "), @"\s+", " ").Trim()) + "\"" : w.Url ?? "(nothing loaded)");
+            if (v is NumberPicker np && np.DisplayedValues != null) sb.Append(" (values: ").Append(Clip(string.Join(" | ", np.DisplayedValues))).Append(')');
             if (v is TabLayout tl) for (int i = 0; i < tl.TabCount; i++) sb.Append(tl.GetTabAt(i).IsSelected ? " [" + tl.GetTabAt(i).Text + "]" : " " + tl.GetTabAt(i).Text);
             return sb.ToString();
         }

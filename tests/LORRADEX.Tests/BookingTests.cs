@@ -24,11 +24,8 @@ namespace LORRADEX.Tests
             shell.Run("tap radiobusNuovaPrenotazione");
             shell.Run("item radiobusLinea 0");
             shell.Run("item radiobusA 1");
-            var a = Device.Current;
-            a.FindViewById<DatePicker>(Resource.Id.radiobusData).UpdateDate(pickup.Year, pickup.Month - 1, pickup.Day);
-            var time = a.FindViewById<TimePicker>(Resource.Id.radiobusOra);
-            time.Hour = pickup.Hour;
-            time.Minute = pickup.Minute;
+            shell.Run("type radiobusData " + pickup.ToString("yyyy-MM-dd"));
+            shell.Run("type radiobusOra " + pickup.ToString("HH:mm"));
             shell.Run("tap radiobusPrenota");
         }
 

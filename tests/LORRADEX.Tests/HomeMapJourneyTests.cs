@@ -92,7 +92,10 @@ namespace LORRADEX.Tests
         public void AroundMeListsTheStopsNearTheDeviceAndHidesATypeChosenInTheChooser() => TestApp.Run(shell =>
         {
             Device.SetLocation(45.4850, 9.2045); // 40 m from Stazione Nord M2, 80 m from its tram 9 stop
+            // A second visit in one run finds the first visit's map gone with its screen.
             shell.Run("tap layout_around");
+            shell.Run("menu nav_favourites");
+            Assert.Contains("marker 0: Stazione Nord", shell.Run("menu nav_around_me"));
             var list = shell.Run("tap layoutSlide");
             Assert.Matches(@"\[0\] <icon10> ""Stazione Nord""\s+\[1\] ""M2 to Navigli Sud"".*\s+\[2\] <icon11> ""Stazione Nord""", list);
             Assert.DoesNotContain("Piazza Centrale", list);

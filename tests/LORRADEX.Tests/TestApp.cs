@@ -24,8 +24,9 @@ namespace LORRADEX.Tests
                     TestDevice.Fresh();
                     Android.App.Device.Language = language;
                     AppPreferences.CanTrackActivity = false;
-                    // A new app process starts with no section left from an earlier run.
+                    // A new app process starts with no section or open custom tab left from an earlier run.
                     LorbeVo.MainActivity.lastSelectedSection = LorbeVo.FragmentID.NullFragment;
+                    LorbeVo.WebViewActivity.ChromeTabActivityOpen = false;
                     var shell = new Shell(typeof(LorbeVo.SplashActivity).Assembly);
                     shell.Start();
                     test(shell);

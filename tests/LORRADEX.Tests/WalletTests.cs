@@ -147,5 +147,15 @@ namespace LORRADEX.Tests
             Assert.Contains("ListView#List (1 rows)", list);
             Assert.DoesNotContain("987654321", list);
         });
+
+        [Fact]
+        public void TravelCardReceiptsAreListedAndOneIsDownloaded() => TestApp.Run(shell =>
+        {
+            SignIn("mario.rossi@example.com", "Treno2024!");
+            shell.Run("menu nav_track_cards");
+            shell.Run("item list 0");
+            Assert.Contains("\"Download\"", shell.Run("tap ricevuteButton"));
+            Assert.Matches(@"opened outside the app: browser \S+/receipt/", shell.Run("tap Download"));
+        }, language: "en");
     }
 }

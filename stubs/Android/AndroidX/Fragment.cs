@@ -36,7 +36,7 @@ namespace AndroidX.Fragment.App
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool IsResumed => State == 5;
-        public bool IsVisible => IsAdded && !IsHidden && View != null && View.Parent != null && View.Visibility == ViewStates.Visible;
+        public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsAttachedToWindow && View.Visibility == ViewStates.Visible;
         public bool IsStateSaved => false;
         public FragmentManager FragmentManager => Manager;
         public FragmentManager ParentFragmentManager => Manager;
@@ -140,9 +140,10 @@ namespace AndroidX.Fragment.App
     public class ListFragment : Fragment
     {
         public ListView ListView => View?.FindViewById<ListView>(Android.Resource.Id.List) ?? View?.FindWhere(v => v is ListView) as ListView;
+        /// <summary>The adapter that the code set (not the list's header wrapper).</summary>
         public IListAdapter ListAdapter
         {
-            get => ListView?.Adapter ?? pending;
+            get => pending;
             set { pending = value; if (ListView != null) ListView.Adapter = value; }
         }
         IListAdapter pending;

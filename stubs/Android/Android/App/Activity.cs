@@ -210,12 +210,18 @@ namespace Android.App
             var type = intent.Component?.Type ?? (intent.Component != null ? App?.GetType(intent.Component.ClassName) : null) ?? Serving(intent);
             if (type == null)
             {
+                // Another app's component or scheme (a car-sharing app's): no such app is on the phone.
+                if (intent.Component != null && intent.Component.PackageName != PackageName || intent.Scheme is string scheme && !OutsideSchemes.Contains(scheme))
+                    throw new ActivityNotFoundException("No Activity found to handle " + (intent.DataString ?? intent.Component.ClassName));
                 OpenExternal((intent.Action ?? "intent") + " " + (intent.DataString ?? intent.Type ?? "") + (intent.Extras.IsEmpty ? "" : " " + intent.Extras));
                 if (requestCode >= 0 && from != null) Post(() => from.DoResult(requestCode, Result.Canceled, null));
                 return;
             }
             Post(() => Open(type, intent, from, requestCode));
         }
+
+        /// <summary>What the phone's own apps take: browser, phone, messages, mail, store, maps, files.</summary>
+        static readonly string[] OutsideSchemes = { "http", "https", "tel", "sms", "smsto", "mailto", "market", "geo", "content", "file" };
 
         static Type Serving(Intent intent) => intent.Action == null || App == null ? null : App.GetTypes().FirstOrDefault(t =>
             t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action) && (f.DataScheme == null || f.DataScheme == intent.Scheme)));
@@ -300,7 +306,9 @@ namespace Android.App
         {
             var a = Current;
             var item = a?.OptionsMenu?.FindItem(itemId) ?? (itemId == Android.Resource.Id.Home && a != null ? new MenuItemImpl(new MenuBuilder(a), itemId, 0) : null);
-            return item != null && ((MenuItemImpl)item).Tap(() => a.DoMenuItem(item));
+            if (item == null) return false;
+            ((MenuItemImpl)item).Tap(() => a.DoMenuItem(item));
+            return true;
         }
     }
 }

@@ -146,13 +146,23 @@ namespace Android.App
             return true;
         }
 
+        /// <summary>Thread-pool threads running work now: a worker that sleeps or waits counts, an await on I/O doesn't.</summary>
+        public static int Working()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int free, out _);
+            return max - free;
+        }
+
         /// <summary>
         /// Runs the main-thread queue until nothing is due and background work has been quiet for a
         /// moment, at most timeoutMs of real time. Delayed posts due within skipMs of virtual time are
-        /// run by moving the virtual clock forward.
+        /// run by moving the virtual clock forward. Workers beyond the baseline (those running before
+        /// the command, by default before this call) are waited for, e.g. a search that sleeps first.
         /// </summary>
-        public static void RunUntilIdle(int timeoutMs = 15000, int skipMs = 10000)
+        public static void RunUntilIdle(int timeoutMs = 15000, int skipMs = 10000, int? baseline = null)
         {
+            int before = baseline ?? Working();
             var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             long limit = Now + skipMs;
             long done = ThreadPool.CompletedWorkItemCount;
@@ -162,13 +172,14 @@ namespace Android.App
             {
                 if (RunOne()) { quietSince = mainSince = DateTime.UtcNow; continue; }
                 long c = ThreadPool.CompletedWorkItemCount;
-                bool background = c != done || ThreadPool.PendingWorkItemCount > 0 || Volatile.Read(ref busy) > 0;
+                bool working = Working() > before;
+                bool background = working || c != done || ThreadPool.PendingWorkItemCount > 0 || Volatile.Read(ref busy) > 0;
                 done = c;
                 if (Volatile.Read(ref busy) > 0) mainSince = DateTime.UtcNow;
                 if (background) quietSince = DateTime.UtcNow;
                 // A host that keeps the thread pool ticking (a test runner) is never quiet: a second with no
-                // main-thread work and no web request counts as quiet too.
-                if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= 150 || (DateTime.UtcNow - mainSince).TotalMilliseconds >= 1000)
+                // main-thread work, no web request and no worker of the app counts as quiet too.
+                if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= 150 || !working && (DateTime.UtcNow - mainSince).TotalMilliseconds >= 1000)
                 {
                     lock (queue)
                     {

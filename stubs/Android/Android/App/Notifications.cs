@@ -75,6 +75,7 @@ namespace Android.App
         {
             DatePicker = new DatePicker(context);
             DatePicker.UpdateDate(year, month, dayOfMonth);
+            ContentView = DatePicker;
             Buttons[DialogInterface.ButtonPositive] = ("OK", (s, e) => listener?.OnDateSet(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth));
             Buttons[DialogInterface.ButtonNegative] = ("Cancel", null);
         }
@@ -93,6 +94,7 @@ namespace Android.App
         public TimePickerDialog(Context context, IOnTimeSetListener listener, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
             TimePicker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
+            ContentView = TimePicker;
             Buttons[DialogInterface.ButtonPositive] = ("OK", (s, e) => listener?.OnTimeSet(TimePicker, TimePicker.Hour, TimePicker.Minute));
             Buttons[DialogInterface.ButtonNegative] = ("Cancel", null);
         }

@@ -8,6 +8,8 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x4000000, SingleTop = 0x20000000, ClearTask = 0x8000, NoHistory = 0x40000000, ForwardResult = 0x2000000 }
 
+    public class ActivityNotFoundException : Exception { public ActivityNotFoundException(string message) : base(message) { } }
+
     public class ComponentName : Java.Lang.Object
     {
         public ComponentName(string pkg, string cls) { PackageName = pkg; ClassName = cls; }

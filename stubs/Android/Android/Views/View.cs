@@ -1,6 +1,7 @@
 // Stand-in for Android.Views.View (Mono.Android): a view with state, events and a place in the tree.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
@@ -74,7 +75,8 @@ namespace Android.Views
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public View RootView { get { var v = this; while (v.Parent != null) v = v.Parent; return v; } }
         public bool IsShown { get { for (var v = this; v != null; v = v.Parent) if (v.Visibility != ViewStates.Visible) return false; return true; } }
-        public bool IsAttachedToWindow => RootView is ViewGroup g && g.Id == Android.Resource.Id.Content;
+        /// <summary>In an activity's content, or in a dialog that is showing.</summary>
+        public bool IsAttachedToWindow { get { var r = RootView; if (r is ViewGroup g && g.Id == Android.Resource.Id.Content) return true; lock (Device.Dialogs) return Device.Dialogs.Any(d => d.ContentView?.RootView == r); } }
         public IViewParent ParentView => Parent;
         public Resources Resources => Context.Resources;
         public Android.OS.Handler Handler => new Android.OS.Handler();

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android.Net.AndroidClientHandler: the .NET handler, counted as background work while a request runs.
+// Stand-in for Xamarin.Android.Net.AndroidClientHandler: the .NET handler, counted as background work while a request and its answer's body run.
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,7 +11,13 @@ namespace Xamarin.Android.Net
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             Device.Busy(1);
-            try { return await base.SendAsync(request, cancellationToken); }
+            try
+            {
+                var response = await base.SendAsync(request, cancellationToken);
+                // The body too: the idle wait must not end between the answer's headers and its content.
+                await response.Content.LoadIntoBufferAsync();
+                return response;
+            }
             finally { Device.Busy(-1); }
         }
     }
