@@ -85,6 +85,23 @@ app.MapPost("/v1/{lang}/membership/changepassword", async (HttpRequest r, string
     lock (Gate) u["Password"] = S(b, "NewPassword");
     return Json(new { result = true });
 });
+// Password recovery: a known email is answered as mailed (no mail leaves the stand-in), an unknown one 404.
+app.MapPost("/v2/{lang}/membership/resetpassword", async (HttpRequest r) =>
+{
+    var e = S(await Body(r), "Email");
+    return Users.Any(u => string.Equals((string)u["Email"], e, StringComparison.OrdinalIgnoreCase)) ? Json(new { result = true }) : NotFound();
+});
+// Profile deletion: the user and its sessions go; it can no longer sign in.
+app.MapDelete("/v1/{lang}/membership/user", (HttpRequest r) =>
+{
+    if (UserOf(r) is not JsonObject u) return Unauthorized();
+    lock (Gate)
+    {
+        Data["users"].AsArray().Remove(u);
+        foreach (var k in Sessions.Where(s => s.Value.User == u).Select(s => s.Key).ToList()) { Refresh.Remove(Sessions[k].Refresh); Sessions.Remove(k); }
+    }
+    return Json(new { });
+});
 
 // ---- ticketing: the wallet holds only what POST /test/wallet put there; payment never completes ----
 bool Expired(JsonObject t) => DateTimeOffset.TryParse((string)t["ExpirationTimeStamp"], inv, DateTimeStyles.None, out var e) && e < DateTimeOffset.Now;

@@ -63,6 +63,43 @@ namespace LORRADEX.Tests
         });
 
         [Fact]
+        public void PasswordRecoveryAnswersAKnownEmailAndNotAnUnknownOne() => TestApp.Run(shell =>
+        {
+            shell.Run("menu item_Profilo");
+            shell.Run("tap notLoggedLogin");
+            shell.Run("tap loginRecovery");
+            shell.Run("type recoveryEmail mario.rossi.example.com");
+            Assert.Contains(LocalizedString.EmailNotValid, shell.Run("dialog " + LocalizedString.BtnPasswordRecovery));
+            shell.Run("dialog OK");
+            shell.Run("tap loginRecovery");
+            shell.Run("type recoveryEmail mario.rossi@example.com");
+            Assert.Contains(string.Format(LocalizedString.MsgRecoveryPasswordPositiveResult, "mario.rossi@example.com"), shell.Run("dialog " + LocalizedString.BtnPasswordRecovery));
+            shell.Run("dialog OK");
+            shell.Run("tap loginRecovery");
+            shell.Run("type recoveryEmail nessuno@example.com");
+            Assert.Contains(LocalizedString.MsgRecoveryPasswordNegativeResult, shell.Run("dialog " + LocalizedString.BtnPasswordRecovery));
+        });
+
+        [Fact]
+        public void ProfileDeletionIsRefusedWithATicketInUseThenDone() => TestApp.Run(shell =>
+        {
+            SignIn("luca.verdi@example.com", "Metro-2024");
+            var ticket = new Ticket { MobileTicketId = "T1", ExpirationTimeStamp = System.DateTime.Now.AddHours(1).ToString("s") };
+            DataTicketController.InsertOrUpdateTicket(ticket);
+            shell.Run("menu item_Profilo");
+            shell.Run("tap buttonArea");
+            Assert.Contains(LocalizedString.DeleteUserTicket, shell.Run("tap areaDeleteUser"));
+            shell.Run("dialog OK");
+            ticket.ExpirationTimeStamp = System.DateTime.Now.AddMinutes(-1).ToString("s");
+            DataTicketController.InsertOrUpdateTicket(ticket);
+            shell.Run("tap areaDeleteUser");
+            shell.Run("dialog " + LocalizedString.Si);
+            Assert.Contains("containerNotLogged", shell.Run("dialog " + LocalizedString.DeleteUserButton));
+            Assert.False(AppPreferences.IsUserLogged);
+            Assert.NotEqual(LoginStatus.Success, Task.Run(() => new WsMembershipController().GetValidateUserAsync("luca.verdi@example.com", "Metro-2024")).Result.LoginStatus);
+        });
+
+        [Fact]
         public void PasswordIsChangedOnlyWithTheCurrentOneAndTwoEqualNewOnes() => TestApp.Run(shell =>
         {
             SignIn("anna.bianchi@example.com", "Tram-2024");

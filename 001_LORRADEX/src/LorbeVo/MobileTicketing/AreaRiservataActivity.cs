@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
 using LORRADEX.CoreShared.Utils;
 
@@ -11,7 +12,7 @@ namespace LorbeVo.MobileTicketing
 {
     /// <summary>
     /// The user's area: shows the cached profile, refreshes it from the server, saves name,
-    /// surname and phone, and changes the password. SetupFragment redraws the profile on return.
+    /// surname and phone, changes the password and deletes the profile. SetupFragment redraws the profile on return.
     /// </summary>
     [Activity(Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
     public class AreaRiservataActivity : AppCompatActivity
@@ -34,6 +35,7 @@ namespace LorbeVo.MobileTicketing
             passwordRipeti = FindViewById<EditText>(Resource.Id.areaPasswordRipeti);
             var salva = FindViewById<Button>(Resource.Id.areaSalva);
             var cambiaPassword = FindViewById<Button>(Resource.Id.areaCambiaPassword);
+            var deleteUser = FindViewById<Button>(Resource.Id.areaDeleteUser);
 
             nome.Hint = LocalizedString.AreaRiservataNome;
             cognome.Hint = LocalizedString.AreaRiservataCognome;
@@ -45,6 +47,8 @@ namespace LorbeVo.MobileTicketing
             cambiaPassword.Text = LocalizedString.AreaRiservataCambiaPassword;
             salva.Click += Salva_Click;
             cambiaPassword.Click += CambiaPassword_Click;
+            deleteUser.Text = LocalizedString.DeleteUser;
+            deleteUser.Click += DeleteUser_Click;
 
             // The cached user is shown at once, then replaced by the server's copy when online.
             ShowUser();
@@ -145,6 +149,44 @@ namespace LorbeVo.MobileTicketing
                 ShowError("ChangePassword", ex);
             }
             ((Button)sender).Enabled = true;
+        }
+
+        /// <summary>
+        /// Refused while a ticket is in use, as logout is; else asked twice, then the profile is
+        /// deleted and the user signed out.
+        /// </summary>
+        private void DeleteUser_Click(object sender, EventArgs e)
+        {
+            if (DataTicketController.TickedInUsed)
+            {
+                ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.DeleteUserTicket);
+                return;
+            }
+            LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(this, LocalizedString.DeleteUser, LocalizedString.DeleteUserMesagge, LocalizedString.Si, LocalizedString.No, () =>
+                LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(this, LocalizedString.DeleteUser, LocalizedString.DeleteUserMesaggeConfirm, LocalizedString.DeleteUserButton, LocalizedString.Annulla, DeleteUser));
+        }
+
+        private async void DeleteUser()
+        {
+            if (!SharedUtility.IsConnectionAvailable())
+            {
+                ViewUtility.DisplayAlertNoConnection(this);
+                return;
+            }
+            try
+            {
+                if (await new WsMembershipController().DeletUserAsync())
+                {
+                    AppPreferences.Logout(false, this);
+                    Finish();
+                }
+                else
+                    ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.MsgErrorGeneric);
+            }
+            catch (Exception ex)
+            {
+                ShowError("DeleteUser", ex);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -35,6 +36,7 @@ namespace LorbeVo.MobileTicketing
             password = FindViewById<EditText>(Resource.Id.loginPassword);
             loginButton = FindViewById<Button>(Resource.Id.loginButton);
             var register = FindViewById<TextView>(Resource.Id.loginRegister);
+            var recovery = FindViewById<TextView>(Resource.Id.loginRecovery);
 
             user.Hint = LocalizedString.AreaRiservataMail;
             password.Hint = LocalizedString.AreaRiservataPassword;
@@ -42,6 +44,8 @@ namespace LorbeVo.MobileTicketing
             register.Text = LocalizedString.Registrazione;
             loginButton.Click += LoginButton_Click;
             register.Click += Register_Click;
+            recovery.Text = LocalizedString.MsgRecoveryPassword;
+            recovery.Click += Recovery_Click;
         }
 
         protected override void OnStart()
@@ -57,6 +61,54 @@ namespace LorbeVo.MobileTicketing
             intent.PutExtra("URL_Data", string.Format(SharedUtility.Instance().TicketingMembershipUrl, AppPreferences.LanguageApp));
             intent.PutExtra("INAPP_WALLET_REGISTRATION", true);
             StartActivity(intent);
+        }
+
+        /// <summary>
+        /// "Forgot your password?": asks for the email (the one typed to sign in comes filled in).
+        /// </summary>
+        private void Recovery_Click(object sender, EventArgs e)
+        {
+            var view = LayoutInflater.Inflate(Resource.Layout.dialog_recovery_password, null);
+            var email = view.FindViewById<EditText>(Resource.Id.recoveryEmail);
+            email.Hint = LocalizedString.AreaRiservataMail;
+            email.Text = user.Text;
+            new AlertDialog.Builder(this)
+                .SetTitle(LocalizedString.MsgRecoveryPassword)
+                .SetMessage(LocalizedString.TestoInfoRecoveryPassword)
+                .SetView(view)
+                .SetPositiveButton(LocalizedString.BtnPasswordRecovery, (s, a) => RecoveryPassword(email.Text?.Trim() ?? ""))
+                .SetNegativeButton(LocalizedString.Annulla, (s, a) => { })
+                .Show();
+        }
+
+        /// <summary>
+        /// The server mails a new password to a known address; an unknown one answers not found (null).
+        /// </summary>
+        private async void RecoveryPassword(string email)
+        {
+            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+            {
+                ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.EmailNotValid);
+                return;
+            }
+            if (!SharedUtility.IsConnectionAvailable())
+            {
+                ViewUtility.DisplayAlertNoConnection(this);
+                return;
+            }
+            try
+            {
+                var result = await new WsMembershipController().RecoveryPasswordAsync(email);
+                if (result?.IsEmailSent == true)
+                    ViewUtility.DisplayAlert(this, LocalizedString.MsgTitleRecoveryPasswordPositiveResult, string.Format(LocalizedString.MsgRecoveryPasswordPositiveResult, email), false);
+                else
+                    ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.MsgRecoveryPasswordNegativeResult);
+            }
+            catch (Exception ex)
+            {
+                FirebaseAnalyticsManager.TrackError(this, "LoginActivity - RecoveryPassword " + ex.Message);
+                ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.MsgErrorGeneric);
+            }
         }
 
         private async void LoginButton_Click(object sender, EventArgs e)
