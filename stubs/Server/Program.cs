@@ -235,7 +235,10 @@ bool InService(JsonObject s, TimeSpan t, string until = "LastScheduleTime")
     TimeSpan a = TimeSpan.Parse((string)s["StatTime"], inv), b = TimeSpan.Parse((string)s[until], inv);
     return a <= b ? t >= a && t <= b : t >= a || t <= b;
 }
-app.MapGet("/v1/{lang}/rdq/status", () => Radiobus()["services"].AsArray().Any(s => InService(s.AsObject(), DateTime.Now.TimeOfDay, "EndTime")) ? Json(new { }) : NotFound());
+TimeSpan? rdqAt = null;
+app.MapGet("/v1/{lang}/rdq/status", () => { var t = rdqAt ?? DateTime.Now.TimeOfDay; rdqAt = null; return Radiobus()["services"].AsArray().Any(s => InService(s.AsObject(), t, "EndTime")) ? Json(new { }) : NotFound(); });
+// TEST ONLY: the next rdq/status is answered as at this time of day (e.g. 23:00), whatever the hour.
+app.MapPost("/test/rdq-time", (TimeSpan at) => { rdqAt = at; return Results.Ok(); });
 app.MapGet("/v1/{lang}/rdq/authuser", (HttpRequest r) =>
 {
     if (UserOf(r) is not JsonObject u) return Unauthorized();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Widget;
@@ -20,6 +21,9 @@ namespace LORRADEX.Tests
         static void NewRide(StandIn.Shell shell, DateTime pickup)
         {
             SignIn();
+            // The service runs from 22:00 to 02:00: at noon it is opened for this booking.
+            using (var http = new HttpClient())
+                http.PostAsync(TestServer.Start() + "/test/rdq-time?at=23:00", null).Result.EnsureSuccessStatusCode();
             Assert.Contains("RadiobusHomeFragment", shell.Run("menu nav_radiobus"));
             shell.Run("tap radiobusNuovaPrenotazione");
             shell.Run("item radiobusLinea 0");
@@ -58,6 +62,15 @@ namespace LORRADEX.Tests
             var service = new ServiceTimeResultData { StatTime = "22:00", LastScheduleTime = "01:30" };
             Assert.Null(PercorsoRadiobusActivity.PickupError(DateTime.Today.AddDays(1).AddMinutes(30), DateTime.Now, service, 7));
             Assert.Equal(LocalizedString.RaduobusAlertDate2, PercorsoRadiobusActivity.PickupError(DateTime.Today.AddDays(1).AddHours(1.75), DateTime.Now, service, 7));
+        });
+
+        [Fact]
+        public void RadiobusBookingIsRefusedOutsideTheServiceHours() => TestApp.Run(shell =>
+        {
+            SignIn();
+            shell.Run("menu nav_radiobus");
+            Assert.Contains(LocalizedString.RadiobusNotAuthorized, shell.Run("tap radiobusNuovaPrenotazione"));
+            Assert.Contains("RadiobusHomeFragment", shell.Run("dialog OK"));
         });
 
         [Fact]

@@ -85,6 +85,12 @@ namespace LorbeVo
             try
             {
                 var controller = new WsRDQController();
+                // A new booking only while the service is active.
+                if (!await controller.ServiceActiveAsync())
+                {
+                    LORRADEX.CoreShared.Utils.ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.RadiobusNotAuthorized, LocalizedString.OK, Finish);
+                    return;
+                }
                 await controller.AuthUserAsync();
                 lines = await controller.GetLinesAsync() ?? lines;
             }
