@@ -189,7 +189,8 @@ namespace LorbeVo.Fragments
             HasOptionsMenu = true;
             // A zero-size box at the user position, so the first camera change always falls
             // outside it and custom POIs are fetched.
-            mapBsaved = new LatLngBounds(LocationManager.UserLocation, LocationManager.UserLocation);
+            var user = LocationManager.UserLocation;
+            mapBsaved = new LatLngBounds(new LatLng(user.Latitude, user.Longitude), new LatLng(user.Latitude, user.Longitude));
             // Kept in a field so the panel and the loaders can cancel the same toast once data
             // arrives.
             message = Toast.MakeText(Activity, LocalizedString.AggiornamentoInCorso, ToastLength.Long);
