@@ -1,3 +1,5 @@
+using LORRADEX.BL.Entity;
+using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
 using Xunit;
 
@@ -12,6 +14,18 @@ namespace LORRADEX.Tests
             shell.Run("tap imageButton6");
             shell.Run("tap " + LocalizedString.Poi + " 40");
             Assert.Contains("Bike station Piazza Centrale", shell.Run("back"));
+        }, language: "en");
+
+        [Fact]
+        public void RenamingAHomeAddressKeepsItOnTheHome() => TestApp.Run(shell =>
+        {
+            DataFavouriteAddressesController.InsertFavouriteAddresses(new FavouriteAddresses { Descr = "Via Roma 1", DescrUtente = "Via Roma 1", Lat = 45.475, Lon = 9.2, Home = true });
+            shell.Run("menu nav_favourites");
+            shell.Run("tap imageArrow");
+            shell.Run("dialog " + LocalizedString.Modifica);
+            shell.Run("type textPreferitiDetailDescrPersonalizzataEdit Casa");
+            shell.Run("tap textPreferitiSave");
+            Assert.Contains("textName \"Casa\"", shell.Run("menu nav_home"));
         }, language: "en");
     }
 }

@@ -4,7 +4,8 @@ namespace LORRADEX.BL.Entity
 {
 	/// <summary>
 	/// A favourite of the earlier app versions: a stop or place (indFermata) or an address. Kept
-	/// only to move old favourites to FavouriteStops, FavouritePois and FavouriteAddresses.
+	/// to move old favourites to FavouriteStops, FavouritePois and FavouriteAddresses, and to carry
+	/// a FavouriteAddresses (same JSON fields, Home included) to its details screen.
 	/// </summary>
 	public class Preferiti
 	{
@@ -18,5 +19,6 @@ namespace LORRADEX.BL.Entity
 		public string descrUtente { get; set; }
 		public double lat { get; set; }
 		public double lon { get; set; }
+		public bool Home { get; set; }
 	}
 }
