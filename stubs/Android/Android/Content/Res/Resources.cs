@@ -13,21 +13,23 @@ namespace Android.Content.Res
 
         public int GetIdentifier(string name, string defType, string defPackage) => Device.ResourceId(defType, name);
 
-        Dictionary<string, string> values;
-        /// <summary>A value of Resources/values/*.xml by kind and name ("string", "color", "dimen", ...).</summary>
+        readonly Dictionary<string, Dictionary<string, string>> values = new();
+        /// <summary>A value of Resources/values-LANG/*.xml (the device's language) or else of
+        /// Resources/values/*.xml, by kind and name ("string", "color", "dimen", ...).</summary>
         public string Value(string kind, string name)
         {
-            if (values == null)
-            {
-                var v = new Dictionary<string, string>();
-                var dir = Path.Combine(Device.ResourcesDir, "values");
-                if (Directory.Exists(dir))
-                    foreach (var f in Directory.GetFiles(dir, "*.xml"))
-                        foreach (var e in XDocument.Load(f).Root.Elements())
-                            v.TryAdd((e.Name.LocalName == "item" ? (string)e.Attribute("type") : e.Name.LocalName) + "/" + (string)e.Attribute("name"), e.Value);
-                values = v;
-            }
-            return values.TryGetValue(kind + "/" + name, out var r) ? r : null;
+            var lang = Java.Util.Locale.Default.Language;
+            Dictionary<string, string> v;
+            lock (values)
+                if (!values.TryGetValue(lang, out v))
+                {
+                    values[lang] = v = new Dictionary<string, string>();
+                    foreach (var dir in new[] { "values-" + lang, "values" }.Select(d => Path.Combine(Device.ResourcesDir, d)).Where(Directory.Exists))
+                        foreach (var f in Directory.GetFiles(dir, "*.xml"))
+                            foreach (var e in XDocument.Load(f).Root.Elements())
+                                v.TryAdd((e.Name.LocalName == "item" ? (string)e.Attribute("type") : e.Name.LocalName) + "/" + (string)e.Attribute("name"), e.Value);
+                }
+            return v.TryGetValue(kind + "/" + name, out var r) ? r : null;
         }
 
         string Value(int id) { var (kind, name) = Device.ResourceName(id); return name == null ? null : Value(kind, name); }
