@@ -122,7 +122,7 @@ namespace LORRADEX.Tests
             shell.Run("dialog OK");
             Pick(shell, "search_to_text", "Porta Sud");
             // The code has no check of its own for to equal to from: the results open, the first a walk of nothing.
-            Assert.Contains("[0] \"Solution 1 - 0 min\"\n      [1] \"0 m\" \"0 min\"", shell.Run("tap show_path_text"));
+            Assert.Contains("[0] \"Solution 1 - 0 min\"\n        [1] \"0 m\" \"0 min\"", shell.Run("tap show_path_text"));
         }, language: "en");
 
         [Fact]
