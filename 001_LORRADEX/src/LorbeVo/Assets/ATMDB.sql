@@ -37,8 +37,10 @@ INSERT INTO InfoTabelle VALUES
  (8, 'NewsTwitter', '2025-01-15T06:00:00');
 
 -- Point types: 10 metro station, 11 surface stop (tram, bus), 27 radiobus stop, 20 ticket point,
--- 21 parking, 30 cycle lanes (a map layer), 40 bike sharing (points asked to the service
--- through url_provider; url_detail is the detail page: {0} language, {1} point id, {2} platform).
+-- 21 parking, 22 info point (its points open their type's url_detail page: {0} language,
+-- {1} stop code, {2} platform), 30 cycle lanes (a map layer), 40 bike sharing (points asked to
+-- the service through url_provider; url_detail is the detail page: {0} language, {1} point id,
+-- {2} platform).
 -- Columns: id, sort, deleted, visible, enabled, bhomeflag, islayer, layercolor,
 -- IndVisualizzaSuMappa, IndVisualizzaSuMappaAlternate, url_provider, url_detail.
 INSERT INTO PoiType VALUES
@@ -47,6 +49,7 @@ INSERT INTO PoiType VALUES
  (27, 3, 0, 1, 1, 1, 0, NULL, 0, 1, NULL, NULL),
  (20, 4, 0, 1, 1, 0, 0, NULL, 1, 0, NULL, NULL),
  (21, 5, 0, 1, 1, 0, 0, NULL, 0, 0, NULL, NULL),
+ (22, 8, 0, 1, 1, 0, 0, NULL, 1, 0, NULL, 'https://help.lorradex.example/{0}/infopoint/{1}?os={2}'),
  (30, 6, 0, 1, 1, 0, 1, '#2E7D32', 0, 0, NULL, NULL),
  (40, 7, 0, 1, 1, 0, 0, NULL, 0, 0, '/v1/{language}/poi/custom/{idPoiType}/{nwLat}/{nwLon}/{seLat}/{seLon}',
   'https://help.lorradex.example/{0}/bikesharing/{1}?os={2}');
@@ -89,7 +92,8 @@ INSERT INTO Poi VALUES
  (403, 1403, '10403', 21, 'Parcheggio Stazione Nord', 'Parcheggio di interscambio', 45.4862, 9.2065, 0, 1, 0,
   '{"Posti":"350","Orari":"24 ore su 24"}'),
  (404, 1404, '10404', 21, 'Parcheggio Campo Sportivo', 'Parcheggio di interscambio', 45.4494, 9.1588, 0, 1, 0,
-  '{"Posti":"120","Orari":"05:30 - 01:00"}');
+  '{"Posti":"120","Orari":"05:30 - 01:00"}'),
+ (405, 1405, '10405', 22, 'Infopoint Piazza Centrale', 'Informazioni e abbonamenti', 45.4640, 9.1895, 0, 1, 0, NULL);
 
 -- Lines; line_type: 1 metro, 2 urban (tram and bus), 3 interurban, 7 radiobus.
 INSERT INTO Linee VALUES
