@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using LORRADEX.BL.Entity;
 using LORRADEX.Core.BusinessLayer.Controller.Data;
 using LORRADEX.CoreShared;
@@ -26,6 +27,18 @@ namespace LORRADEX.Tests
             shell.Run("type textPreferitiDetailDescrPersonalizzataEdit Casa");
             shell.Run("tap textPreferitiSave");
             Assert.Contains("textName \"Casa\"", shell.Run("menu nav_home"));
+        }, language: "en");
+
+        [Fact]
+        public void AStopBookmarkedForTheHomeShowsThere() => TestApp.Run(shell =>
+        {
+            var map = shell.Run("tap layout_around");
+            shell.Run("marker " + Regex.Match(map, @"marker (\d+): Piazza Centrale > - Tram 9").Groups[1].Value + " info");
+            shell.Run("tap tvPreferiti");
+            shell.Run("dialog 9 - Porta Sud");
+            shell.Run("dialog OK");
+            shell.Run("back");
+            Assert.Contains("textViewPoiCell \"9 to Porta Sud\"", shell.Run("menu nav_home"));
         }, language: "en");
     }
 }

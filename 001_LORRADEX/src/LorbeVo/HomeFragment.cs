@@ -56,7 +56,7 @@ namespace LorbeVo
         protected CancellationTokenSource tokenUpdateSource;
 
         private IFavourites mCallback;
-        protected bool flagFavStops = true;
+        protected bool flagFavStops = false;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -1201,8 +1201,8 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// Returns at once while flagFavStops is true. It starts true and is only set to true again
-        /// here, so this path does not load as written.
+        /// Returns at once while flagFavStops is true: a load is under way. It is set when a load
+        /// starts and cleared when the status call has ended, so the next refresh loads again.
         /// </summary>
         protected async Task CallGetFavStops()
         {
@@ -1226,7 +1226,15 @@ namespace LorbeVo
             this.flagFavStops = true;
 
             // Poi ids are sorted, and the backend returns the status of each favourite stop.
-            var poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
+            List<PoiStatus> poiStatus;
+            try
+            {
+                poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
+            }
+            finally
+            {
+                this.flagFavStops = false;
+            }
 
             if (poiStatus == null || poiStatus.Count == 0)
             {
