@@ -1208,7 +1208,9 @@ namespace LorbeVo
         {
             async void hideFavStopsContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
             {
-                this.favPoisSection.Visibility = ViewStates.Gone;
+                // Only the stops' rows: the section also holds the favourite POIs, whose loader
+                // hides it when there are none.
+                this.layoutFavStopsRoot.RemoveAllViews();
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
             }));
 
@@ -1226,15 +1228,8 @@ namespace LorbeVo
             this.flagFavStops = true;
 
             // Poi ids are sorted, and the backend returns the status of each favourite stop.
-            List<PoiStatus> poiStatus;
-            try
-            {
-                poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
-            }
-            finally
-            {
-                this.flagFavStops = false;
-            }
+            var poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
+            this.flagFavStops = false;
 
             if (poiStatus == null || poiStatus.Count == 0)
             {
