@@ -1206,7 +1206,7 @@ namespace LorbeVo
         /// </summary>
         protected async Task CallGetFavStops()
         {
-            async void hideFavStopsContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void hideFavStopsContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
                 // Only the stops' rows: the section also holds the favourite POIs, whose loader
                 // hides it when there are none.
@@ -1214,7 +1214,7 @@ namespace LorbeVo
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
             }));
 
-            async void showFavStopsContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void showFavStopsContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
                 this.favPoisSection.Visibility = ViewStates.Visible;
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
@@ -1277,7 +1277,7 @@ namespace LorbeVo
 
             // The rows list is built off the UI thread and then inflated on it, so the view work
             // stays on the main thread.
-            RequireActivity().RunOnUiThread(() =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
 
                 try
