@@ -56,7 +56,7 @@ namespace LorbeVo
         protected CancellationTokenSource tokenUpdateSource;
 
         private IFavourites mCallback;
-        protected bool flagFavStops = true;
+        protected bool flagFavStops = false;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -1201,18 +1201,20 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// Returns at once while flagFavStops is true. It starts true and is only set to true again
-        /// here, so this path does not load as written.
+        /// Returns at once while flagFavStops is true: a load is under way. It is set when a load
+        /// starts and cleared when the status call has ended, so the next refresh loads again.
         /// </summary>
         protected async Task CallGetFavStops()
         {
-            async void hideFavStopsContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void hideFavStopsContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
-                this.favPoisSection.Visibility = ViewStates.Gone;
+                // Only the stops' rows: the section also holds the favourite POIs, whose loader
+                // hides it when there are none.
+                this.layoutFavStopsRoot.RemoveAllViews();
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
             }));
 
-            async void showFavStopsContainers() => await Task.Run(() => this.RequireActivity().RunOnUiThread(() =>
+            async void showFavStopsContainers() => await Task.Run(() => MainThread.BeginInvokeOnMainThread(() =>
             {
                 this.favPoisSection.Visibility = ViewStates.Visible;
                 this.progressBarFavPois.Visibility = ViewStates.Gone;
@@ -1227,6 +1229,7 @@ namespace LorbeVo
 
             // Poi ids are sorted, and the backend returns the status of each favourite stop.
             var poiStatus = await new WsMyStopsController().GetMyStopsInfo(DataFavouriteStopsController.GetFavouriteStops().OrderBy(x => x.Poi_id).Select(x => x.Poi_id).ToList());
+            this.flagFavStops = false;
 
             if (poiStatus == null || poiStatus.Count == 0)
             {
@@ -1274,7 +1277,7 @@ namespace LorbeVo
 
             // The rows list is built off the UI thread and then inflated on it, so the view work
             // stays on the main thread.
-            RequireActivity().RunOnUiThread(() =>
+            MainThread.BeginInvokeOnMainThread(() =>
             {
 
                 try
