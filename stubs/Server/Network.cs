@@ -6,7 +6,8 @@ using static StandIn.Server.Store;
 
 namespace StandIn.Server;
 
-public record Poi(int Id, int Type, string Title, string Descr, double Lat, double Lon, string Detail);
+/// <summary>A point; PoiId is its poi_id, by which the app looks points up (Id is the row id that PoiLinea names).</summary>
+public record Poi(int Id, int Type, string Title, string Descr, double Lat, double Lon, string Detail, int PoiId = 0);
 public record Line(int Id, string Code, string Name, string Descr, string Veletta, int Type);
 public record Stop(int Id, int LineId, int PoiId, int Sort, bool Terminal);
 record Leg(Line Line, List<Poi> Ride, double WalkBefore);
@@ -45,8 +46,8 @@ public class Network
     {
         using var c = new SqliteConnection($"Data Source={DbPath};Mode=ReadOnly;Pooling=False");
         c.Open();
-        foreach (var r in Rows(c, "SELECT id, poi_type, title, descr, lat, lon, PoiJsonDetail, poi_object_id FROM Poi WHERE deleted = 0 AND visible = 1"))
-            ByCode[r[7] as string ?? ""] = Pois[Convert.ToInt32(r[0])] = new Poi(Convert.ToInt32(r[0]), Convert.ToInt32(r[1]), (string)r[2], r[3] as string, Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), r[6] as string);
+        foreach (var r in Rows(c, "SELECT id, poi_type, title, descr, lat, lon, PoiJsonDetail, poi_object_id, poi_id FROM Poi WHERE deleted = 0 AND visible = 1"))
+            ByCode[r[7] as string ?? ""] = Pois[Convert.ToInt32(r[0])] = new Poi(Convert.ToInt32(r[0]), Convert.ToInt32(r[1]), (string)r[2], r[3] as string, Convert.ToDouble(r[4]), Convert.ToDouble(r[5]), r[6] as string, Convert.ToInt32(r[8] ?? 0));
         foreach (var r in Rows(c, "SELECT id, line_id, name, descr, veletta, line_type FROM Linee"))
             Lines[Convert.ToInt32(r[0])] = new Line(Convert.ToInt32(r[0]), (string)r[1], (string)r[2], (string)r[3], r[4] as string, Convert.ToInt32(r[5]));
         foreach (var r in Rows(c, "SELECT id, line_id, poi_id, sort, terminal FROM PoiLinea"))
@@ -176,12 +177,12 @@ public class Network
     IEnumerable<(Poi Poi, double M)> Near(double lat, double lon) => Pois.Values.Where(p => StopTypes.Contains(p.Type))
         .Select(p => (Poi: p, M: Dist(lat, lon, p.Lat, p.Lon))).Where(x => x.M <= 1000).OrderBy(x => x.M).Take(4);
 
-    /// <summary>Rides from a stop: each line through it, to each other stop of the line, either way.</summary>
+    /// <summary>Rides from a stop: each line through it, to each other stop of the line (of its alternative path, for a stop only there), either way.</summary>
     IEnumerable<(Line Line, List<Poi> Ride)> Rides(Poi from, Func<Line, bool> allowed)
     {
         foreach (var l in LinesAt(from.Id).Where(allowed))
         {
-            var r = Route(l.Id);
+            var r = Route(l.Id).Exists(p => p.Id == from.Id) ? Route(l.Id) : Route(l.Id, true);
             var i = r.FindIndex(p => p.Id == from.Id);
             for (var j = 0; j < r.Count; j++)
                 if (j != i) yield return (l, j > i ? r.GetRange(i, j - i + 1) : r.GetRange(j, i - j + 1).AsEnumerable().Reverse().ToList());
@@ -264,6 +265,8 @@ public class Network
         points.Add(Feature("Point", Coord(end), new JsonObject { ["row1"] = end.Title, ["row3"] = "" }));
         foreach (var p in points) lines.Add(p.DeepClone());
         var all = new[] { start, end }.Concat(legs.SelectMany(g => g.Ride)).ToList();
+        // The client draws the last feature as the journey's zone (a polygon), as for a line.
+        lines.Add(Feature("Polygon", Ring(all), new JsonObject { ["colore"] = legs.Count > 0 ? Rgb(legs[0].Line) : walkColor, ["line_id"] = string.Join(",", legs.Select(g => g.Line.Id)) }));
         var walk = legs.Sum(g => g.WalkBefore) + after;
         var dist = walk + legs.Sum(g => g.Ride.Zip(g.Ride.Skip(1), Dist).Sum());
         return new JsonObject

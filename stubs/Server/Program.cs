@@ -511,8 +511,9 @@ app.MapGet("/v3/{lang}/stop/timetable/{id:int}", (string lang, int id) =>
 app.MapGet("/v1/{lang}/poi/custom/{type:int}/{nwLat}/{nwLon}/{seLat}/{seLon}", (string lang, int type, string nwLat, string nwLon, string seLat, string seLon) =>
 {
     double a = D(nwLat), b = D(seLat), c = D(nwLon), d = D(seLon);
-    return Listed(Data["customPois"].AsArray().Where(p => (int)p["poi_type"] == type && (double)p["Lat"] >= Math.Min(a, b) && (double)p["Lat"] <= Math.Max(a, b)
-        && (double)p["Lon"] >= Math.Min(c, d) && (double)p["Lon"] <= Math.Max(c, d)).Select(p => Loc(p, lang)));
+    // An area with none answers an empty list: the app counts the answer's points.
+    return Json(new JsonArray(Data["customPois"].AsArray().Where(p => (int)p["poi_type"] == type && (double)p["Lat"] >= Math.Min(a, b) && (double)p["Lat"] <= Math.Max(a, b)
+        && (double)p["Lon"] >= Math.Min(c, d) && (double)p["Lon"] <= Math.Max(c, d)).Select(p => Loc(p, lang)).ToArray()));
 });
 
 // ---- geocoding (stops and points of ATMDB.db, data.json's streets) and journeys ----
@@ -526,7 +527,7 @@ app.MapGet("/v2/{lang}/geocoder/giromilano", (string searchterm) =>
     if (term.Length < 2) return NotFound();
     var rows = Net().Pois.Values.Where(p => p.Title.Contains(term, StringComparison.OrdinalIgnoreCase)).OrderBy(p => p.Title).Select(p => (JsonNode)new JsonObject
     {
-        ["id"] = p.Id, ["id_poitype"] = p.Type.ToString(), ["name"] = $"{p.Title} ({p.Descr})", ["place"] = "", ["address"] = p.Title, ["house_number"] = "",
+        ["id"] = p.PoiId, ["id_poitype"] = p.Type.ToString(), ["name"] = $"{p.Title} ({p.Descr})", ["place"] = "", ["address"] = p.Title, ["house_number"] = "",
         ["coordinates"] = new JsonArray(p.Lon.ToString(inv), p.Lat.ToString(inv))
     }).Concat(Streets().Where(a => ((string)a["address"]).Contains(street, StringComparison.OrdinalIgnoreCase)).Select(a => (JsonNode)new JsonObject
     {
