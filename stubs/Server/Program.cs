@@ -348,7 +348,13 @@ JsonObject ReservationOut(JsonObject x)
     var o = x.DeepClone().AsObject();
     var from = DateTimeOffset.Parse((string)x["BookingDate"], inv);
     o["State"] = from <= DateTimeOffset.Now ? "CHIUSO" : "APERTO";
-    lock (Gate) o["QueueLength"] = Bookings.Count(y => (int)y["ServiceId"] == (int)x["ServiceId"] && DateTimeOffset.Parse((string)y["BookingDate"], inv) is var f && f.Date == from.Date && f < from && f > DateTimeOffset.Now);
+    lock (Gate)
+    {
+        o["QueueLength"] = Bookings.Count(y => (int)y["ServiceId"] == (int)x["ServiceId"] && DateTimeOffset.Parse((string)y["BookingDate"], inv) is var f && f.Date == from.Date && f < from && f > DateTimeOffset.Now);
+        // The last number called: the point's latest booking of the day whose turn has come.
+        o["Service"]["LastTicketCode"] = Bookings.Where(y => (int)y["BranchId"] == (int)x["BranchId"] && DateTimeOffset.Parse((string)y["BookingDate"], inv) is var f && f.Date == DateTime.Today && f <= DateTimeOffset.Now)
+            .MaxBy(y => DateTimeOffset.Parse((string)y["BookingDate"], inv))?["PrinterCode"]?.DeepClone();
+    }
     foreach (var k in new[] { "Device", "BranchId", "ServiceId" }) o.Remove(k);
     return o;
 }
@@ -506,7 +512,9 @@ app.MapGet("/v3/{lang}/stop/timetable/{id:int}", (string lang, int id) =>
     var net = Net();
     var stop = net.Stops.FirstOrDefault(s => s.Id == id);
     var p = net.Pois.GetValueOrDefault(stop?.PoiId ?? id);
-    return p == null || !net.LinesAt(p.Id).Any() ? NotFound() : Json(new { is_pdf = false, timetable_pdf = (string)null, html = net.Timetable(p, lang, stop?.LineId ?? 0) });
+    // data.json names the stops (PoiLinea ids) whose timetable is a PDF, with its address.
+    var pdf = stop == null ? null : (string)Data["timetablePdfs"]?[stop.Id.ToString()];
+    return p == null || !net.LinesAt(p.Id).Any() ? NotFound() : Json(new { is_pdf = pdf != null, timetable_pdf = pdf, html = net.Timetable(p, lang, stop?.LineId ?? 0) });
 });
 app.MapGet("/v1/{lang}/poi/custom/{type:int}/{nwLat}/{nwLon}/{seLat}/{seLon}", (string lang, int type, string nwLat, string nwLon, string seLat, string seLon) =>
 {

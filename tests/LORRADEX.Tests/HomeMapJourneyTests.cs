@@ -114,6 +114,18 @@ namespace LORRADEX.Tests
         }
 
         [Fact]
+        public void JourneyFromAnAlternativePathStopListsRoutesAndItsMapDrawsTheZone() => TestApp.Run(shell =>
+        {
+            shell.Run("tap layout_rout");
+            Pick(shell, "search_from_text", "Largo Fiera");
+            Pick(shell, "search_to_text", "Porta Sud");
+            Assert.Contains("[0] \"Solution 1 - ", shell.Run("tap show_path_text"));
+            shell.Run("item listViewRoutes 1");
+            var map = ((AndroidX.Fragment.App.FragmentActivity)Device.Current).SupportFragmentManager.FindFragmentByTag("MapFragment");
+            Assert.Single(((Android.Gms.Maps.SupportMapFragment)map).Map.Polygons);
+        }, language: "en");
+
+        [Fact]
         public void JourneyWithoutToOrToEqualFromGivesTheMessage() => TestApp.Run(shell =>
         {
             shell.Run("tap layout_rout");

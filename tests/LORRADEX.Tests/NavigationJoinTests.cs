@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LORRADEX.Tests
@@ -34,6 +35,17 @@ namespace LORRADEX.Tests
             Assert.StartsWith("== MainActivity", around);
             Assert.Contains("fragments: AroundMeFragment", around);
             Assert.Contains("marker 0: Corso Italia 5", around);
+        });
+
+        [Fact]
+        public void StopChosenInPlaceSearchShowsAroundMeOnIt() => TestApp.Run(shell =>
+        {
+            shell.Run("tap layout_search_address");
+            var found = shell.Run("type action_search Stazione");
+            var around = shell.Run("item listViewCommands " + Regex.Match(found, @"\[(\d+)\] ""Stazione Nord \(M2\)""").Groups[1].Value);
+            Assert.StartsWith("== MainActivity", around);
+            Assert.Contains("fragments: AroundMeFragment", around);
+            Assert.Contains("marker 0: Stazione Nord > - M2", around);
         });
     }
 }
