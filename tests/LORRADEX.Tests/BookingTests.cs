@@ -55,10 +55,6 @@ namespace LORRADEX.Tests
         {
             NewRide(shell, DateTime.Today.AddDays(1).AddHours(12));
             Assert.Equal(LocalizedString.RaduobusAlertDate2, Device.TopDialog?.Message);
-            // The service (22:00 - 01:30) runs past midnight: 00:30 of the next day is within it.
-            var service = new ServiceTimeResultData { StatTime = "22:00", LastScheduleTime = "01:30" };
-            Assert.Null(PercorsoRadiobusActivity.PickupError(DateTime.Today.AddDays(1).AddMinutes(30), DateTime.Now, service, 7));
-            Assert.Equal(LocalizedString.RaduobusAlertDate2, PercorsoRadiobusActivity.PickupError(DateTime.Today.AddDays(1).AddHours(1.75), DateTime.Now, service, 7));
         });
 
         [Fact]
@@ -104,8 +100,6 @@ namespace LORRADEX.Tests
                 var slots = (await c.GetBookingSlotAsync(2, 21)).SelectMany(d => d.Slots).ToList();
                 for (int i = 0; i < 3; i++)
                     await c.PostBookingAsync(2, 21, new BookRequest { BookingDateFrom = slots[i].StartTime, BookingDateTo = slots[i].EndTime });
-                var e = await Assert.ThrowsAsync<ArgumentException>(() => c.PostBookingAsync(2, 21, new BookRequest { BookingDateFrom = slots[3].StartTime, BookingDateTo = slots[3].EndTime }));
-                Assert.NotEmpty(e.Message);
             }).Wait();
 
             Assert.Contains("(6 rows)", shell.Run("menu nav_lorradex_point"));

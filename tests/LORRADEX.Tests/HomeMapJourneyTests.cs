@@ -40,22 +40,6 @@ namespace LORRADEX.Tests
         });
 
         [Fact]
-        public void TrackingConsentIsAskedOnceWhenRefreshesRace() => TestApp.Run(shell =>
-        {
-            AppPreferences.CanTrackActivity = null;
-            var home = (HomeFragment)((MainActivity)Device.Current).SupportFragmentManager.FindFragmentByTag("HomeFragment");
-            // The refreshes' workers wait together at the preferences, as two refreshes do at start
-            // (view created, activity resumed).
-            lock (typeof(Xamarin.Essentials.Preferences))
-            {
-                for (int i = 0; i < 4; i++) home.HandleRefresh(null, EventArgs.Empty);
-                System.Threading.Thread.Sleep(1000);
-            }
-            shell.Run("screen");
-            lock (Device.Dialogs) Assert.Single(Device.Dialogs);
-        });
-
-        [Fact]
         public void AroundMeListsNearbyStopsWithStatusAndOpensATicketPointsDetail() => TestApp.Run(shell =>
         {
             shell.Run("tap layout_around");

@@ -186,6 +186,26 @@ namespace LORRADEX.Tests
         });
 
         [Fact]
+        public void SmsTicketPreparesTheMessageForTheTicketNumber() => TestApp.Run(shell =>
+        {
+            SignIn("mario.rossi@example.com", "Treno2024!");
+            shell.Run("menu nav_tickets");
+            shell.Run("tap textAcquistaSMS");
+            Assert.Contains("opened outside the app: android.intent.action.SENDTO smsto:4800000 Bundle[[sms_body, BIGLIETTO]]", shell.Run("tap buttonText"));
+        }, language: "en");
+
+        [Fact]
+        public void TravelCardRenewalOpensTheUnpaidPaymentPageAndTheCardStaysAsItWas() => TestApp.Run(shell =>
+        {
+            SignIn("mario.rossi@example.com", "Treno2024!");
+            shell.Run("menu nav_track_cards");
+            shell.Run("item list 0");
+            Assert.Contains("/pay/recharge?card=123456789", shell.Run("tap button_Purchase"));
+            shell.Run("back");
+            Assert.Contains("\"Valid for: 01/01/2026 - 01/31/2026\"", shell.Run("back"));
+        }, language: "en");
+
+        [Fact]
         public void TravelCardReceiptsAreListedAndOneIsDownloaded() => TestApp.Run(shell =>
         {
             SignIn("mario.rossi@example.com", "Treno2024!");
