@@ -8,6 +8,4 @@ namespace Android.Icu.Text { public static class CaseMap { } }
 namespace Android.Graphics { public class BlurMaskFilter : Java.Lang.Object { } }
 namespace Android.App
 {
-    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
-    [System.Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
 }

@@ -29,8 +29,6 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public float Accuracy { get; set; } = 10;
-        public long Time { get; set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 }
 
@@ -43,8 +41,6 @@ namespace Android.Net
         public static Uri Parse(string s) => new Uri(s);
         public static Uri FromFile(Java.IO.File f) => new Uri("file://" + f.AbsolutePath);
         public string Scheme => s.IndexOf(':') is int i && i > 0 ? s.Substring(0, i) : null;
-        public string Path => System.Uri.TryCreate(s, UriKind.Absolute, out var u) ? u.AbsolutePath : s;
-        public string Host => System.Uri.TryCreate(s, UriKind.Absolute, out var u) ? u.Host : null;
         public override string ToString() => s;
     }
 }

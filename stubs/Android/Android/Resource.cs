@@ -26,11 +26,7 @@ namespace Android
         public static class Permission
         {
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION",
-                AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION",
-                CallPhone = "android.permission.CALL_PHONE", Camera = "android.permission.CAMERA",
-                ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE",
-                WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE",
-                PostNotifications = "android.permission.POST_NOTIFICATIONS",
+                AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION", Camera = "android.permission.CAMERA",
                 AccessLocationExtraCommands = "android.permission.ACCESS_LOCATION_EXTRA_COMMANDS", AccessNetworkState = "android.permission.ACCESS_NETWORK_STATE",
                 AccessWifiState = "android.permission.ACCESS_WIFI_STATE", BindInputMethod = "android.permission.BIND_INPUT_METHOD",
                 ControlLocationUpdates = "android.permission.CONTROL_LOCATION_UPDATES", ExpandStatusBar = "android.permission.EXPAND_STATUS_BAR",

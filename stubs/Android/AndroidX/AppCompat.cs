@@ -16,16 +16,8 @@ namespace AndroidX.AppCompat.App
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { SupportActionBar = new ActionBar(toolbar); toolbar.Host = this; if (Title != null) toolbar.Title = Title; }
         public override string Title { get => base.Title; set { base.Title = value; if (SupportActionBar?.Toolbar is Widget.Toolbar t) t.Title = value; } }
         public virtual bool OnSupportNavigateUp() => false;
-        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
-        public AppCompatDelegate Delegate { get; } = new AppCompatDelegate();
         internal override bool DoMenuItem(IMenuItem item) =>
             base.DoMenuItem(item) || item.ItemId == Android.Resource.Id.Home && SupportActionBar?.HomeAsUp == true && OnSupportNavigateUp();
-    }
-
-    public class AppCompatDelegate : Java.Lang.Object
-    {
-        public const int ModeNightNo = 1, ModeNightYes = 2;
-        public static int DefaultNightMode { get; set; }
     }
 
     public class ActionBar : Java.Lang.Object
@@ -33,23 +25,11 @@ namespace AndroidX.AppCompat.App
         internal ActionBar(Widget.Toolbar toolbar) { Toolbar = toolbar; }
         internal readonly Widget.Toolbar Toolbar;
         public bool HomeAsUp { get; private set; }
-        public bool IsShowing { get; private set; } = true;
-        public string Title { get => Toolbar?.Title; set { if (Toolbar != null) Toolbar.Title = value; } }
-        public string Subtitle { get; set; }
-        public View CustomView { get; private set; }
         public void SetDisplayHomeAsUpEnabled(bool e) => HomeAsUp = e;
         public void SetDisplayShowTitleEnabled(bool e) { }
         public void SetDisplayShowHomeEnabled(bool e) { }
-        public void SetDisplayShowCustomEnabled(bool e) { }
         public void SetHomeButtonEnabled(bool e) { }
         public void SetHomeAsUpIndicator(Drawable d) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public void SetIcon(int resId) { }
-        public void SetCustomView(View v) => CustomView = v;
-        public void SetBackgroundDrawable(Drawable d) { }
-        public void SetElevation(float e) { }
-        public void Hide() => IsShowing = false;
-        public void Show() => IsShowing = true;
     }
 
     public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
@@ -65,20 +45,10 @@ namespace AndroidX.AppCompat.Widget
         public Toolbar(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
         internal global::Android.App.Activity Host;
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public Drawable NavigationIcon { get; set; }
         MenuBuilder menu;
         /// <summary>The toolbar's own menu; for the activity's action bar, the activity's options menu.</summary>
         public IMenu Menu => Host?.OptionsMenu ?? (menu ??= new MenuBuilder(Context));
-        public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
-        public event EventHandler<NavigationClickEventArgs> NavigationClick;
-        public void SetNavigationIcon(int resId) { }
-        public void SetNavigationIcon(Drawable d) => NavigationIcon = d;
-        public void SetTitleTextColor(Color c) { }
-        public void SetSubtitleTextColor(Color c) { }
-        public void SetNavigationOnClickListener(View.IOnClickListener l) => NavigationClick += (s, e) => l.OnClick(this);
-        public void SetContentInsetsAbsolute(int l, int r) { }
         protected internal override void Apply(System.Xml.Linq.XElement e) => Title = Layouts.Text(e, "title");
 
         /// <summary>A tap on an item of the toolbar's own menu.</summary>
@@ -89,15 +59,12 @@ namespace AndroidX.AppCompat.Widget
             MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(item));
             return true;
         }
-        public void TapNavigation() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
 
         public class MenuItemClickEventArgs : EventArgs
         {
             public MenuItemClickEventArgs(IMenuItem item) { Item = item; }
             public IMenuItem Item { get; }
-            public bool Handled { get; set; } = true;
         }
-        public class NavigationClickEventArgs : EventArgs { }
     }
 
     /// <summary>A search field: typing raises QueryTextChange; submitting raises QueryTextSubmit or sends the search to the searchable activity.</summary>
@@ -112,13 +79,10 @@ namespace AndroidX.AppCompat.Widget
         public Android.App.SearchableInfo SearchableInfo { get; private set; }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-        public event EventHandler Close;
         public event EventHandler SearchClick;
         public void SetSearchableInfo(Android.App.SearchableInfo info) => SearchableInfo = info;
         public void SetIconifiedByDefault(bool b) { IconifiedByDefault = b; Iconified = b; }
-        public void SetIconified(bool b) { Iconified = b; if (b) Close?.Invoke(this, EventArgs.Empty); }
         public void OnActionViewExpanded() { Iconified = false; SearchClick?.Invoke(this, EventArgs.Empty); }
-        public void OnActionViewCollapsed() { Iconified = true; Query = ""; }
         public void SetQuery(string query, bool submit)
         {
             if (Query != (query ?? ""))
@@ -193,7 +157,6 @@ namespace AndroidX.AppCompat.Graphics.Drawable
     public class DrawerArrowDrawable : Android.Graphics.Drawables.Drawable
     {
         public DrawerArrowDrawable(Context context) { }
-        public Color Color { get; set; }
     }
 }
 
@@ -201,8 +164,6 @@ namespace AndroidX.AppCompat.Content.Res
 {
     public static class AppCompatResources
     {
-        public static Drawable GetDrawable(Context context, int resId) => new Drawable(resId);
-        public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int resId) => new(new Color(context.Resources.GetColor(resId)));
     }
 }
 

@@ -19,17 +19,10 @@ namespace AndroidX.AppCompat.App
         {
             protected readonly AlertDialog dialog;
             public Builder(Context context) { dialog = new AlertDialog(context); }
-            public Builder(Context context, int theme) : this(context) { }
-            public Context Context => dialog.Context;
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
-            public Builder SetTitle(int resId) => SetTitle(dialog.Context.GetString(resId));
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
-            public Builder SetMessage(int resId) => SetMessage(dialog.Context.GetString(resId));
             public Builder SetView(View view) { dialog.ContentView = view; return this; }
-            public Builder SetView(int layout) { dialog.SetContentView(layout); return this; }
             public Builder SetCancelable(bool c) { dialog.Cancelable = c; return this; }
-            public Builder SetIcon(int resId) => this;
-            public Builder SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
             public Builder SetIconAttribute(int attrId) => this;
             public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> click)
             {
@@ -38,15 +31,10 @@ namespace AndroidX.AppCompat.App
                 dialog.MultiChoice = checkedItems;
                 return this;
             }
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> click) { dialog.Items = items; dialog.ItemClick = click; dialog.MultiChoice = items.Select((x, i) => i == checkedItem).ToArray(); return this; }
             Builder Button(int which, string text, EventHandler<DialogClickEventArgs> click) { dialog.Buttons[which] = (text, click); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> click) => Button(DialogInterface.ButtonPositive, text, click);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> click) => Button(DialogInterface.ButtonNegative, text, click);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> click) => Button(DialogInterface.ButtonNeutral, text, click);
-            public Builder SetPositiveButton(int resId, EventHandler<DialogClickEventArgs> click) => SetPositiveButton(dialog.Context.GetString(resId), click);
-            public Builder SetNegativeButton(int resId, EventHandler<DialogClickEventArgs> click) => SetNegativeButton(dialog.Context.GetString(resId), click);
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> click) { dialog.Items = items; dialog.ItemClick = click; return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { dialog.DismissEvent += (s, e) => l.OnDismiss(dialog); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }
@@ -55,7 +43,6 @@ namespace AndroidX.AppCompat.App
 
 namespace Android.Content
 {
-    public interface IDialogInterfaceOnDismissListener { void OnDismiss(IDialogInterface dialog); }
     public class DialogMultiChoiceClickEventArgs : DialogClickEventArgs
     {
         public DialogMultiChoiceClickEventArgs(int which, bool isChecked) : base(which) { IsChecked = isChecked; }
@@ -68,6 +55,5 @@ namespace Google.Android.Material.Dialog
     public class MaterialAlertDialogBuilder : AndroidX.AppCompat.App.AlertDialog.Builder
     {
         public MaterialAlertDialogBuilder(Context context) : base(context) { }
-        public MaterialAlertDialogBuilder(Context context, int theme) : base(context) { }
     }
 }

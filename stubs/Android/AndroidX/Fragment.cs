@@ -13,7 +13,6 @@ namespace AndroidX.Fragment.App
     public partial class Fragment : Java.Lang.Object
     {
         public Fragment() { }
-        public Fragment(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         // 0 none, 1 attached, 2 created, 3 view created, 4 started, 5 resumed
         internal int State;
@@ -28,30 +27,16 @@ namespace AndroidX.Fragment.App
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public bool HasOptionsMenu { get; set; }
-        public void SetHasOptionsMenu(bool has) => HasOptionsMenu = has;
-        public bool RetainInstance { get; set; }
-        public bool UserVisibleHint { get; set; } = true;
         public bool IsAdded => Manager != null && Manager.Fragments.Contains(this);
         public bool IsHidden { get; internal set; }
-        public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool IsResumed => State == 5;
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsAttachedToWindow && View.Visibility == ViewStates.Visible;
-        public bool IsStateSaved => false;
-        public FragmentManager FragmentManager => Manager;
-        public FragmentManager ParentFragmentManager => Manager;
-        public Fragment ParentFragment => Manager?.Parent;
         public FragmentManager ChildFragmentManager => child ??= new FragmentManager(null, this);
-        public Fragment TargetFragment { get; private set; }
-        public int TargetRequestCode { get; private set; }
-        public void SetTargetFragment(Fragment f, int requestCode) { TargetFragment = f; TargetRequestCode = requestCode; }
         public Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
         public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException("Fragment " + this + " not attached to an activity.");
         public Context RequireContext() => RequireActivity();
-        public View RequireView() => View ?? throw new InvalidOperationException("Fragment " + this + " has no view.");
-        public string GetString(int id) => Resources.GetString(id);
-        public string GetString(int id, params Java.Lang.Object[] args) => Resources.GetString(id, args);
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnAttach(Android.App.Activity activity) { }
@@ -73,13 +58,9 @@ namespace AndroidX.Fragment.App
         public virtual void OnPrepareOptionsMenu(IMenu menu) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
-        public virtual void OnLowMemory() { }
 
         public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
         public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartFromFragment(this, intent, requestCode);
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            Device.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Android.Content.PM.Permission.Granted).ToArray()));
 
         /// <summary>Moves the fragment up or down its lifecycle to the given state.</summary>
         internal void MoveTo(int target)
@@ -150,9 +131,6 @@ namespace AndroidX.Fragment.App
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) =>
             new ListView(Activity) { Id = Android.Resource.Id.List };
         public virtual void OnListItemClick(ListView l, View v, int position, long id) { }
-        public void SetListShown(bool shown) { }
-        public void SetEmptyText(string text) { }
-        public int SelectedItemPosition => ListView?.SelectedItemPosition ?? -1;
         internal override void CreateView()
         {
             base.CreateView();
@@ -170,11 +148,7 @@ namespace AndroidX.Fragment.App
         public bool Cancelable { get; set; } = true;
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
-        public int Show(FragmentTransaction t, string tag) { t.Add(this, tag); return t.Commit(); }
-        public void ShowNow(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).CommitNow();
         public virtual void Dismiss() { Dialog?.Dismiss(); if (IsAdded) Manager.BeginTransaction().Remove(this).CommitAllowingStateLoss(); }
-        public void DismissAllowingStateLoss() => Dismiss();
-        public void SetStyle(int style, int theme) { }
         public virtual void OnDismiss(IDialogInterface dialog) { }
         public virtual void OnCancel(IDialogInterface dialog) { }
 
@@ -201,28 +175,15 @@ namespace AndroidX.Fragment.App
         internal string Name;
         internal FragmentTransaction(FragmentManager m) { Manager = m; }
         FragmentTransaction Op(char op, int container, Fragment f, string tag = null) { if (tag != null) f.Tag = tag; Ops.Add((op, container, f)); return this; }
-        public FragmentTransaction Add(int containerViewId, Fragment f) => Op('a', containerViewId, f);
         public FragmentTransaction Add(int containerViewId, Fragment f, string tag) => Op('a', containerViewId, f, tag);
         public FragmentTransaction Add(Fragment f, string tag) => Op('a', 0, f, tag);
-        public FragmentTransaction Replace(int containerViewId, Fragment f) => Op('r', containerViewId, f);
         public FragmentTransaction Replace(int containerViewId, Fragment f, string tag) => Op('r', containerViewId, f, tag);
         public FragmentTransaction Remove(Fragment f) => Op('d', 0, f);
-        public FragmentTransaction Hide(Fragment f) => Op('h', 0, f);
-        public FragmentTransaction Show(Fragment f) => Op('s', 0, f);
-        public FragmentTransaction Detach(Fragment f) => Op('h', 0, f);
-        public FragmentTransaction Attach(Fragment f) => Op('s', 0, f);
         public FragmentTransaction AddToBackStack(string name) { BackStack = true; Name = name; return this; }
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool allowed) => this;
-        public FragmentTransaction DisallowAddToBackStack() => this;
-        public bool IsEmpty => Ops.Count == 0;
         /// <summary>Runs on the main-thread queue, as Android commits.</summary>
         public int Commit() { Manager.Enqueue(this); return 0; }
         public int CommitAllowingStateLoss() => Commit();
         public void CommitNow() => Manager.Execute(this);
-        public void CommitNowAllowingStateLoss() => CommitNow();
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -238,11 +199,8 @@ namespace AndroidX.Fragment.App
         internal FragmentActivity Activity => Host ?? Parent?.Activity;
         public IList<Fragment> Fragments => added.ToList();
         public int BackStackEntryCount => backStack.Count;
-        public bool IsDestroyed => Activity?.IsDestroyed ?? true;
-        public bool IsStateSaved => false;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.Id == id);
         readonly List<FragmentTransaction> pending = new();
         internal void Enqueue(FragmentTransaction t) { lock (pending) pending.Add(t); Device.Post(() => ExecutePendingTransactions()); }
         /// <summary>Runs the committed transactions now (Android also does so when the activity starts).</summary>
@@ -254,8 +212,6 @@ namespace AndroidX.Fragment.App
             return run.Length > 0;
         }
         public void PopBackStack() => Device.Post(() => PopBackStackImmediate());
-        public void PopBackStack(string name, int flags) => Device.Post(() => { while (backStack.Count > 0 && (name == null || backStack.Any(b => b.t.Name == name))) { var top = backStack[^1].t.Name; PopBackStackImmediate(); if (top == name && flags == 0) break; } });
-        public const int PopBackStackInclusive = 1;
         public bool PopBackStackImmediate()
         {
             if (backStack.Count == 0) return false;
@@ -406,10 +362,9 @@ namespace AndroidX.Fragment.App
     /// <summary>Pages are fragments of the given manager, all created at once inside the pager.</summary>
     public abstract class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
-        public const int BehaviorSetUserVisibleHint = 0, BehaviorResumeOnlyCurrentFragment = 1;
+        public const int BehaviorResumeOnlyCurrentFragment = 1;
         readonly FragmentManager manager;
         readonly int behavior;
-        protected FragmentPagerAdapter(FragmentManager fm) : this(fm, BehaviorSetUserVisibleHint) { }
         protected FragmentPagerAdapter(FragmentManager fm, int behavior) { manager = fm; this.behavior = behavior; }
         public abstract Fragment GetItem(int position);
         public virtual long GetItemId(int position) => position;
@@ -439,12 +394,6 @@ namespace AndroidX.Fragment.App
                     f.MoveTo(Math.Min(manager.HostState, f.MaxState));
                 }
         }
-    }
-
-    public abstract class FragmentStatePagerAdapter : FragmentPagerAdapter
-    {
-        protected FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
-        protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) : base(fm, behavior) { }
     }
 }
 

@@ -18,14 +18,11 @@ namespace AndroidX.DrawerLayout.Widget
         public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
         View Drawer(int gravity) { for (int i = ChildCount - 1; i > 0; i--) return GetChildAt(i); return null; }
         public bool IsDrawerOpen(View drawer) => open.Contains(drawer);
-        public bool IsDrawerOpen(int gravity) => open.Count > 0;
         public void OpenDrawer(View drawer) { if (drawer != null && open.Add(drawer)) DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs(drawer)); }
         public void OpenDrawer(int gravity) => OpenDrawer(Drawer(gravity));
         public void CloseDrawer(View drawer) { if (drawer != null && open.Remove(drawer)) DrawerClosed?.Invoke(this, new DrawerClosedEventArgs(drawer)); }
         public void CloseDrawer(int gravity) { foreach (var d in new List<View>(open)) CloseDrawer(d); }
         public void CloseDrawers() => CloseDrawer(0);
-        public void SetDrawerLockMode(int mode) { }
-        public const int LockModeUnlocked = 0, LockModeLockedClosed = 1;
 
         public class DrawerOpenedEventArgs : EventArgs { public DrawerOpenedEventArgs(View v) { DrawerView = v; } public View DrawerView { get; } }
         public class DrawerClosedEventArgs : EventArgs { public DrawerClosedEventArgs(View v) { DrawerView = v; } public View DrawerView { get; } }
@@ -42,10 +39,7 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public bool Refreshing { get; set; }
         public event EventHandler Refresh;
         IOnRefreshListener listener;
-        public void SetOnRefreshListener(IOnRefreshListener l) => listener = l;
         public void SetColorSchemeResources(params int[] colors) { }
-        public void SetColorSchemeColors(params int[] colors) { }
-        public void SetProgressBackgroundColorSchemeResource(int c) { }
         public void Pull()
         {
             if (!Enabled) return;
@@ -67,8 +61,6 @@ namespace AndroidX.ConstraintLayout.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public float VerticalBias { get; set; }
-            public float HorizontalBias { get; set; }
         }
     }
 }
@@ -79,9 +71,6 @@ namespace AndroidX.CardView.Widget
     {
         public CardView(Context context) : base(context) { }
         public CardView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public float Radius { get; set; }
-        public float CardElevation { get; set; }
-        public void SetCardBackgroundColor(Android.Graphics.Color c) => SetBackgroundColor(c);
     }
 }
 
@@ -91,7 +80,6 @@ namespace AndroidX.Core.Widget
     {
         public NestedScrollView(Context context) : base(context) { }
         public NestedScrollView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
 }
 
@@ -102,7 +90,6 @@ namespace AndroidX.ViewPager.Widget
         public abstract int Count { get; }
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
         public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
-        public virtual void NotifyDataSetChanged() { foreach (var p in pagers) { p.RemoveAllViews(); Build(p); } }
         internal readonly List<ViewPager> pagers = new();
         internal virtual void Build(ViewPager pager) { }
         internal virtual void Select(ViewPager pager, int position) { }
@@ -121,7 +108,6 @@ namespace AndroidX.ViewPager.Widget
             get => adapter;
             set { adapter?.pagers.Remove(this); adapter = value; RemoveAllViews(); if (value == null) return; value.pagers.Add(this); value.Build(this); Show(); }
         }
-        public int OffscreenPageLimit { get; set; } = 1;
         public int CurrentItem { get => current; set => SetCurrentItem(value, false); }
         public void SetCurrentItem(int item, bool smoothScroll)
         {
@@ -134,7 +120,6 @@ namespace AndroidX.ViewPager.Widget
         }
         void Show() { for (int i = 0; i < ChildCount; i++) GetChildAt(i).Visibility = i == current ? ViewStates.Visible : ViewStates.Gone; }
         public void AddOnPageChangeListener(IOnPageChangeListener l) => listeners.Add(l);
-        public void RemoveOnPageChangeListener(IOnPageChangeListener l) => listeners.Remove(l);
         public event EventHandler<PageSelectedEventArgs> PageSelected;
 
         public interface IOnPageChangeListener
@@ -161,7 +146,6 @@ namespace AndroidX.Core.App
     public static class ActivityCompat
     {
         public static void RequestPermissions(global::Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(global::Android.App.Activity activity, string permission) => false;
     }
 }
 
@@ -169,7 +153,6 @@ namespace AndroidX.Core.View
 {
     public static class ViewCompat
     {
-        public static void SetElevation(Android.Views.View v, float e) => v.Elevation = e;
     }
 }
 
@@ -177,8 +160,6 @@ namespace AndroidX.Core.Content.Res
 {
     public static class ResourcesCompat
     {
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => new(id);
-        public static int GetColor(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColor(id);
     }
 }
 
@@ -190,7 +171,6 @@ namespace AndroidX.Browser.CustomTabs
     {
         public CustomTabsActivityManager(global::Android.App.Activity activity) { }
         public CustomTabsSession Session { get; } = new CustomTabsSession();
-        public bool BindService() => true;
     }
 
     /// <summary>A page opened in a custom tab: the device shows it as going outside the app.</summary>
@@ -201,7 +181,6 @@ namespace AndroidX.Browser.CustomTabs
 
         public class Builder : Java.Lang.Object
         {
-            public Builder() { }
             public Builder(CustomTabsSession session) { }
             public Builder EnableUrlBarHiding() => this;
             public Builder SetUrlBarHidingEnabled(bool e) => this;
@@ -210,7 +189,6 @@ namespace AndroidX.Browser.CustomTabs
             public Builder SetCloseButtonIcon(Android.Graphics.Bitmap icon) => this;
             public Builder SetStartAnimations(Context c, int enter, int exit) => this;
             public Builder SetExitAnimations(Context c, int enter, int exit) => this;
-            public Builder AddDefaultShareMenuItem() => this;
             public CustomTabsIntent Build() => new CustomTabsIntent();
         }
     }

@@ -17,7 +17,7 @@ namespace FFImageLoading.Config
 
 namespace FFImageLoading.Work
 {
-    public enum DataEncodingType { RAW, Base64Encoded }
+    public enum DataEncodingType { RAW }
     public interface IDataResolver { }
 
     /// <summary>One image load: Into puts a placeholder drawable in the view (nothing is fetched) and runs Finish.</summary>
@@ -27,10 +27,6 @@ namespace FFImageLoading.Work
         Action<IScheduledWork> finish, success;
         public TaskParameter WithCustomDataResolver(IDataResolver resolver) => this;
         public TaskParameter Finish(Action<IScheduledWork> action) { finish = action; return this; }
-        public TaskParameter Success(Action action) { success = _ => action(); return this; }
-        public TaskParameter DownSample(int width = 0, int height = 0) => this;
-        public TaskParameter ErrorPlaceholder(string path, FFImageLoading.Work.ImageSource source) => this;
-        public TaskParameter LoadingPlaceholder(string path, FFImageLoading.Work.ImageSource source) => this;
         public IScheduledWork Into(ImageView view)
         {
             Device.Record("ImageService.Load " + Source);
@@ -40,9 +36,8 @@ namespace FFImageLoading.Work
             return work;
         }
     }
-    public interface IScheduledWork { bool IsCompleted { get; } bool IsCancelled { get; } }
-    class Work : IScheduledWork { public bool IsCompleted => true; public bool IsCancelled => false; }
-    public enum ImageSource { Url, ApplicationBundle, CompiledResource, Filepath }
+    public interface IScheduledWork { }
+    class Work : IScheduledWork { }
 }
 
 namespace FFImageLoading
@@ -55,7 +50,6 @@ namespace FFImageLoading
         public Work.TaskParameter LoadUrl(string url) => new() { Source = url };
         public Work.TaskParameter LoadString(string data, Work.DataEncodingType encoding = Work.DataEncodingType.RAW) => new() { Source = "data(" + data?.Length + ")" };
         public Work.TaskParameter LoadCompiledResource(string name) => new() { Source = "res:" + name };
-        public Work.TaskParameter LoadFile(string path) => new() { Source = path };
     }
 }
 

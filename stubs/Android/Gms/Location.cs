@@ -9,19 +9,15 @@ namespace Android.Gms.Location
 {
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102, PriorityLowPower = 104;
+        public const int PriorityBalancedPowerAccuracy = 102;
         public int Priority { get; private set; }
-        public long Interval { get; private set; }
         public static LocationRequest Create() => new LocationRequest();
         public LocationRequest SetPriority(int p) { Priority = p; return this; }
-        public LocationRequest SetInterval(long ms) { Interval = ms; return this; }
-        public LocationRequest SetFastestInterval(long ms) => this;
     }
 
     public class LocationResult : Java.Lang.Object
     {
         public IList<Android.Locations.Location> Locations { get; init; }
-        public Android.Locations.Location LastLocation => Locations.Count > 0 ? Locations[^1] : null;
     }
 
     public class LocationCallbackResultEventArgs : EventArgs
@@ -46,7 +42,6 @@ namespace Android.Gms.Location
             return Task.CompletedTask;
         }
         public Task RemoveLocationUpdatesAsync(LocationCallback callback) { Device.LocationCallbacks.Remove(callback); return Task.CompletedTask; }
-        public Task<Android.Locations.Location> GetLastLocationAsync() => Task.FromResult(Device.CurrentLocation());
     }
 
     public static class LocationServices
@@ -59,7 +54,7 @@ namespace Android.Gms.Common
 {
     public static class ConnectionResult
     {
-        public const int Success = 0, ServiceMissing = 1, ServiceVersionUpdateRequired = 2;
+        public const int Success = 0;
     }
 
     /// <summary>Play Services answer available.</summary>

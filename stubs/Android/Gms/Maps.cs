@@ -47,11 +47,8 @@ namespace Android.Gms.Maps.Model
 
     public static class BitmapDescriptorFactory
     {
-        public const float HueRed = 0, HueAzure = 210, HueBlue = 240, HueOrange = 30, HueGreen = 120;
         public static BitmapDescriptor FromResource(int id) => new() { ResourceId = id };
         public static BitmapDescriptor FromBitmap(Android.Graphics.Bitmap b) => new() { Bitmap = b };
-        public static BitmapDescriptor DefaultMarker() => new();
-        public static BitmapDescriptor DefaultMarker(float hue) => new();
     }
 
     public class MarkerOptions : Java.Lang.Object
@@ -66,14 +63,7 @@ namespace Android.Gms.Maps.Model
         public MarkerOptions SetTitle(string t) { Title = t; return this; }
         public MarkerOptions SetSnippet(string s) { Snippet = s; return this; }
         public MarkerOptions SetIcon(BitmapDescriptor i) { Icon = i; return this; }
-        public MarkerOptions InvokeZIndex(float z) { ZIndex = z; return this; }
-        public MarkerOptions Visible(bool v) { IsVisible = v; return this; }
         public MarkerOptions Anchor(float u, float v) => this;
-        public MarkerOptions InfoWindowAnchor(float u, float v) => this;
-        public MarkerOptions Draggable(bool d) => this;
-        public MarkerOptions Flat(bool f) => this;
-        public MarkerOptions SetAlpha(float a) => this;
-        public MarkerOptions SetRotation(float r) => this;
     }
 
     public class Marker : Java.Lang.Object
@@ -87,11 +77,8 @@ namespace Android.Gms.Maps.Model
         public Java.Lang.Object Tag { get; set; }
         public bool Visible { get; set; } = true;
         public float ZIndex { get; set; }
-        public float Alpha { get; set; } = 1;
-        public float Rotation { get; set; }
         public bool IsInfoWindowShown => Map?.InfoWindow == this;
         public void SetIcon(BitmapDescriptor icon) => Icon = icon;
-        public void SetAnchor(float u, float v) { }
         public void ShowInfoWindow() { if (Map != null) Map.InfoWindow = this; }
         public void HideInfoWindow() { if (Map?.InfoWindow == this) Map.InfoWindow = null; }
         public void Remove() { Map?.Markers.Remove(this); HideInfoWindow(); }
@@ -105,14 +92,9 @@ namespace Android.Gms.Maps.Model
         internal int C = unchecked((int)0xFF000000);
         internal bool Click;
         public PolylineOptions Add(LatLng p) { Points.Add(p); return this; }
-        public PolylineOptions Add(params LatLng[] p) { Points.AddRange(p); return this; }
-        public PolylineOptions AddAll(IEnumerable<LatLng> p) { Points.AddRange(p); return this; }
         public PolylineOptions InvokeWidth(float w) { W = w; return this; }
         public PolylineOptions InvokeColor(int c) { C = c; return this; }
         public PolylineOptions InvokeZIndex(float z) { Z = z; return this; }
-        public PolylineOptions Clickable(bool c) { Click = c; return this; }
-        public PolylineOptions Geodesic(bool g) => this;
-        public PolylineOptions Visible(bool v) => this;
     }
 
     public class Polyline : Java.Lang.Object
@@ -124,24 +106,18 @@ namespace Android.Gms.Maps.Model
         public int Color { get; set; }
         public float ZIndex { get; set; }
         public bool Clickable { get; set; }
-        public bool Visible { get; set; } = true;
-        public Java.Lang.Object Tag { get; set; }
         public void Remove() => Map?.Polylines.Remove(this);
     }
 
     public class PolygonOptions : Java.Lang.Object
     {
         internal readonly List<LatLng> Points = new();
-        internal int Fill, Stroke;
+        internal int Fill;
         internal float StrokeW;
         public PolygonOptions Add(LatLng p) { Points.Add(p); return this; }
-        public PolygonOptions Add(params LatLng[] p) { Points.AddRange(p); return this; }
-        public PolygonOptions AddAll(IEnumerable<LatLng> p) { Points.AddRange(p); return this; }
         public PolygonOptions InvokeFillColor(int c) { Fill = c; return this; }
-        public PolygonOptions InvokeStrokeColor(int c) { Stroke = c; return this; }
         public PolygonOptions InvokeStrokeWidth(float w) { StrokeW = w; return this; }
         public PolygonOptions InvokeZIndex(float z) => this;
-        public PolygonOptions Clickable(bool c) => this;
     }
 
     public class Polygon : Java.Lang.Object
@@ -151,27 +127,7 @@ namespace Android.Gms.Maps.Model
         public IList<LatLng> Points { get; set; }
         public int FillColor { get; set; }
         public bool Clickable { get; set; }
-        public bool Visible { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
-        public void Remove() => Map?.Polygons.Remove(this);
-    }
-
-    public class CircleOptions : Java.Lang.Object
-    {
-        internal LatLng C; internal double R;
-        public CircleOptions InvokeCenter(LatLng c) { C = c; return this; }
-        public CircleOptions InvokeRadius(double r) { R = r; return this; }
-        public CircleOptions InvokeFillColor(int c) => this;
-        public CircleOptions InvokeStrokeColor(int c) => this;
-        public CircleOptions InvokeStrokeWidth(float w) => this;
-    }
-
-    public class Circle : Java.Lang.Object
-    {
-        internal GoogleMap Map;
-        public LatLng Center { get; set; }
-        public double Radius { get; set; }
-        public void Remove() => Map?.Circles.Remove(this);
     }
 
     public class CameraPosition : Java.Lang.Object
@@ -181,16 +137,6 @@ namespace Android.Gms.Maps.Model
         public float Zoom { get; }
         public float Tilt { get; }
         public float Bearing { get; }
-        public static Builder InvokeBuilder() => new Builder();
-        public class Builder : Java.Lang.Object
-        {
-            LatLng t; float z;
-            public Builder Target(LatLng l) { t = l; return this; }
-            public Builder Zoom(float zoom) { z = zoom; return this; }
-            public Builder Tilt(float tilt) => this;
-            public Builder Bearing(float b) => this;
-            public CameraPosition Build() => new(t, z, 0, 0);
-        }
     }
 
     public class VisibleRegion : Java.Lang.Object
@@ -215,12 +161,6 @@ namespace Android.Gms.Maps
         public bool ZoomControlsEnabled { get; set; }
         public bool MyLocationButtonEnabled { get; set; } = true;
         public bool MapToolbarEnabled { get; set; } = true;
-        public bool CompassEnabled { get; set; } = true;
-        public bool RotateGesturesEnabled { get; set; } = true;
-        public bool ScrollGesturesEnabled { get; set; } = true;
-        public bool ZoomGesturesEnabled { get; set; } = true;
-        public bool TiltGesturesEnabled { get; set; } = true;
-        public void SetAllGesturesEnabled(bool e) { RotateGesturesEnabled = ScrollGesturesEnabled = ZoomGesturesEnabled = TiltGesturesEnabled = e; }
     }
 
     public class Projection : Java.Lang.Object
@@ -249,16 +189,12 @@ namespace Android.Gms.Maps
         static CameraUpdate U(Func<CameraPosition, CameraPosition> f) => new() { Apply = f };
         public static CameraUpdate NewLatLng(LatLng p) => U(c => new CameraPosition(p, c.Zoom, 0, 0));
         public static CameraUpdate NewLatLngZoom(LatLng p, float zoom) => U(c => new CameraPosition(p, zoom, 0, 0));
-        public static CameraUpdate NewCameraPosition(CameraPosition p) => U(c => p);
         public static CameraUpdate ZoomTo(float zoom) => U(c => new CameraPosition(c.Target, zoom, 0, 0));
-        public static CameraUpdate ZoomIn() => U(c => new CameraPosition(c.Target, c.Zoom + 1, 0, 0));
-        public static CameraUpdate ZoomOut() => U(c => new CameraPosition(c.Target, c.Zoom - 1, 0, 0));
         public static CameraUpdate NewLatLngBounds(LatLngBounds b, int padding) => U(c =>
         {
             double span = Math.Max(b.Northeast.Longitude - b.Southwest.Longitude, (b.Northeast.Latitude - b.Southwest.Latitude) / 1.6);
             return new CameraPosition(b.Center, span <= 0 ? 16 : (float)Math.Min(21, Math.Log(360 / span, 2)), 0, 0);
         });
-        public static CameraUpdate NewLatLngBounds(LatLngBounds b, int width, int height, int padding) => NewLatLngBounds(b, padding);
     }
 
     public class GoogleMapOptions : Java.Lang.Object
@@ -266,29 +202,22 @@ namespace Android.Gms.Maps
         public GoogleMapOptions InvokeZoomControlsEnabled(bool e) => this;
         public GoogleMapOptions InvokeCompassEnabled(bool e) => this;
         public GoogleMapOptions InvokeMapType(int t) => this;
-        public GoogleMapOptions InvokeCamera(CameraPosition c) => this;
-        public GoogleMapOptions InvokeLiteMode(bool e) => this;
     }
 
     /// <summary>The map keeps what the app puts on it; the shell can tap a marker, its info window or the map.</summary>
     public class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0, MapTypeNormal = 1, MapTypeSatellite = 2, MapTypeTerrain = 3, MapTypeHybrid = 4;
+        public const int MapTypeNormal = 1;
         int next;
         public readonly List<Marker> Markers = new();
         public readonly List<Polyline> Polylines = new();
         public readonly List<Polygon> Polygons = new();
-        public readonly List<Circle> Circles = new();
         public Marker InfoWindow { get; internal set; }
         public CameraPosition CameraPosition { get; private set; } = new(new LatLng(Device.Latitude, Device.Longitude), 12, 0, 0);
         public UiSettings UiSettings { get; } = new UiSettings();
         public Projection Projection => new(this);
         public bool MyLocationEnabled { get; set; }
         public int MapType { get; set; } = MapTypeNormal;
-        public bool TrafficEnabled { get; set; }
-        public bool BuildingsEnabled { get; set; }
-        public float MaxZoomLevel => 21;
-        public float MinZoomLevel => 2;
         public MapStyleOptions Style { get; private set; }
 
         public Marker AddMarker(MarkerOptions o)
@@ -310,16 +239,12 @@ namespace Android.Gms.Maps
             Polygons.Add(p);
             return p;
         }
-        public Circle AddCircle(CircleOptions o) { var c = new Circle { Map = this, Center = o.C, Radius = o.R }; Circles.Add(c); return c; }
-        public void Clear() { Markers.Clear(); Polylines.Clear(); Polygons.Clear(); Circles.Clear(); InfoWindow = null; }
 
         public void MoveCamera(CameraUpdate u) { CameraPosition = u.Apply(CameraPosition); CameraChange?.Invoke(this, new CameraChangeEventArgs(CameraPosition)); CameraIdle?.Invoke(this, EventArgs.Empty); }
         public void AnimateCamera(CameraUpdate u) => MoveCamera(u);
         public void AnimateCamera(CameraUpdate u, int durationMs, ICancelableCallback callback) { MoveCamera(u); callback?.OnFinish(); }
         public void SetPadding(int left, int top, int right, int bottom) { }
         public bool SetMapStyle(MapStyleOptions style) { Style = style; return true; }
-        public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) { }
-        public void SetOnMarkerClickListener(IOnMarkerClickListener l) => markerListener = l;
         IOnMarkerClickListener markerListener;
 
         public event EventHandler<MarkerClickEventArgs> MarkerClick;
@@ -327,7 +252,6 @@ namespace Android.Gms.Maps
         public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick;
         public event EventHandler<CameraChangeEventArgs> CameraChange;
         public event EventHandler CameraIdle;
-        public event EventHandler<PolylineClickEventArgs> PolylineClick;
 
         /// <summary>A tap on a marker: the app's handler, else the info window opens and the camera centres.</summary>
         public void TapMarker(Marker m)
@@ -339,24 +263,19 @@ namespace Android.Gms.Maps
             else if (!e.Handled && MarkerClick != null) m.ShowInfoWindow();
         }
         public void TapInfoWindow(Marker m) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(m));
-        public void TapMap(LatLng p) { InfoWindow = null; MapClick?.Invoke(this, new MapClickEventArgs(p)); }
-        public void TapPolyline(Polyline p) => PolylineClick?.Invoke(this, new PolylineClickEventArgs(p));
 
         public interface IOnMarkerClickListener { bool OnMarkerClick(Marker m); }
-        public interface IInfoWindowAdapter { View GetInfoContents(Marker m); View GetInfoWindow(Marker m); }
-        public interface ICancelableCallback { void OnCancel(); void OnFinish(); }
+        public interface ICancelableCallback { void OnFinish(); }
         public class MarkerClickEventArgs : EventArgs { public MarkerClickEventArgs(bool handled, Marker m) { Handled = handled; Marker = m; } public bool Handled { get; set; } public Marker Marker { get; } }
-        public class MapClickEventArgs : EventArgs { public MapClickEventArgs(LatLng p) { Point = p; } public LatLng Point { get; } }
+        public class MapClickEventArgs : EventArgs { public LatLng Point { get; } }
         public class InfoWindowClickEventArgs : EventArgs { public InfoWindowClickEventArgs(Marker m) { Marker = m; } public Marker Marker { get; } }
         public class CameraChangeEventArgs : EventArgs { public CameraChangeEventArgs(CameraPosition p) { Position = p; } public CameraPosition Position { get; } }
-        public class PolylineClickEventArgs : EventArgs { public PolylineClickEventArgs(Polyline p) { Polyline = p; } public Polyline Polyline { get; } }
     }
 
     /// <summary>The map fragment: its view is the map's frame with the location button; GetMapAsync hands the map over on the main thread.</summary>
     public class SupportMapFragment : AndroidX.Fragment.App.Fragment
     {
         public GoogleMap Map { get; } = new GoogleMap();
-        public static SupportMapFragment NewInstance() => new();
         public static SupportMapFragment NewInstance(GoogleMapOptions options) => new();
         readonly List<IOnMapReadyCallback> waiting = new();
         /// <summary>The map is handed over once the fragment's view exists (never, if it is removed first).</summary>
@@ -379,10 +298,5 @@ namespace Android.Gms.Maps
             frame.AddView(controls);
             return frame;
         }
-    }
-
-    public static class MapsInitializer
-    {
-        public static int Initialize(Context context) => 0;
     }
 }

@@ -18,7 +18,6 @@ namespace Google.Android.Material.Navigation
         public IMenu Menu => menu ?? (menuField ??= new MenuBuilder(Context));
         MenuBuilder menuField;
         public global::Android.Content.Res.ColorStateList ItemIconTintList { get; set; }
-        public global::Android.Content.Res.ColorStateList ItemTextColor { get; set; }
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
         public View InflateHeaderView(int layout)
@@ -27,9 +26,7 @@ namespace Google.Android.Material.Navigation
             AddView(h, HeaderCount++);
             return h;
         }
-        public View GetHeaderView(int index) => index < HeaderCount ? GetChildAt(index) : null;
         public int HeaderCount { get; private set; }
-        public void SetCheckedItem(int id) { foreach (var i in ((MenuBuilder)Menu).Items) i.SetChecked(i.ItemId == id); }
         public bool Select(int id)
         {
             var item = Menu.FindItem(id);

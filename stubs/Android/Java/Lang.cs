@@ -4,14 +4,11 @@ namespace Java.Lang
     public class Object : System.IDisposable
     {
         public Object() { }
-        public Object(System.IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
         /// <summary>A .NET value carried as a Java object (boxed numbers, strings, arrays).</summary>
         internal object Value;
-        public System.IntPtr Handle => System.IntPtr.Zero;
         public Class Class => new Class(GetType());
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }
-        public virtual void JavaFinalize() { }
         public override string ToString() => Value != null ? System.Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture) : base.ToString();
         public override bool Equals(object o) => Value != null && o is Object j ? Equals(Value, j.Value) : base.Equals(o);
         public override int GetHashCode() => Value?.GetHashCode() ?? base.GetHashCode();
@@ -20,15 +17,9 @@ namespace Java.Lang
         public T[] ToArray<T>() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<T>((System.Collections.IEnumerable)Value));
 
         public static implicit operator Object(int v) => new Object { Value = v };
-        public static implicit operator Object(long v) => new Object { Value = v };
-        public static implicit operator Object(bool v) => new Object { Value = v };
-        public static implicit operator Object(double v) => new Object { Value = v };
         public static implicit operator Object(string v) => v == null ? null : new String(v);
         public static implicit operator Object(Object[] v) => v == null ? null : new Object { Value = v };
         public static explicit operator int(Object o) => System.Convert.ToInt32(o.Value ?? o.ToString());
-        public static explicit operator long(Object o) => System.Convert.ToInt64(o.Value ?? o.ToString());
-        public static explicit operator bool(Object o) => System.Convert.ToBoolean(o.Value ?? o.ToString());
-        public static explicit operator double(Object o) => System.Convert.ToDouble(o.Value ?? o.ToString(), System.Globalization.CultureInfo.InvariantCulture);
         public static explicit operator string(Object o) => o?.ToString();
     }
 
@@ -37,7 +28,6 @@ namespace Java.Lang
         readonly System.Type type;
         public Class(System.Type t) { type = t; }
         public string Name => type.FullName;
-        public string SimpleName => type.Name;
     }
 
     public interface ICharSequence : System.IDisposable { }
@@ -45,7 +35,6 @@ namespace Java.Lang
     public sealed class String : Object, ICharSequence
     {
         public String(string s) { Value = s ?? ""; }
-        public int Length() => ((string)Value).Length;
     }
 
     public interface IRunnable { void Run(); }
@@ -53,7 +42,6 @@ namespace Java.Lang
     public class Runnable : Object, IRunnable
     {
         readonly System.Action action;
-        public Runnable(System.Action action) { this.action = action; }
         public void Run() => action();
     }
 }

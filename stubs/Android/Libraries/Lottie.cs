@@ -33,14 +33,8 @@ namespace Com.Airbnb.Lottie
         readonly Android.Animation.ValueAnimator animator = new();
         public float Progress { get; set; }
         public bool IsAnimating { get; private set; }
-        public int RepeatCount { get; set; }
-        public float Speed { get; set; } = 1;
         public string Animation { get; private set; }
-        public void SetAnimation(string asset) => Animation = asset;
-        public void SetAnimation(int rawRes) => Animation = Device.ResourceName(rawRes).name;
         public void AddAnimatorListener(Android.Animation.Animator.IAnimatorListener l) => listeners.Add(l);
-        public void RemoveAnimatorListener(Android.Animation.Animator.IAnimatorListener l) => listeners.Remove(l);
-        public void RemoveAllAnimatorListeners() => listeners.Clear();
         public void PlayAnimation()
         {
             IsAnimating = true;
@@ -52,9 +46,6 @@ namespace Com.Airbnb.Lottie
                 foreach (var l in listeners.ToArray()) l.OnAnimationEnd(animator);
             });
         }
-        public void ResumeAnimation() => PlayAnimation();
-        public void PauseAnimation() => IsAnimating = false;
-        public void CancelAnimation() { if (!IsAnimating) return; IsAnimating = false; foreach (var l in listeners.ToArray()) l.OnAnimationCancel(animator); }
         protected internal override void Apply(System.Xml.Linq.XElement e) => Animation = Layouts.Attr(e, "lottie_fileName") ?? Layouts.Attr(e, "lottie_rawRes");
     }
 }

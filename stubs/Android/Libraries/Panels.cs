@@ -8,7 +8,7 @@ using Android.Views;
 
 namespace Cheesebaron.SlidingUpPanel
 {
-    public enum SlidingState { Collapsed, Expanded, Anchored, Hidden }
+    public enum SlidingState { Collapsed, Expanded, Anchored }
 
     public class SlidingUpPanelEventArgs : EventArgs
     {
@@ -32,14 +32,13 @@ namespace Cheesebaron.SlidingUpPanel
         public View DragView { get => dragView; set { dragView = value; if (value != null) value.Click += (s, e) => { if (!SlidingEnabled) return; if (IsExpanded || IsAnchored) CollapsePane(); else ExpandPane(AnchorPoint > 0 ? AnchorPoint : 1f); }; } }
         public bool IsExpanded => State == SlidingState.Expanded;
         public bool IsAnchored => State == SlidingState.Anchored;
-        public event EventHandler<SlidingUpPanelEventArgs> PanelExpanded, PanelCollapsed, PanelAnchored, PanelSlide, PanelHidden;
+        public event EventHandler<SlidingUpPanelEventArgs> PanelExpanded, PanelCollapsed, PanelAnchored;
         View Panel => GetChildAt(1);
         void Go(SlidingState s, EventHandler<SlidingUpPanelEventArgs> ev, float offset)
         {
             State = s;
             ev?.Invoke(this, new SlidingUpPanelEventArgs { Panel = Panel, SlideOffset = offset });
         }
-        public bool ExpandPane() => ExpandPane(1f);
         public bool ExpandPane(float offset)
         {
             if (offset < 1f && AnchorPoint > 0) Go(SlidingState.Anchored, PanelAnchored, offset);
@@ -47,8 +46,6 @@ namespace Cheesebaron.SlidingUpPanel
             return true;
         }
         public bool CollapsePane() { Go(SlidingState.Collapsed, PanelCollapsed, 0); return true; }
-        public void HidePane() => Go(SlidingState.Hidden, PanelHidden, 0);
-        public void ShowPane() => Go(SlidingState.Collapsed, PanelCollapsed, 0);
     }
 }
 
@@ -57,13 +54,7 @@ namespace Com.Mikepenz.Actionitembadge.Library
     /// <summary>A count badge on a menu item: shown as the item's title suffix.</summary>
     public static class ActionItemBadge
     {
-        public enum BadgeStyles { Grey, DarkGrey, Red, Blue, Green, Purple, Yellow, GreyLarge, DarkGreyLarge, RedLarge, BlueLarge, GreenLarge, PurpleLarge, YellowLarge }
-        public static void Update(Activity activity, IMenuItem item, Drawable icon, BadgeStyles style, int count)
-        {
-            if (item == null) return;
-            item.SetIcon(icon).SetVisible(true);
-            ((MenuItemImpl)item).Badge = count;
-        }
+        public enum BadgeStyles { Grey, DarkGrey, Red }
         public static void Update(Activity activity, IMenuItem item, Drawable icon, BadgeStyles style, string badge)
         {
             if (item == null) return;

@@ -28,6 +28,5 @@ namespace Microsoft.AppCenter.Analytics
 {
     public static class Analytics
     {
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null) => Device.Record("Analytics.TrackEvent " + name);
     }
 }

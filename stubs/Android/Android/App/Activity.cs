@@ -10,7 +10,7 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
@@ -20,7 +20,6 @@ namespace Android.App
         public bool ClearTaskOnLaunch { get; set; }
         public bool Exported { get; set; }
         public string Theme { get; set; }
-        public string Label { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public LaunchMode LaunchMode { get; set; }
     }
@@ -40,7 +39,6 @@ namespace Android.App
         public MetaDataAttribute(string name) { Name = name; }
         public string Name { get; }
         public string Resource { get; set; }
-        public string Value { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -51,7 +49,6 @@ namespace Android.App
     public partial class Activity : Context
     {
         public Activity() { }
-        public Activity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         public Window Window { get; } = new Window();
         public override Context ApplicationContext => Application.Context;
@@ -60,15 +57,12 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => State == ActivityState.Destroyed;
         public bool IsTaskRoot => Device.Activities.FirstOrDefault() == this;
-        public Application Application => Application.Context as Application;
         public Looper MainLooper => Looper.MainLooper;
         public virtual string Title { get; set; }
-        public void SetTitle(int resId) => Title = GetString(resId);
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public MenuInflater MenuInflater => new MenuInflater(this);
         public PackageManager PackageManager { get; } = new PackageManager();
         public View CurrentFocus => null;
-        public IWindowManager WindowManager { get; } = new WindowManagerImpl();
 
         /// <summary>The root of the content (id android:id/content).</summary>
         public FrameLayout Content { get; private set; }
@@ -89,7 +83,6 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnBackPressed() => Finish();
@@ -102,31 +95,21 @@ namespace Android.App
             return false;
         }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
-        public virtual void OnAttachedToWindow() { }
-        public virtual bool OnSearchRequested() => false;
 
         public void SetContentView(int layoutResID)
         {
             EnsureContent().RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, Content, true);
         }
-        public void SetContentView(View view)
-        {
-            EnsureContent().RemoveAllViews();
-            Content.AddView(view);
-        }
         FrameLayout EnsureContent() => Content ??= new FrameLayout(this) { Id = Android.Resource.Id.Content };
         public View FindViewById(int id) => Content?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
 
         public void RunOnUiThread(Action action) { if (Device.IsMainThread) action(); else Device.Post(action); }
-        public void RunOnUiThread(Java.Lang.IRunnable r) => RunOnUiThread(r.Run);
 
         public override void StartActivity(Intent intent) => Device.Launch(intent, this, -1);
         public ComponentName ComponentName => new ComponentName(this, GetType());
-        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.Launch(intent, this, requestCode);
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public virtual void Finish()
         {
@@ -134,9 +117,6 @@ namespace Android.App
             IsFinishing = true;
             Device.Post(() => Device.Close(this));
         }
-        public void FinishAffinity() { foreach (var a in Device.Activities.ToArray()) a.Finish(); }
-        public void MoveTaskToBack(bool nonRoot) => FinishAffinity();
-        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         bool menuPending, menuBuilding;
         /// <summary>The menu is built again on the main thread's next turn (asking again while it is built does nothing).</summary>
         public void InvalidateOptionsMenu()
@@ -152,8 +132,6 @@ namespace Android.App
         }
         public void RequestPermissions(string[] permissions, int requestCode) =>
             Device.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public void StartService(Intent service) => Device.Record("StartService " + service.Component?.ClassName);
 
         internal virtual void BuildOptionsMenu()
         {
@@ -317,13 +295,5 @@ namespace Android.Content.PM
 {
     public class PackageManager : Java.Lang.Object
     {
-        public const int GetActivities = 1;
-        public PackageInfo GetPackageInfo(string name, int flags) => new PackageInfo();
-        public bool HasSystemFeature(string name) => true;
-    }
-    public class PackageInfo : Java.Lang.Object
-    {
-        public string VersionName => Android.App.Device.VersionName;
-        public long LongVersionCode => long.Parse(Android.App.Device.VersionCode);
     }
 }

@@ -36,7 +36,5 @@ namespace Android.App
 {
     public class Service : Android.Content.Context
     {
-        public virtual void OnCreate() { }
-        public virtual void OnDestroy() { }
     }
 }

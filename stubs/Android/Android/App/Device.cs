@@ -61,7 +61,6 @@ namespace Android.App
         public static bool IsMainThread => Thread.CurrentThread == MainThread;
         /// <summary>Virtual milliseconds since start; delayed posts fall due against it.</summary>
         public static long Now { get { lock (queue) return now; } }
-        public static int Pending { get { lock (queue) return queue.Count; } }
 
         /// <summary>
         /// The main thread's synchronization context, as Android's UI thread has: awaits and
@@ -123,8 +122,6 @@ namespace Android.App
         {
             lock (queue) queue.Add((now + Math.Max(0, delayMs), seq++, run));
         }
-
-        public static void RemoveCallbacks(Action run) { lock (queue) queue.RemoveAll(q => q.run == run); }
 
         /// <summary>Runs one item that is due now; false when none is.</summary>
         public static bool RunOne()

@@ -33,7 +33,6 @@ namespace Android.App
         public void SetMessage(string message) => Message = message;
         public void SetView(View view) => ContentView = view;
         public void SetContentView(View view) => ContentView = view;
-        public void SetContentView(int layout) => ContentView = LayoutInflater.From(Context).Inflate(layout, null);
         public void SetCancelable(bool cancelable) => Cancelable = cancelable;
 
         public View FindViewById(int id)
@@ -41,7 +40,6 @@ namespace Android.App
             if (id == Android.Resource.Id.Message) return messageView ??= new TextView(Context) { Id = id, Text = message ?? "" };
             return ContentView?.FindViewById(id);
         }
-        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
 
         public virtual void Show()
         {
@@ -87,11 +85,9 @@ namespace Android.Content
 {
     public interface IDialogInterface
     {
-        void Dismiss();
-        void Cancel();
     }
     public static class DialogInterface
     {
-        public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
+        public const int ButtonPositive = -1, ButtonNegative = -2;
     }
 }

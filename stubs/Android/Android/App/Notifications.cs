@@ -6,9 +6,9 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public enum NotificationImportance { Default = 3 }
+    public enum NotificationVisibility { Public = 1 }
+    public enum DialogButtonType { Neutral = -3 }
 
     public class NotificationChannel : Java.Lang.Object
     {
@@ -51,8 +51,6 @@ namespace Android.App
         public void CreateNotificationChannel(NotificationChannel c) { lock (Device.Channels) Device.Channels[c.Id] = c; Device.Record("NotificationChannel " + c.Id); }
         public void CreateNotificationChannels(IList<NotificationChannel> channels) { foreach (var c in channels) CreateNotificationChannel(c); }
         public void Notify(int id, Notification n) { lock (Device.Notifications) Device.Notifications.Add(n); Device.Record("Notify " + n.Title + ": " + n.Text); }
-        public void Cancel(int id) { }
-        public void CancelAll() { lock (Device.Notifications) Device.Notifications.Clear(); }
     }
 
     public static partial class Device
@@ -81,7 +79,6 @@ namespace Android.App
         }
         public DatePicker DatePicker { get; }
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[whichButton] = (text, handler);
-        public void UpdateDate(int year, int month, int day) => DatePicker.UpdateDate(year, month, day);
         public interface IOnDateSetListener { void OnDateSet(DatePicker view, int year, int month, int dayOfMonth); }
     }
 }
@@ -99,14 +96,13 @@ namespace Android.App
             Buttons[DialogInterface.ButtonNegative] = ("Cancel", null);
         }
         public TimePicker TimePicker { get; }
-        public void UpdateTime(int hour, int minute) { TimePicker.Hour = hour; TimePicker.Minute = minute; }
         public interface IOnTimeSetListener { void OnTimeSet(TimePicker view, int hourOfDay, int minute); }
     }
 }
 
 namespace Android.Media
 {
-    public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4 }
+    public enum RingtoneType { Notification = 2 }
     public static class RingtoneManager
     {
         public static Android.Net.Uri GetDefaultUri(RingtoneType type) => Android.Net.Uri.Parse("content://settings/system/" + type.ToString().ToLowerInvariant());
@@ -115,8 +111,6 @@ namespace Android.Media
     {
         public class Builder : Java.Lang.Object
         {
-            public Builder SetUsage(int usage) => this;
-            public Builder SetContentType(int type) => this;
             public AudioAttributes Build() => new AudioAttributes();
         }
     }
@@ -132,7 +126,7 @@ namespace Android.Provider
 {
     public static class MediaStore
     {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE", ExtraOutput = "output";
-        public static class Images { public static class Media { public static Android.Net.Uri InternalContentUri => Android.Net.Uri.Parse("content://media/internal/images/media"); public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/images/media"); } }
+        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
+        public static class Images { public static class Media { public static Android.Net.Uri InternalContentUri => Android.Net.Uri.Parse("content://media/internal/images/media"); } }
     }
 }

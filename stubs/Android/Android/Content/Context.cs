@@ -7,13 +7,13 @@ using Android.App;
 
 namespace Android.Content
 {
-    public enum FileCreationMode { Private = 0, Append = 32768 }
+    public enum FileCreationMode { Private = 0 }
 
     public abstract class Context : Java.Lang.Object
     {
-        public const string PowerService = "power", LocationService = "location", NotificationService = "notification",
-            InputMethodService = "input_method", ConnectivityService = "connectivity", WindowService = "window",
-            LayoutInflaterService = "layout_inflater", ClipboardService = "clipboard", VibratorService = "vibrator", SearchService = "search";
+        public const string PowerService = "power", NotificationService = "notification",
+            InputMethodService = "input_method",
+            LayoutInflaterService = "layout_inflater", SearchService = "search";
 
         public virtual Context ApplicationContext => Application.Context;
         public virtual string PackageName => Device.PackageName;
@@ -21,12 +21,9 @@ namespace Android.Content
         public ContentResolver ContentResolver { get; } = new ContentResolver();
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
         public Graphics.Drawables.Drawable GetDrawable(int id) => new Graphics.Drawables.Drawable(id);
-        public string GetString(int id) => Resources.GetString(id);
         public virtual Java.Lang.Object GetSystemService(string name) => name == LayoutInflaterService ? Android.Views.LayoutInflater.From(this) : Device.Service(name);
         public PM.Permission CheckSelfPermission(string permission) => PM.Permission.Granted;
         public virtual void StartActivity(Intent intent) => Device.Launch(intent, null, -1);
-        public Java.IO.File FilesDir => new Java.IO.File(Device.Folder("files"));
-        public Java.IO.File CacheDir => new Java.IO.File(Device.Folder("cache"));
     }
 
     public class ContentResolver : Java.Lang.Object { }
@@ -41,25 +38,12 @@ namespace Android.Content
     {
         string GetString(string key, string defValue);
         int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         bool GetBoolean(string key, bool defValue);
-        bool Contains(string key);
-        IDictionary<string, object> All { get; }
-        ISharedPreferencesEditor Edit();
     }
 
     public interface ISharedPreferencesEditor
     {
-        ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
     }
 
     /// <summary>One preferences file of the device: shared_prefs/NAME.json under the data folder.</summary>
@@ -102,17 +86,9 @@ namespace Android.Content
 
         public string GetString(string key, string defValue) => Get(key, defValue);
         public int GetInt(string key, int defValue) => Get(key, defValue);
-        public long GetLong(string key, long defValue) { lock (values) return values.TryGetValue(key, out var v) && v is int i ? i : Get(key, defValue); }
-        public float GetFloat(string key, float defValue) => Get(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
-        public IDictionary<string, object> All { get { lock (values) return new Dictionary<string, object>(values); } }
-        public ISharedPreferencesEditor Edit() => this;
         public ISharedPreferencesEditor PutString(string key, string value) => value == null ? Remove(key) : Put(key, value);
-        public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-        public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-        public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
-        public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
         public ISharedPreferencesEditor Remove(string key) { lock (values) values.Remove(key); return this; }
         public ISharedPreferencesEditor Clear() { lock (values) values.Clear(); return this; }
         public bool Commit()
@@ -120,13 +96,12 @@ namespace Android.Content
             lock (values) File.WriteAllText(file, JsonSerializer.Serialize(values));
             return true;
         }
-        public void Apply() => Commit();
     }
 }
 
 namespace Android.Content.PM
 {
-    public enum Permission { Denied = -1, Granted = 0 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, FullSensor = 10 }
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum Permission { Granted = 0 }
+    public enum ScreenOrientation { Portrait = 1 }
+    public enum LaunchMode { Multiple, SingleTop }
 }

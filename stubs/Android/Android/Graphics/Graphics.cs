@@ -9,14 +9,8 @@ namespace Android.Graphics
         readonly int argb;
         public Color(int argb) { this.argb = argb; }
         public Color(int r, int g, int b, int a = 255) { argb = (a << 24) | (r << 16) | (g << 8) | b; }
-        public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
         public int ToArgb() => argb;
         public static implicit operator int(Color c) => c.argb;
-        public static bool operator ==(Color a, Color b) => a.argb == b.argb;
-        public static bool operator !=(Color a, Color b) => a.argb != b.argb;
         public override bool Equals(object o) => o is Color c && c.argb == argb;
         public override int GetHashCode() => argb;
         public override string ToString() => "#" + ((uint)argb).ToString("X8");
@@ -24,13 +18,7 @@ namespace Android.Graphics
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF00FF00));
-        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
-        public static Color DarkGray => new Color(unchecked((int)0xFF444444));
-        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
         public static Color Transparent => new Color(0);
         public static Color Brown => new Color(unchecked((int)0xFFA52A2A));
         public static Color DarkRed => new Color(unchecked((int)0xFF8B0000));
@@ -45,8 +33,6 @@ namespace Android.Graphics
             return new Color(unchecked((int)(h.Length <= 6 ? v | 0xFF000000 : v)));
         }
         public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
-        public static Color Argb(int a, int r, int g, int b) => new Color(r, g, b, a);
-        public static Color GetHtmlColor(string s) => ParseColor(s);
     }
 
     public class Bitmap : Java.Lang.Object
@@ -56,7 +42,7 @@ namespace Android.Graphics
         public int[] Pixels { get; private set; }
         public sealed class Config : Java.Lang.Object
         {
-            public static readonly Config Argb8888 = new Config(), Rgb565 = new Config();
+            public static readonly Config Argb8888 = new Config();
         }
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap { Width = width, Height = height, Pixels = new int[width * height] };
         public void SetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
@@ -65,8 +51,7 @@ namespace Android.Graphics
                 for (int c = 0; c < width; c++)
                     Pixels[(y + r) * Width + x + c] = pixels[offset + r * stride + c];
         }
-        public int GetPixel(int x, int y) => Pixels[y * Width + x];
-        public enum CompressFormat { Jpeg, Png, Webp }
+        public enum CompressFormat { Jpeg }
         /// <summary>Writes the pixels (as raw ARGB ints) so that a file exists where the app expects one.</summary>
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
         {
@@ -75,14 +60,13 @@ namespace Android.Graphics
         }
     }
 
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Normal = 0, Bold = 1 }
 
     public class Typeface : Java.Lang.Object
     {
         public TypefaceStyle Style { get; private set; }
-        public static readonly Typeface Default = new Typeface(), DefaultBold = new Typeface { Style = TypefaceStyle.Bold };
+        public static readonly Typeface Default = new Typeface();
         public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface { Style = style };
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
     }
 }
 
@@ -99,7 +83,6 @@ namespace Android.Graphics.Drawables
         public Drawable() { }
         public Drawable(int resourceId) { ResourceId = resourceId; }
         public int ResourceId { get; }
-        public int Alpha { get; set; } = 255;
         public void SetBounds(int left, int top, int right, int bottom) { }
         public void Draw(Canvas canvas) { }
         public override string ToString() => Android.App.Device.ResourceName(ResourceId).name ?? "drawable";
@@ -108,8 +91,6 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Graphics
 {
-    public class Point : Java.Lang.Object { public int X, Y; public Point() { } public Point(int x, int y) { X = x; Y = y; } }
-    public class Paint : Java.Lang.Object { public Color Color { get; set; } }
     public class Canvas : Java.Lang.Object { public Canvas(Bitmap b) { Bitmap = b; } public Bitmap Bitmap { get; } }
 
     /// <summary>Decoding gives a small blank bitmap (images are not rendered).</summary>
@@ -117,10 +98,7 @@ namespace Android.Graphics
     {
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
         public static Bitmap DecodeFile(string path) => System.IO.File.Exists(path) ? Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888) : null;
-        public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => data == null || length == 0 ? null : Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
-        public static Bitmap DecodeStream(System.IO.Stream s) => s == null ? null : Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
     }
-    public static class PorterDuff { public enum Mode { SrcIn, SrcAtop, Multiply } }
 }
 
 namespace Android.Graphics.Drawables
@@ -130,9 +108,7 @@ namespace Android.Graphics.Drawables
         public Color Color { get; private set; }
         public float CornerRadius { get; private set; }
         public void SetColor(Color c) => Color = c;
-        public void SetColor(int c) => Color = new Color(c);
         public void SetCornerRadius(float r) => CornerRadius = r;
-        public void SetStroke(int width, Color c) { }
     }
 
     public class ColorDrawable : Drawable
@@ -148,6 +124,5 @@ namespace Android.Content.Res
     {
         public ColorStateList(Android.Graphics.Color color) { DefaultColor = color.ToArgb(); }
         public int DefaultColor { get; }
-        public static ColorStateList ValueOf(Android.Graphics.Color color) => new ColorStateList(color);
     }
 }

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 namespace Android.Text
 {
+    public enum SpanTypes { ExclusiveExclusive = 33 }
     [Flags]
-    public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128, TextVariationEmailAddress = 32, TextFlagMultiLine = 131072 }
-    public enum SpanTypes { ExclusiveExclusive = 33, ExclusiveInclusive = 34, InclusiveExclusive = 17, InclusiveInclusive = 18 }
-    [Flags]
-    public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
+    public enum FromHtmlOptions { ModeLegacy = 0 }
 
     public class TextChangedEventArgs : EventArgs
     {
@@ -32,7 +30,6 @@ namespace Android.Text
     public class SpannableString : Java.Lang.Object, ISpanned
     {
         public SpannableString(string text) { Value = text ?? ""; }
-        public SpannableString(Java.Lang.ICharSequence text) : this(text?.ToString()) { }
         public readonly List<(Java.Lang.Object span, int start, int end)> Spans = new();
         public void SetSpan(Java.Lang.Object span, int start, int end, SpanTypes flags) => Spans.Add((span, start, end));
         public int Length() => ((string)Value).Length;
@@ -41,18 +38,16 @@ namespace Android.Text
     public class SpannableStringBuilder : SpannableString, IEditable
     {
         public SpannableStringBuilder(string text) : base(text) { }
-        public SpannableStringBuilder Append(string s) { Value = (string)Value + s; return this; }
     }
 
     public class Layout : Java.Lang.Object
     {
-        public enum Alignment { AlignNormal, AlignOpposite, AlignCenter }
+        public enum Alignment { AlignNormal, AlignOpposite }
     }
 
     public static class TextUtils
     {
         public static bool IsEmpty(string s) => string.IsNullOrEmpty(s);
-        public static bool IsEmpty(Java.Lang.ICharSequence s) => string.IsNullOrEmpty(s?.ToString());
     }
 
     public static class Html
@@ -68,15 +63,13 @@ namespace Android.Text.Style
     public class StyleSpan : Java.Lang.Object { public StyleSpan(Android.Graphics.TypefaceStyle style) { Style = style; } public Android.Graphics.TypefaceStyle Style { get; } }
     public class ForegroundColorSpan : Java.Lang.Object { public ForegroundColorSpan(Android.Graphics.Color color) { ForegroundColor = color.ToArgb(); } public int ForegroundColor { get; } }
     public class UnderlineSpan : Java.Lang.Object { }
-    public abstract class ClickableSpan : Java.Lang.Object { public abstract void OnClick(Android.Views.View widget); }
     public class AlignmentSpanStandard : Java.Lang.Object { public AlignmentSpanStandard(Android.Text.Layout.Alignment a) { } }
-    public class URLSpan : Java.Lang.Object { public URLSpan(string url) { URL = url; } public string URL { get; } }
 }
 
 namespace Android.Text.Method
 {
     public interface IMovementMethod { }
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod { public static IMovementMethod Instance { get; } = new LinkMovementMethod(); }
+    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod { }
 }
 
 namespace Android.Text.Format
@@ -86,9 +79,4 @@ namespace Android.Text.Format
 
 namespace Android.Util
 {
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3 }
-    public static class TypedValue
-    {
-        public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics m) => unit == ComplexUnitType.Px ? value : value * m.Density;
-    }
 }

@@ -13,14 +13,11 @@ namespace Android.Util
         public static int Debug(string tag, string msg, params object[] args) => Write("D", tag, msg, args);
         public static int Info(string tag, string msg, params object[] args) => Write("I", tag, msg, args);
         public static int Warn(string tag, string msg, params object[] args) => Write("W", tag, msg, args);
-        public static int Error(string tag, string msg, params object[] args) => Write("E", tag, msg, args);
     }
 
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density = 2.75f;
         public int WidthPixels = 1080, HeightPixels = 2340;
-        public int DensityDpi = 440;
-        public float ScaledDensity = 2.75f;
     }
 }

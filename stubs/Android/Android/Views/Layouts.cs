@@ -180,7 +180,6 @@ namespace Android.Views
         public class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public MarginLayoutParams(LayoutParams p) : base(p.Width, p.Height) { }
             public int LeftMargin, TopMargin, RightMargin, BottomMargin;
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
             public int MarginStart { get => LeftMargin; set => LeftMargin = value; }

@@ -13,20 +13,10 @@ namespace Android.Views
     public interface IMenu
     {
         IMenuItem FindItem(int id);
-        IMenuItem Add(string title);
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem GetItem(int index);
-        int Size();
-        void Clear();
-        void RemoveItem(int id);
-        void SetGroupVisible(int groupId, bool visible);
-        bool HasVisibleItems { get; }
     }
 
     public interface ISubMenu : IMenu { }
-
-    [Flags]
-    public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 
     public interface IMenuItemOnMenuItemClickListener { bool OnMenuItemClick(IMenuItem item); }
     public interface IMenuItemOnActionExpandListener { bool OnMenuItemActionExpand(IMenuItem item); bool OnMenuItemActionCollapse(IMenuItem item); }
@@ -34,33 +24,12 @@ namespace Android.Views
     public interface IMenuItem
     {
         int ItemId { get; }
-        int GroupId { get; }
-        string Title { get; }
-        Java.Lang.ICharSequence TitleFormatted { get; }
         bool IsVisible { get; }
-        bool IsChecked { get; }
-        bool IsEnabled { get; }
-        bool IsCheckable { get; }
         View ActionView { get; }
-        Drawable Icon { get; }
-        bool HasSubMenu { get; }
-        ISubMenu SubMenu { get; }
         IMenuItem SetTitle(string title);
-        IMenuItem SetTitle(int resId);
         IMenuItem SetVisible(bool visible);
         IMenuItem SetChecked(bool isChecked);
-        IMenuItem SetCheckable(bool checkable);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetIcon(int resId);
         IMenuItem SetIcon(Drawable icon);
-        IMenuItem SetActionView(View view);
-        IMenuItem SetActionView(int resId);
-        void SetShowAsAction(ShowAsAction action);
-        IMenuItem SetShowAsActionFlags(ShowAsAction action);
-        IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener listener);
-        IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener);
-        bool ExpandActionView();
-        bool CollapseActionView();
     }
 
     public class MenuBuilder : Java.Lang.Object, ISubMenu
@@ -75,19 +44,12 @@ namespace Android.Views
                 else if (i.Sub?.FindItem(id) is IMenuItem s) return s;
             return null;
         }
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
         public IMenuItem Add(int groupId, int itemId, int order, string title)
         {
             var i = new MenuItemImpl(this, itemId, groupId) { Title = title };
             Items.Add(i);
             return i;
         }
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
-        public void Clear() => Items.Clear();
-        public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
-        public void SetGroupVisible(int groupId, bool visible) { foreach (var i in Items.Where(i => i.GroupId == groupId)) i.SetVisible(visible); }
-        public bool HasVisibleItems => Items.Any(i => i.IsVisible);
         public override string ToString() => string.Join(" | ", Items.Where(i => i.IsVisible));
     }
 
@@ -98,22 +60,18 @@ namespace Android.Views
         public int ItemId { get; }
         public int GroupId { get; }
         public string Title { get; set; }
-        public Java.Lang.ICharSequence TitleFormatted => new Java.Lang.String(Title);
         public bool IsVisible { get; private set; } = true;
         public bool IsChecked { get; private set; }
         public bool IsEnabled { get; private set; } = true;
         public bool IsCheckable { get; private set; }
         public View ActionView { get; private set; }
         public Drawable Icon { get; private set; }
-        public ShowAsAction ShowAs { get; private set; }
         public int? Badge { get; set; }
         internal MenuBuilder Sub;
-        public bool HasSubMenu => Sub != null;
         public ISubMenu SubMenu => Sub;
         IMenuItemOnMenuItemClickListener click;
         IMenuItemOnActionExpandListener expand;
         public IMenuItem SetTitle(string title) { Title = title; return this; }
-        public IMenuItem SetTitle(int resId) => SetTitle(menu.Context.GetString(resId));
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
         /// <summary>An item of a group with checkableBehavior="single": checking it unchecks the others.</summary>
         internal bool Single;
@@ -124,13 +82,8 @@ namespace Android.Views
         public IMenuItem SetIcon(Drawable icon) { Icon = icon; return this; }
         public IMenuItem SetActionView(View view) { ActionView = view; return this; }
         public IMenuItem SetActionView(int resId) => SetActionView(LayoutInflater.From(menu.Context).Inflate(resId, null));
-        public void SetShowAsAction(ShowAsAction a) => ShowAs = a;
-        public IMenuItem SetShowAsActionFlags(ShowAsAction a) { ShowAs = a; return this; }
-        public IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener l) { click = l; return this; }
-        public IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener l) { expand = l; return this; }
         public event EventHandler<IMenuItemOnMenuItemClickEventArgs> MenuItemClick;
         public bool ExpandActionView() => expand?.OnMenuItemActionExpand(this) ?? true;
-        public bool CollapseActionView() => expand?.OnMenuItemActionCollapse(this) ?? true;
 
         /// <summary>A tap on the item: its own listener first, else the screen's handler.</summary>
         public bool Tap(Func<bool> screen)
@@ -149,7 +102,6 @@ namespace Android.Views
     {
         public IMenuItemOnMenuItemClickEventArgs(IMenuItem item) { Item = item; }
         public IMenuItem Item { get; }
-        public bool Handled { get; set; } = true;
     }
 
     public class MenuInflater : Java.Lang.Object

@@ -8,8 +8,8 @@ using Android.Views;
 
 namespace Android.Webkit
 {
-    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
-    public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1, CacheOnly = 3 }
+    public enum MixedContentHandling { AlwaysAllow = 0 }
+    public enum CacheModes { Default = -1 }
 
     public class WebSettings : Java.Lang.Object
     {
@@ -26,30 +26,20 @@ namespace Android.Webkit
         public bool LoadWithOverviewMode { get; set; }
         public MixedContentHandling MixedContentMode { get; set; }
         public CacheModes CacheMode { get; set; }
-        public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 13)";
         public bool SupportZoom { get; private set; }
         public void SetSupportZoom(bool s) => SupportZoom = s;
         public void SetAppCacheEnabled(bool e) { }
-        public void SetGeolocationEnabled(bool e) { }
     }
 
     public interface IWebResourceRequest
     {
         Android.Net.Uri Url { get; }
-        bool IsForMainFrame { get; }
-        string Method { get; }
-        IDictionary<string, string> RequestHeaders { get; }
     }
 
     class WebResourceRequest : Java.Lang.Object, IWebResourceRequest
     {
         public Android.Net.Uri Url { get; init; }
-        public bool IsForMainFrame => true;
-        public string Method => "GET";
-        public IDictionary<string, string> RequestHeaders { get; } = new Dictionary<string, string>();
     }
-
-    public class WebResourceError : Java.Lang.Object { public string Description { get; init; } public int ErrorCode { get; init; } }
 
     public class WebViewClient : Java.Lang.Object
     {
@@ -58,18 +48,15 @@ namespace Android.Webkit
         public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
         public virtual void DoUpdateVisitedHistory(WebView view, string url, bool isReload) { }
-        public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
     }
 
     public interface IValueCallback { void OnReceiveValue(Java.Lang.Object value); }
 
     public class PermissionRequest : Java.Lang.Object
     {
-        public const string ResourceVideoCapture = "android.webkit.resource.VIDEO_CAPTURE", ResourceAudioCapture = "android.webkit.resource.AUDIO_CAPTURE";
         string[] resources = Array.Empty<string>();
         public string[] GetResources() => resources;
         public void Grant(string[] r) { }
-        public void Deny() { }
     }
 
     public class WebChromeClient : Java.Lang.Object
@@ -79,8 +66,6 @@ namespace Android.Webkit
         public virtual void OnProgressChanged(WebView view, int newProgress) { }
         public abstract class FileChooserParams : Java.Lang.Object
         {
-            public abstract string[] GetAcceptTypes();
-            public abstract Intent CreateIntent();
         }
     }
 
@@ -93,15 +78,11 @@ namespace Android.Webkit
         public WebViewClient Client { get; private set; }
         public WebChromeClient ChromeClient { get; private set; }
         public string Url { get; private set; }
-        public string Title { get; private set; }
         /// <summary>The HTML last loaded as data, when the page was not an address.</summary>
         public string Data { get; private set; }
         public readonly List<string> History = new();
-        public readonly Dictionary<string, Java.Lang.Object> JavascriptInterfaces = new();
         public void SetWebViewClient(WebViewClient c) => Client = c;
         public void SetWebChromeClient(WebChromeClient c) => ChromeClient = c;
-        public void AddJavascriptInterface(Java.Lang.Object o, string name) => JavascriptInterfaces[name] = o;
-        public void EvaluateJavascript(string script, IValueCallback callback) => Device.Record("WebView.EvaluateJavascript " + script);
 
         void Load(string url, bool history = true)
         {
@@ -118,17 +99,10 @@ namespace Android.Webkit
         }
         public void LoadUrl(string url) { Data = null; Load(url); }
         public void LoadUrl(string url, IDictionary<string, string> headers) => LoadUrl(url);
-        public void LoadData(string data, string mime, string encoding) { Data = data; Load("data:" + mime); }
         public void LoadDataWithBaseURL(string baseUrl, string data, string mime, string encoding, string historyUrl) { Data = data; Load(baseUrl ?? "about:blank"); }
         public void Reload() { if (Url != null) Load(Url, false); }
-        public void StopLoading() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() => History.Clear();
         public bool CanGoBack() => History.Count > 1;
         public void GoBack() { if (!CanGoBack()) return; History.RemoveAt(History.Count - 1); Load(History[^1], false); }
-        public void OnPause() { }
-        public void OnResume() { }
-        public void Destroy() { }
 
         /// <summary>A tap on a link in the page: the client may take it over, else the page loads.</summary>
         public void Navigate(string url)
@@ -136,13 +110,6 @@ namespace Android.Webkit
             if (Client != null && Client.ShouldOverrideUrlLoading(this, new WebResourceRequest { Url = Android.Net.Uri.Parse(url) })) return;
             LoadUrl(url);
         }
-    }
-
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void SetAcceptCookie(bool a) { }
-        public void RemoveAllCookies(IValueCallback callback) { }
     }
 }
 

@@ -26,7 +26,6 @@ namespace Android.Widget
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
         readonly List<DataSetObserver> observers = new();
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
@@ -37,7 +36,6 @@ namespace Android.Widget
         public virtual int GetItemViewType(int position) => 0;
         public virtual bool AreAllItemsEnabled() => true;
         public virtual bool IsEnabled(int position) => true;
-        public virtual bool HasStableIds => false;
         public virtual bool IsEmpty => Count == 0;
         public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToArray()) o.OnChanged(); }
         public virtual void NotifyDataSetInvalidated() { foreach (var o in observers.ToArray()) o.OnInvalidated(); }
@@ -59,7 +57,6 @@ namespace Android.Widget
         readonly int layout, textId;
         int dropDownLayout;
         internal readonly List<object> Items;
-        public ArrayAdapter(Context context, int layout) : this(context, layout, 0, new List<object>()) { }
         internal ArrayAdapter(Context context, int layout, int textViewResourceId, IEnumerable<object> objects)
         {
             Context = context; this.layout = layout; textId = textViewResourceId; Items = objects.ToList();
@@ -68,7 +65,6 @@ namespace Android.Widget
         public override int Count => Items.Count;
         public override Java.Lang.Object GetItem(int position) => Items[position] as Java.Lang.Object ?? new Java.Lang.Object { Value = Items[position] };
         public override long GetItemId(int position) => position;
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
         public void SetDropDownViewResource(int resource) => dropDownLayout = resource;
         public Filter Filter => null;
         View Row(int layoutId, int position, ViewGroup parent)
@@ -86,14 +82,8 @@ namespace Android.Widget
     {
         public ArrayAdapter(Context context, int layout) : base(context, layout, 0, new List<object>()) { }
         public ArrayAdapter(Context context, int layout, IList<T> objects) : base(context, layout, 0, objects.Cast<object>()) { }
-        public ArrayAdapter(Context context, int layout, T[] objects) : base(context, layout, 0, objects.Cast<object>()) { }
-        public ArrayAdapter(Context context, int layout, int textViewResourceId, IList<T> objects) : base(context, layout, textViewResourceId, objects.Cast<object>()) { }
         public new T GetItem(int position) => (T)Items[position];
         public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> c) { Items.AddRange(c.Cast<object>()); NotifyDataSetChanged(); }
-        public void Remove(T item) { Items.Remove(item); NotifyDataSetChanged(); }
-        public void Insert(T item, int index) { Items.Insert(index, item); NotifyDataSetChanged(); }
-        public int GetPosition(T item) => Items.IndexOf(item);
     }
 
     /// <summary>What a list's Adapter is once it has header or footer views, as on Android.</summary>
@@ -119,8 +109,6 @@ namespace Android.Widget
         readonly Context context;
         public PopupMenu(Context context, View anchor) { this.context = context; Menu = new MenuBuilder(context); }
         public IMenu Menu { get; }
-        public MenuInflater MenuInflater => new MenuInflater(context);
-        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
         public event EventHandler<DismissEventArgs> DismissEvent;
         Dialog shown;
@@ -132,8 +120,7 @@ namespace Android.Widget
             shown.DismissEvent += (s, e) => DismissEvent?.Invoke(this, new DismissEventArgs());
             shown.Show();
         }
-        public void Dismiss() => shown?.Dismiss();
-        public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(IMenuItem item) { Item = item; } public IMenuItem Item { get; } public bool Handled { get; set; } = true; }
+        public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(IMenuItem item) { Item = item; } public IMenuItem Item { get; } }
         public class DismissEventArgs : EventArgs { }
     }
 
@@ -169,11 +156,7 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
         IOnItemClickListener itemClickListener;
-        public IOnItemClickListener OnItemClickListener { get => itemClickListener; set => itemClickListener = value; }
-        public void SetOnItemClickListener(IOnItemClickListener l) => itemClickListener = l;
         public View EmptyView { get; set; }
-        public int FirstVisiblePosition => 0;
-        public int LastVisiblePosition => Math.Max(0, ChildCount - 1);
         public IAdapter RawAdapter { get; protected set; }
         public int Count => RawAdapter?.Count ?? 0;
         public virtual Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
@@ -199,7 +182,6 @@ namespace Android.Widget
         }
 
         public interface IOnItemClickListener { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemSelectedListener { void OnItemSelected(AdapterView parent, View view, int position, long id); void OnNothingSelected(AdapterView parent); }
 
         public class ItemClickEventArgs : EventArgs
         {
@@ -235,14 +217,6 @@ namespace Android.Widget
         readonly List<View> headers = new(), footers = new();
         public int HeaderViewsCount => headers.Count;
         public int FooterViewsCount => footers.Count;
-        public ChoiceMode ChoiceMode { get; set; }
-        public bool FastScrollEnabled { get; set; }
-        public bool SmoothScrollbarEnabled { get; set; }
-        public bool TextFilterEnabled { get; set; }
-        public bool ItemsCanFocus { get; set; }
-        public Android.Graphics.Drawables.Drawable Selector { get; set; }
-        public Android.Graphics.Drawables.Drawable Divider { get; set; }
-        public int DividerHeight { get; set; }
         public int SelectedItemPosition { get; protected set; } = InvalidPosition;
         /// <summary>The adapter rows built so far (position in the adapter → row view).</summary>
         public readonly SortedDictionary<int, View> Rows = new();
@@ -307,16 +281,8 @@ namespace Android.Widget
         public bool RemoveHeaderView(View v) { var r = headers.Remove(v); Rebuild(); return r; }
         public void AddFooterView(View v) => AddFooterView(v, null, true);
         public void AddFooterView(View v, Java.Lang.Object data, bool selectable) { footers.Add(v); Rebuild(); }
-        public bool RemoveFooterView(View v) { var r = footers.Remove(v); Rebuild(); return r; }
         public void SetHeaderDividersEnabled(bool e) { }
-        public void SetFooterDividersEnabled(bool e) { }
-        public void SetSelection(int position) => SelectedItemPosition = position;
-        public void SmoothScrollToPosition(int position) => SelectedItemPosition = position;
-        public void SetItemChecked(int position, bool value) { }
-        public void InvalidateViews() => Rebuild();
     }
-
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
     public class ListView : AbsListView
     {
@@ -333,8 +299,6 @@ namespace Android.Widget
     {
         public GridView(Context context) : base(context) { }
         public GridView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public IListAdapter Adapter { get => (IListAdapter)RawAdapter; set => SetRawAdapter(value); }
-        public int NumColumns { get; set; }
     }
 
     /// <summary>A spinner shows the selected row; setting the adapter selects the first item.</summary>
@@ -347,11 +311,8 @@ namespace Android.Widget
             get => (ISpinnerAdapter)RawAdapter;
             set { SetRawAdapter(value); if (Count > 0) { SelectedItemPosition = 0; Device.Post(() => RaiseSelected(Row(0), 0, RawAdapter.GetItemId(0))); } }
         }
-        public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 ? GetItemAtPosition(SelectedItemPosition) : null;
-        public new void SetSelection(int position) { if (SelectedItemPosition == position) return; SelectedItemPosition = position; RaiseSelected(Row(position), position, position >= 0 && position < Count ? RawAdapter.GetItemId(position) : -1); }
-        public void SetSelection(int position, bool animate) => SetSelection(position);
+        public void SetSelection(int position) { if (SelectedItemPosition == position) return; SelectedItemPosition = position; RaiseSelected(Row(position), position, position >= 0 && position < Count ? RawAdapter.GetItemId(position) : -1); }
         public override bool PerformItemClick(View view, int position, long id) { SetSelection(position); return true; }
-        public string Prompt { get; set; }
     }
 }
 

@@ -13,9 +13,7 @@ namespace Android.Widget
         public ToastLength Duration { get; set; }
         public GravityFlags Gravity { get; private set; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { Text = text, Duration = duration };
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
         public void SetGravity(GravityFlags gravity, int x, int y) => Gravity = gravity;
-        public void SetText(string text) => Text = text;
         public void Show() => Device.Toast(Text);
         public void Cancel() { }
     }

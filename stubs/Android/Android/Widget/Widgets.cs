@@ -8,8 +8,8 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
-    public enum LayoutRules { AlignParentTop = 10, AlignParentBottom = 12, AlignParentLeft = 9, AlignParentRight = 11, CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15, Below = 3, Above = 2, RightOf = 1, LeftOf = 0 }
+    public enum Orientation { Vertical = 1 }
+    public enum LayoutRules { AlignParentTop = 10, AlignParentBottom = 12 }
 
     public class FrameLayout : ViewGroup
     {
@@ -19,8 +19,6 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(int w, int h, GravityFlags gravity) : base(w, h) { Gravity = gravity; }
-            public GravityFlags Gravity { get; set; }
         }
     }
 
@@ -29,16 +27,13 @@ namespace Android.Widget
         public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
         public Orientation Orientation { get; set; }
-        public void SetGravity(GravityFlags g) { }
         protected internal override void Apply(XElement e) { if (Layouts.Attr(e, "orientation") == "vertical") Orientation = Orientation.Vertical; }
         protected internal override ViewGroup.LayoutParams NewLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(int w, int h, float weight) : base(w, h) { Weight = weight; }
-            public LayoutParams(ViewGroup.LayoutParams p) : base(p) { }
             public float Weight { get; set; }
-            public GravityFlags Gravity { get; set; }
         }
     }
 
@@ -50,10 +45,8 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(ViewGroup.LayoutParams p) : base(p) { }
             public void AddRule(LayoutRules verb) { }
             public void AddRule(LayoutRules verb, int anchor) { }
-            public void RemoveRule(LayoutRules verb) { }
         }
     }
 
@@ -64,19 +57,15 @@ namespace Android.Widget
         public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
         public bool FullScroll(FocusSearchDirection d) => true;
     }
-    public enum FocusSearchDirection { Up = 33, Down = 130 }
+    public enum FocusSearchDirection { Up = 33 }
 
     public class HorizontalScrollView : FrameLayout
     {
         public HorizontalScrollView(Context context) : base(context) { }
         public HorizontalScrollView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
     }
 
-    public enum TruncateAt { End, Middle, Start, Marquee }
-    [Flags]
-    public enum ImeAction { None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6 }
-    public enum AutoSizeTextType { None = 0, Uniform = 1 }
+    public enum AutoSizeTextType { Uniform = 1 }
 
     public class TextView : View
     {
@@ -99,59 +88,26 @@ namespace Android.Widget
         public Typeface Typeface { get; set; } = Typeface.Default;
         public Color TextColor { get; private set; } = Color.Black;
         public float TextSize { get; set; } = 14;
-        public int MaxLines { get; set; }
-        public int Lines { get; set; }
         public bool AllCaps { get; private set; }
-        public ImeAction ImeOptions { get; set; }
-        public Android.Text.InputTypes InputType { get; set; }
-        public TruncateAt Ellipsize { get; set; }
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-        public int PaintFlags { get; set; }
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
         public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
-        public event EventHandler<EditorActionEventArgs> EditorAction;
-        public enum BufferType { Normal, Spannable, Editable }
-        public void SetText(string t, BufferType type) => Text = t;
+        public enum BufferType { Normal, Spannable }
         public void SetText(Java.Lang.ICharSequence t, BufferType type) => Text = t?.ToString();
-        public void SetText(int resId) => Text = Context.GetString(resId);
         public void SetTextColor(Color color) => TextColor = color;
         public void SetTextColor(Android.Content.Res.ColorStateList colors) => TextColor = new Color(colors.DefaultColor);
-        public void SetTextSize(Android.Util.ComplexUnitType unit, float size) => TextSize = size;
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
-        public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetAllCaps(bool caps) => AllCaps = caps;
-        public void SetMaxLines(int n) => MaxLines = n;
-        public void SetLines(int n) => Lines = n;
-        public void SetSingleLine(bool single) { }
         public void SetCompoundDrawablesWithIntrinsicBounds(int l, int t, int r, int b) { }
-        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable l, Drawable t, Drawable r, Drawable b) { }
         public void SetAutoSizeTextTypeWithDefaults(AutoSizeTextType type) { }
         public void SetAutoSizeTextTypeUniformWithConfiguration(int min, int max, int step, int unit) { }
-        public void SetTextAppearance(int resId) { }
-        public void Append(string s) => Text += s;
         public void Append(Java.Lang.ICharSequence s) => Text += s?.ToString();
 
-        /// <summary>The keyboard's action key (search, done, go): raises EditorAction.</summary>
-        public bool PerformEditorAction(ImeAction action)
-        {
-            var e = new EditorActionEventArgs(action, null);
-            EditorAction?.Invoke(this, e);
-            return e.Handled;
-        }
         internal void RaiseAfterTextChanged() => AfterTextChanged?.Invoke(this, new Android.Text.AfterTextChangedEventArgs(null));
 
         protected internal override void Apply(XElement e)
         {
             if (Layouts.Text(e, "text") is string t) text = t;
             if (Layouts.Text(e, "hint") is string h) Hint = h;
-        }
-
-        public class EditorActionEventArgs : EventArgs
-        {
-            public EditorActionEventArgs(ImeAction actionId, KeyEvent e) { ActionId = actionId; Event = e; }
-            public ImeAction ActionId { get; }
-            public KeyEvent Event { get; }
-            public bool Handled { get; set; } = true;
         }
     }
 
@@ -161,7 +117,6 @@ namespace Android.Widget
         public EditText(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
         public override string Text { get => base.Text; set { base.Text = value; RaiseAfterTextChanged(); } }
         public void SetSelection(int index) { }
-        public void SelectAll() { }
     }
 
     public class AutoCompleteTextView : EditText
@@ -189,7 +144,6 @@ namespace Android.Widget
         public void Toggle() => Checked = !Checked;
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         IOnCheckedChangeListener listener;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => listener = l;
         protected override void OnClick() => Toggle();
         protected internal override void Apply(XElement e) { base.Apply(e); isChecked = Layouts.Attr(e, "checked") == "true"; }
         public interface IOnCheckedChangeListener { void OnCheckedChanged(CompoundButton button, bool isChecked); }
@@ -224,11 +178,7 @@ namespace Android.Widget
     {
         public RadioGroup(Context context) : base(context) { }
         public RadioGroup(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public int CheckedRadioButtonId => FindWhere(v => v is RadioButton r && r.Checked)?.Id ?? -1;
-        public void Check(int id) { if (FindViewById(id) is RadioButton r) r.Checked = true; }
     }
-
-    public enum ImageViewScaleType { Center, CenterCrop, CenterInside, FitCenter, FitXy, Matrix }
 
     public class ImageView : View
     {
@@ -237,15 +187,9 @@ namespace Android.Widget
         /// <summary>What the image shows: a drawable resource, a drawable, or a bitmap.</summary>
         public Drawable Drawable { get; private set; }
         public Bitmap Bitmap { get; private set; }
-        public ImageViewScaleType ScaleType { get; set; }
-        public Android.Content.Res.ColorStateList ImageTintList { get; set; }
         public void SetImageResource(int resId) { Drawable = new Drawable(resId); Bitmap = null; }
         public void SetImageDrawable(Drawable d) { Drawable = d; Bitmap = null; }
         public void SetImageBitmap(Bitmap b) { Bitmap = b; Drawable = null; }
-        public void SetImageURI(Android.Net.Uri uri) => Drawable = new Drawable();
-        public void SetColorFilter(Color c) { }
-        public void SetColorFilter(Color c, PorterDuff.Mode mode) { }
-        public void SetScaleType(ImageViewScaleType t) => ScaleType = t;
         protected internal override void Apply(XElement e) { if (Layouts.Attr(e, "src") is string s) Drawable = new Drawable(Layouts.Ref(s)); }
     }
 
@@ -259,12 +203,6 @@ namespace Android.Widget
     {
         public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public ProgressBar(Context context, Android.Util.IAttributeSet attrs, int style) : base(context) { }
-        public int Progress { get; set; }
-        public int Max { get; set; } = 100;
-        public bool Indeterminate { get; set; } = true;
-        public Drawable IndeterminateDrawable { get; set; }
-        public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
     }
 
     public class ViewAnimator : FrameLayout
@@ -275,16 +213,12 @@ namespace Android.Widget
         // As on Android, only the displayed child is shown; the others are gone.
         public int DisplayedChild { get => displayed; set { displayed = value; for (int i = 0; i < ChildCount; i++) GetChildAt(i).Visibility = i == value ? ViewStates.Visible : ViewStates.Gone; } }
         public override void AddView(View child, int index) { base.AddView(child, index); child.Visibility = ChildCount == 1 ? ViewStates.Visible : ViewStates.Gone; }
-        public View CurrentView => GetChildAt(DisplayedChild);
-        public void ShowNext() => DisplayedChild = (DisplayedChild + 1) % Math.Max(1, ChildCount);
-        public void ShowPrevious() => DisplayedChild = (DisplayedChild + ChildCount - 1) % Math.Max(1, ChildCount);
     }
 
     public class ViewSwitcher : ViewAnimator
     {
         public ViewSwitcher(Context context) : base(context) { }
         public ViewSwitcher(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public View NextView => GetChildAt((DisplayedChild + 1) % Math.Max(1, ChildCount));
     }
 
     public class NumberPicker : LinearLayout

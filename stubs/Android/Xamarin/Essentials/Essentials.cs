@@ -12,7 +12,6 @@ namespace Xamarin.Essentials
     public static class AppInfo
     {
         public static string PackageName => Device.PackageName;
-        public static string Name => Device.AppName;
         public static string VersionString => Device.VersionName;
         public static Version Version => Version.Parse(Device.VersionName.Contains('.') ? Device.VersionName : Device.VersionName + ".0");
         public static string BuildString => Device.VersionCode;
@@ -46,9 +45,8 @@ namespace Xamarin.Essentials
         internal static void Changed() => ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(NetworkAccess));
     }
 
-    public enum DeviceIdiom { Unknown, Phone, Tablet, Desktop, TV, Watch }
-    public enum DevicePlatform { Unknown, Android, iOS, UWP }
-    public enum DeviceType { Unknown, Physical, Virtual }
+    public enum DeviceIdiom { Unknown, Phone, Tablet }
+    public enum DevicePlatform { Unknown, Android }
 
     public static class DeviceInfo
     {
@@ -58,7 +56,6 @@ namespace Xamarin.Essentials
         public static string Name => "Phone";
         public static DevicePlatform Platform => DevicePlatform.Android;
         public static string VersionString => global::Android.OS.Build.VERSION.Release;
-        public static DeviceType DeviceType => DeviceType.Virtual;
     }
 
     public readonly struct DisplayInfo
@@ -75,7 +72,6 @@ namespace Xamarin.Essentials
         {
             get { var m = global::Android.Content.Res.Resources.Instance.DisplayMetrics; return new DisplayInfo(m.WidthPixels, m.HeightPixels, m.Density); }
         }
-        public static bool KeepScreenOn { get; set; }
     }
 
     public static class FileSystem
@@ -92,12 +88,9 @@ namespace Xamarin.Essentials
         public string Thoroughfare { get; set; }
         public string SubThoroughfare { get; set; }
         public string Locality { get; set; }
-        public string SubLocality { get; set; }
         public string FeatureName { get; set; }
-        public string PostalCode { get; set; }
         public string CountryName { get; set; }
         public string CountryCode { get; set; }
-        public string AdminArea { get; set; }
     }
 
     public static class Geocoding
@@ -115,18 +108,10 @@ namespace Xamarin.Essentials
 
     public static class MainThread
     {
-        public static bool IsMainThread => Device.IsMainThread;
         /// <summary>Runs at once on the main thread, else posts to its queue.</summary>
         public static void BeginInvokeOnMainThread(Action action)
         {
             if (Device.IsMainThread) action(); else Device.Post(action);
-        }
-        public static Task InvokeOnMainThreadAsync(Action action)
-        {
-            if (Device.IsMainThread) { action(); return Task.CompletedTask; }
-            var t = new TaskCompletionSource();
-            Device.Post(() => { try { action(); t.SetResult(); } catch (Exception e) { t.SetException(e); } });
-            return t.Task;
         }
     }
 
@@ -137,27 +122,12 @@ namespace Xamarin.Essentials
         static T Read<T>(string shared, Func<SharedPreferences, T> f) { lock (typeof(Preferences)) return f(P(shared)); }
         static void Write(string shared, Func<SharedPreferences, ISharedPreferencesEditor> f) { lock (typeof(Preferences)) f(P(shared)).Commit(); }
 
-        public static bool ContainsKey(string key, string sharedName = null) => Read(sharedName, p => p.Contains(key));
         public static void Remove(string key, string sharedName = null) => Write(sharedName, p => p.Remove(key));
         public static void Clear(string sharedName = null) => Write(sharedName, p => p.Clear());
 
         public static string Get(string key, string defaultValue, string sharedName = null) => Read(sharedName, p => p.GetString(key, defaultValue));
-        public static bool Get(string key, bool defaultValue, string sharedName = null) => Read(sharedName, p => p.GetBoolean(key, defaultValue));
-        public static int Get(string key, int defaultValue, string sharedName = null) => Read(sharedName, p => p.GetInt(key, defaultValue));
-        public static long Get(string key, long defaultValue, string sharedName = null) => Read(sharedName, p => p.GetLong(key, defaultValue));
-        public static float Get(string key, float defaultValue, string sharedName = null) => Read(sharedName, p => p.GetFloat(key, defaultValue));
-        public static double Get(string key, double defaultValue, string sharedName = null) =>
-            double.TryParse(Get(key, (string)null, sharedName), NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : defaultValue;
-        public static DateTime Get(string key, DateTime defaultValue, string sharedName = null) =>
-            ContainsKey(key, sharedName) ? DateTime.FromBinary(Get(key, 0L, sharedName)) : defaultValue;
 
         public static void Set(string key, string value, string sharedName = null) => Write(sharedName, p => p.PutString(key, value));
-        public static void Set(string key, bool value, string sharedName = null) => Write(sharedName, p => p.PutBoolean(key, value));
-        public static void Set(string key, int value, string sharedName = null) => Write(sharedName, p => p.PutInt(key, value));
-        public static void Set(string key, long value, string sharedName = null) => Write(sharedName, p => p.PutLong(key, value));
-        public static void Set(string key, float value, string sharedName = null) => Write(sharedName, p => p.PutFloat(key, value));
-        public static void Set(string key, double value, string sharedName = null) => Set(key, value.ToString("R", CultureInfo.InvariantCulture), sharedName);
-        public static void Set(string key, DateTime value, string sharedName = null) => Set(key, value.ToBinary(), sharedName);
     }
 
     /// <summary>Secure storage: a preferences file of its own in the data folder (nothing is encrypted here).</summary>
@@ -176,9 +146,6 @@ namespace Xamarin.Essentials
 
     public static class Platform
     {
-        public static Activity CurrentActivity => Device.Current;
-        public static void Init(Activity activity, global::Android.OS.Bundle bundle) { }
-        public static void Init(global::Android.App.Application application) { }
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults) { }
     }
 
@@ -206,7 +173,6 @@ namespace Xamarin.Essentials
             Device.OpenExternal("browser " + uri);
             return Task.FromResult(true);
         }
-        public static Task<bool> OpenAsync(Uri uri, BrowserLaunchMode mode = BrowserLaunchMode.SystemPreferred) => OpenAsync(uri.ToString(), mode);
     }
 }
 
@@ -214,7 +180,7 @@ namespace Android.App
 {
     public static partial class Device
     {
-        public static string AppName = "LorbeVo", VersionName = "1.0", VersionCode = "1";
+        public static string VersionName = "1.0", VersionCode = "1";
         public static bool Tablet;
         /// <summary>What went outside the app (web pages, calls, store links): shown by the shell, going nowhere.</summary>
         public static readonly List<string> External = new();

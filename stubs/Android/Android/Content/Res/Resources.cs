@@ -31,20 +31,9 @@ namespace Android.Content.Res
         }
 
         string Value(int id) { var (kind, name) = Device.ResourceName(id); return name == null ? null : Value(kind, name); }
-        public string GetString(int id) => Value(id) ?? Device.ResourceName(id).name ?? "";
-        public string GetString(int id, params object[] args) => string.Format(GetString(id), args);
         public int GetColor(int id) => Graphics.Color.ParseColor(Value(id) is string s && s.StartsWith("#") ? s : "#000000").ToArgb();
-        public int GetColor(int id, Theme theme) => GetColor(id);
         public float GetDimension(int id) => float.TryParse(new string((Value(id) ?? "0").TakeWhile(c => char.IsDigit(c) || c == '.').ToArray()), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var d) ? d * DisplayMetrics.Density : 0;
         public int GetDimensionPixelSize(int id) => (int)GetDimension(id);
         public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
-        public Configuration Configuration { get; } = new Configuration();
-
-        public class Theme : Java.Lang.Object { }
-    }
-
-    public class Configuration : Java.Lang.Object
-    {
-        public Java.Util.Locale Locale => Java.Util.Locale.Default;
     }
 }
