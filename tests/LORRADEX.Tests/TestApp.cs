@@ -2,6 +2,7 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using LORRADEX.CoreShared.Utils;
+using Android.App;
 using StandIn;
 
 namespace LORRADEX.Tests
@@ -28,8 +29,11 @@ namespace LORRADEX.Tests
                     LorbeVo.MainActivity.lastSelectedSection = LorbeVo.FragmentID.NullFragment;
                     LorbeVo.WebViewActivity.ChromeTabActivityOpen = false;
                     var shell = new Shell(typeof(LorbeVo.SplashActivity).Assembly);
+                    int working = Device.Working();
                     shell.Start();
                     test(shell);
+                    // The app's last work ends in this test's data folder, not in the next test's.
+                    Device.RunUntilIdle(baseline: working);
                 }
                 catch (Exception e) { error = e; }
             });

@@ -163,6 +163,7 @@ namespace Android.App
         /// </summary>
         public static Activity Start(Assembly app = null, int timeoutMs = 15000)
         {
+            int working = Working();
             var a0 = app ?? App ?? Assembly.GetEntryAssembly();
             if (a0 != App) { App = a0; resource = null; names = null; }
             TakeMainThread();
@@ -178,7 +179,7 @@ namespace Android.App
             Launch(new Intent(Application.Context, main) { Action = Intent.ActionMain }, null, -1);
             // Firebase hands the device's push token to the app's messaging service, if it has one, once fetched: after the launcher started.
             Post(() => { foreach (var s in MessagingServices()) s.OnNewToken(PushToken); });
-            RunUntilIdle(timeoutMs);
+            RunUntilIdle(timeoutMs, baseline: working);
             return Current;
         }
 
