@@ -25,12 +25,18 @@ namespace LORRADEX.Tests
                     TestDevice.Fresh();
                     Android.App.Device.Language = language;
                     AppPreferences.CanTrackActivity = false;
-                    // A new app process starts with no section or open custom tab left from an earlier run.
+                    // A new app process starts with no section, open custom tab or running update left from an earlier run.
                     LorbeVo.MainActivity.lastSelectedSection = LorbeVo.FragmentID.NullFragment;
                     LorbeVo.WebViewActivity.ChromeTabActivityOpen = false;
+                    AppPreferences.UpdateServiceIsRunning = false;
                     var shell = new Shell(typeof(LorbeVo.SplashActivity).Assembly);
                     int working = Device.Working();
                     shell.Start();
+                    // As a user would, the test waits until the first start's data update (in English the whole
+                    // database, swapped in by a worker) has ended.
+                    for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until && (AppPreferences.UpdateServiceIsRunning
+                        || !string.IsNullOrEmpty(AppPreferences.UpdateServiceFileDownloadedPath) || AppPreferences.UpdateServiceLastCheck != DateTime.Now.ToString("yyyy-MM-dd HH"));)
+                        Device.RunUntilIdle(1000, baseline: working);
                     test(shell);
                     // The app's last work ends in this test's data folder, not in the next test's.
                     Device.RunUntilIdle(baseline: working);
