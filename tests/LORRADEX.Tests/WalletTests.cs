@@ -194,12 +194,18 @@ namespace LORRADEX.Tests
             Assert.Contains("opened outside the app: android.intent.action.SENDTO smsto:4800000 Bundle[[sms_body, BIGLIETTO]]", shell.Run("tap buttonText"));
         }, language: "en");
 
-        [Fact]
-        public void TravelCardRenewalOpensTheUnpaidPaymentPageAndTheCardStaysAsItWas() => TestApp.Run(shell =>
+        /// <summary>Signs in as the README user with a travel card and opens the card's detail.</summary>
+        static void OpenMariosCard(Shell shell)
         {
             SignIn("mario.rossi@example.com", "Treno2024!");
             shell.Run("menu nav_track_cards");
             shell.Run("item list 0");
+        }
+
+        [Fact]
+        public void TravelCardRenewalOpensTheUnpaidPaymentPageAndTheCardStaysAsItWas() => TestApp.Run(shell =>
+        {
+            OpenMariosCard(shell);
             Assert.Contains("/pay/recharge?card=123456789", shell.Run("tap button_Purchase"));
             shell.Run("back");
             Assert.Contains("\"Valid for: 01/01/2026 - 01/31/2026\"", shell.Run("back"));
@@ -208,9 +214,7 @@ namespace LORRADEX.Tests
         [Fact]
         public void TravelCardReceiptsAreListedAndOneIsDownloaded() => TestApp.Run(shell =>
         {
-            SignIn("mario.rossi@example.com", "Treno2024!");
-            shell.Run("menu nav_track_cards");
-            shell.Run("item list 0");
+            OpenMariosCard(shell);
             Assert.Contains("\"Download\"", shell.Run("tap ricevuteButton"));
             Assert.Matches(@"opened outside the app: browser \S+/receipt/", shell.Run("tap Download"));
         }, language: "en");
