@@ -440,9 +440,10 @@ namespace LORRADEX.CoreShared
 					try // Evitiamo la cancellazione del DB huawei non caricato
 					{
 						// The backup is taken before overwriting so that a failed copy leaves the
-						// previous database in place.
+						// previous database in place. The new file is moved in whole, so a loader
+						// reading meanwhile never opens a half-written database.
 						File.Copy(DatabaseFilePath, DatabaseFilePath + ".bak", true);
-						File.Copy(unZippedFilePath, DatabaseFilePath, true);
+						File.Move(unZippedFilePath, DatabaseFilePath, true);
 						setup = true;
 					}
 					catch (Exception e)
