@@ -182,7 +182,8 @@ public class Network
     {
         foreach (var l in LinesAt(from.Id).Where(allowed))
         {
-            var r = Route(l.Id).Exists(p => p.Id == from.Id) ? Route(l.Id) : Route(l.Id, true);
+            var r = Route(l.Id);
+            if (!r.Exists(p => p.Id == from.Id)) r = Route(l.Id, true);
             var i = r.FindIndex(p => p.Id == from.Id);
             for (var j = 0; j < r.Count; j++)
                 if (j != i) yield return (l, j > i ? r.GetRange(i, j - i + 1) : r.GetRange(j, i - j + 1).AsEnumerable().Reverse().ToList());

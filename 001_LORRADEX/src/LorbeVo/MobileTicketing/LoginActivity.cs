@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -86,7 +85,7 @@ namespace LorbeVo.MobileTicketing
         /// </summary>
         private async void RecoveryPassword(string email)
         {
-            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+            if (!email.IsValidEmail())
             {
                 ViewUtility.DisplayAlert(this, LocalizedString.Attenzione, LocalizedString.EmailNotValid);
                 return;
