@@ -173,7 +173,7 @@ namespace LORRADEX.Core.ServiceLayer
                     {
                         // The recursive call runs while the semaphore is held, which is why it
                         // must never reach this branch again.
-                        RefreshTokenSemaphore.WaitOne();
+                        await Task.Run(() => RefreshTokenSemaphore.WaitOne());
                         try
                         {
                             // Assumes AccessTokenValidTo has a value; a missing value throws and
