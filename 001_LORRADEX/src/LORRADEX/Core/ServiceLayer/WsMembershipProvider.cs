@@ -179,7 +179,7 @@ namespace LORRADEX.Core.ServiceLayer
             string json = JsonConvert.SerializeObject(new { FirstName = FirstName, LastName = LastName, CellPhoneNumber = CellPhoneNumber });
             var serviceRequest = new ServiceRequest
             {
-                UriAction = ActionUser.Replace("sync", doSYNC),
+                UriAction = ActionUser.Replace("{sync}", doSYNC),
                 Method = HttpMethod.Post,
                 PostVariable = json
             };
