@@ -185,6 +185,7 @@ namespace LORRADEX.CoreShared
 						}
 						catch (Exception e1)
 						{
+							dB.Rollback();
 							System.Console.WriteLine(TAG + e1.Message);
 						}
 						finally
@@ -234,6 +235,8 @@ namespace LORRADEX.CoreShared
 
 							foreach (BL.Entity.Preferiti p in pref)
 							{
+								try
+								{
 								if (p.indFermata)
 								{
 									// Se il tipo di preferito è 10 (Fermate Bus), 11 (Fermate Tram) o 27 (Fermate Misto) utilizzo il nodo Fermata
@@ -293,6 +296,11 @@ namespace LORRADEX.CoreShared
 										Lon = p.lon,
 										Home = true,
 									});
+								}
+								}
+								catch (Exception e4)
+								{
+									System.Console.WriteLine(TAG + e4.Message);
 								}
 							}
 						}
