@@ -30,12 +30,12 @@ namespace LORRADEX.CoreShared
 				// In the stop hour the pickup moves to the service start.
 				if (DateTime.Now.Hour == SharedUtility.Instance().RadiobusServiceStop.Hour)
 				{
-					DateTime StartService = new DateTime(Convert.ToInt32(DateTime.Now.Year), Convert.ToInt32(DateTime.Now.Month), Convert.ToInt32(DateTime.Now.Day), Convert.ToInt32(SharedUtility.Instance().RadiobusServiceStart), 0, 0);
+					DateTime StartService = new DateTime(Convert.ToInt32(DateTime.Now.Year), Convert.ToInt32(DateTime.Now.Month), Convert.ToInt32(DateTime.Now.Day), Convert.ToInt32(SharedUtility.Instance().RadiobusServiceStart.Hour), 0, 0);
 					pickUp = StartService;
 				}
 				else if (DateTime.Now.Hour == SharedUtility.Instance().RadiobusServiceStop.Hour - 1 && DateTime.Now.Minute >= 45)
 				{
-					DateTime StartService = new DateTime(Convert.ToInt32(DateTime.Now.Year), Convert.ToInt32(DateTime.Now.Month), Convert.ToInt32(DateTime.Now.Day), Convert.ToInt32(SharedUtility.Instance().RadiobusServiceStop), 0, 0);
+					DateTime StartService = new DateTime(Convert.ToInt32(DateTime.Now.Year), Convert.ToInt32(DateTime.Now.Month), Convert.ToInt32(DateTime.Now.Day), Convert.ToInt32(SharedUtility.Instance().RadiobusServiceStop.Hour), 0, 0);
 					pickUp = StartService;
 				}
 				else if (DateTime.Now.Hour < SharedUtility.Instance().RadiobusServiceStart.Hour && DateTime.Now.Hour > SharedUtility.Instance().RadiobusServiceStop.Hour)
