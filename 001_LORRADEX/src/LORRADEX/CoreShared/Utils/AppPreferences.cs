@@ -126,7 +126,7 @@ namespace LORRADEX.CoreShared.Utils
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
-                Preferences.Set("password", password, SharedName);
+                Preferences.Remove("password", SharedName);
             }
         }
 
