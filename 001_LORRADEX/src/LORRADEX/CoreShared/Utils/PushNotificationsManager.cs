@@ -50,9 +50,9 @@ namespace LORRADEX.CoreShared.Utils
                 {
                     var key = string.Format("card_{0}_{1}", AppPreferences.UsernameMD5, AppPreferences.LanguageApp);
                     tags.Add(new Impostazioni() { tag = key, title = LocalizedString.AbbonamentiPush });
-                    // A new card tag is switched on by default, but a stored "1" is never
+                    // A new card tag is switched on by default, but a stored value is never
                     // overwritten.
-                    if (AppPreferences.GetPreference(key, "0") == "0")
+                    if (AppPreferences.GetPreference(key, "") == "")
                         AppPreferences.SetPreference(key, "1");
                 }
 
