@@ -115,10 +115,10 @@ namespace LORRADEX.CoreShared.Utils
         /// </summary>
         public int UserMaxTickets { get; set; } = 3;
         /// <summary>
-        /// Treated as a regular expression by OpenLinkInApp; a match anywhere in a URL makes that
-        /// link open inside the app.
+        /// Treated as a regular expression by OpenLinkInApp; a match in a URL's scheme and host
+        /// makes that link open inside the app.
         /// </summary>
-        public string UrlToOpenInApp { get; set; } = "(help.transit.example|help-dev.transit.example|api-dev.transit.example|api.transit.example|fares.transit.example|fares-test.transit.example|stations-staging.transit.example|stations.transit.example)";
+        public string UrlToOpenInApp { get; set; } = @"^https?://(help\.transit\.example|help-dev\.transit\.example|api-dev\.transit\.example|api\.transit\.example|fares\.transit\.example|fares-test\.transit\.example|stations-staging\.transit\.example|stations\.transit\.example)(?=[/:?#]|$)";
         public string AreaRiservataInfoIT { get; set; } = "https://help.transit.example/it/info-area-riservata.html";
         public string AreaRiservataInfoEN { get; set; } = "https://help.transit.example/en/info-area-riservata.html";
         public string OrariPerViaggiareInfoIT { get; set; } = "https://stations.transit.example/people-counting?h=1&c=1&f=1&lang=it";
@@ -413,7 +413,7 @@ namespace LORRADEX.CoreShared.Utils
             }
             // A new Regex is built on every call, and a null URL makes Contains above throw before
             // this line is reached.
-            MatchCollection matches = new Regex(Instance().UrlToOpenInApp, RegexOptions.Compiled | RegexOptions.IgnoreCase).Matches(urlToLoad);
+            MatchCollection matches = new Regex(Instance().UrlToOpenInApp, RegexOptions.Compiled | RegexOptions.IgnoreCase).Matches(new Uri(urlToLoad).GetLeftPart(UriPartial.Authority));
             if (matches.Count > 0)
             {
                 return true;
