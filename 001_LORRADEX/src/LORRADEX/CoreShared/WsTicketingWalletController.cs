@@ -194,8 +194,8 @@ namespace LORRADEX.CoreShared
             return result;
         }
         /// <summary>
-        /// A 500 throws with the server's ExceptionMessage text. Only a 404 throws the generic
-        /// error; other failures return null.
+        /// A 500 throws with the server's ExceptionMessage text. Other non-404 failures throw a
+        /// generic error; 404 returns null.
         /// </summary>
         public async Task<SimpleResponse> ChangePasswordAsync(string language, string ConsumerKey, ChangePassword changePassword)
         {
@@ -215,7 +215,7 @@ namespace LORRADEX.CoreShared
                     JObject.Parse(JsonConvert.DeserializeObject(myresponse.Response).ToString()).TryGetValue("ExceptionMessage", out value);
                     throw new Exception(value.ToString());
                 }
-                if (myresponse.NotFound)
+                if (!myresponse.NotFound)
                 {
                     throw new Exception($"ChangePasswordAsync--ResponseCode:{myresponse.statusCode}----{myresponse.Response}");
                 }
