@@ -42,12 +42,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The generic argument is the sequence type, not InfoTabelle, so the whole collection is
-        /// handed over as one value.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<InfoTabelle> items)
         {
-            return DB.InsertItem<IEnumerable<InfoTabelle>>(items);
+            return DB.InsertAllItem<InfoTabelle>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<InfoTabelle> items)
