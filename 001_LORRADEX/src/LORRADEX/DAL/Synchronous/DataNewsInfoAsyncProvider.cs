@@ -43,12 +43,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The type argument is the sequence type, so the collection is passed to InsertItem as a
-        /// single value rather than per item.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<NewsInfoTraffico> items)
         {
-            return DB.InsertItem<IEnumerable<NewsInfoTraffico>>(items);
+            return DB.InsertAllItem<NewsInfoTraffico>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<NewsInfoTraffico> items)
