@@ -43,12 +43,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The type argument is IEnumerable of NewsTwitter, so the collection goes to InsertItem as
-        /// one value.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<NewsTwitter> items)
         {
-            return DB.InsertItem<IEnumerable<NewsTwitter>>(items);
+            return DB.InsertAllItem<NewsTwitter>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<NewsTwitter> items)
