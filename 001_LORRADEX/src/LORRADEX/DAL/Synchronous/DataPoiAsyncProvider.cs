@@ -38,12 +38,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The sequence type is the generic argument, so the collection is passed to InsertItem
-        /// whole.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<Poi> items)
         {
-            return DB.InsertItem<IEnumerable<Poi>>(items);
+            return DB.InsertAllItem<Poi>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<Poi> items)
