@@ -38,12 +38,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The sequence type is the generic argument here, so the list is handed to InsertItem
-        /// whole.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<PoiLinea> items)
         {
-            return DB.InsertItem<IEnumerable<PoiLinea>>(items);
+            return DB.InsertAllItem<PoiLinea>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<PoiLinea> items)
