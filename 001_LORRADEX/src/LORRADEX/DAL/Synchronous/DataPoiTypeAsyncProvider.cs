@@ -37,12 +37,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// The generic argument is the sequence type, so the collection reaches InsertItem as a
-        /// single value.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<PoiType> items)
         {
-            return DB.InsertItem<IEnumerable<PoiType>>(items);
+            return DB.InsertAllItem<PoiType>(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<PoiType> items)
