@@ -143,7 +143,11 @@ namespace LORRADEX.DL
     /// Not under the lock, unlike the other writes.
     /// </summary>
     public int InsertOrReplaceItem<T>(IEnumerable<T> items) {
-      return InsertOrReplace(items);
+      int count = 0;
+      foreach (var item in items) {
+        count += InsertOrReplace(item, typeof(T));
+      }
+      return count;
     }
 
     public int DeleteAllItem<T>(IEnumerable<T> items) {
