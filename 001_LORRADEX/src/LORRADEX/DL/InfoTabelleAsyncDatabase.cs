@@ -19,10 +19,10 @@ namespace LORRADEX.DL
     /// <param name="path">接続するSQLファイルパス</param>
     public InfoTabelleAsyncDatabase(string path) : base(path)
     {
-      // Neither task is awaited, so the constructor can return before the timeout is set or the
-      // table exists.
-      SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-      CreateTableAsync<InfoTabelle>();
+      // Both tasks are waited on, so the timeout is set and the table exists before the
+      // constructor returns.
+      SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+      CreateTableAsync<InfoTabelle>().GetAwaiter().GetResult();
     }
 
     /// <summary>
