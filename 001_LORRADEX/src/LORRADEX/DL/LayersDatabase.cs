@@ -110,7 +110,7 @@ namespace LORRADEX.DL
     /// Runs outside the lock, unlike the other writes.
     /// </summary>
     public int InsertOrReplaceItem<T>(IEnumerable<T> items) {
-      return InsertOrReplace(items);
+      return items.Sum(item => InsertOrReplace(item));
     }
 
     public int DeleteAllItem<T>() {
