@@ -14,10 +14,9 @@ namespace LORRADEX.DL
 
         public NewsInfoAsyncDatabase(string path): base (path, storeDateTimeAsTicks: true)
         {
-            // Neither setup task is awaited, so the first queries may be queued before the table
-            // exists.
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<NewsInfoTraffico>();
+            // Both setup tasks are waited on, so the table exists before any query is queued.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+            CreateTableAsync<NewsInfoTraffico>().GetAwaiter().GetResult();
         }
 
         public Task<List<T>> GetItems<T >() where T : NewsInfoTraffico, new()
