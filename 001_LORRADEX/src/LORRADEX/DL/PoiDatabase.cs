@@ -14,10 +14,10 @@ namespace LORRADEX.DL
     {
         public PoiAsyncDatabase(string path) : base(path, true)
         {
-            // Neither call is awaited, so the first query can run before the timeout is set or the
-            // table exists.
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<Poi>();
+            // Both calls are waited on, so the timeout is set and the table exists before the
+            // first query runs.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).Wait();
+            CreateTableAsync<Poi>().Wait();
         }
 
         public Task<List<T>> GetItems<T>()
@@ -229,7 +229,7 @@ namespace LORRADEX.DL
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
             // This call and DeleteAll below run without the lock, unlike the other members.
-            return InsertOrReplace(items);
+            return items.Sum(item => InsertOrReplace(item));
         }
 
         public int DeleteAllItem<T>()
