@@ -13,8 +13,8 @@ namespace LORRADEX.DL
     {
         public PoiLineeAsyncDatabase(string path) : base(path, true)
         {
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<PoiLinea>();
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+            CreateTableAsync<PoiLinea>().GetAwaiter().GetResult();
         }
 
         public Task<List<T>> GetItems<T>()
@@ -198,7 +198,7 @@ namespace LORRADEX.DL
         /// </summary>
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
-            return InsertOrReplace(items);
+            return items.Sum(item => InsertOrReplace(item));
         }
 
         public int DeleteAllItem<T>()
