@@ -108,7 +108,7 @@ namespace LORRADEX.DL
 
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
-            return InsertOrReplace(items);
+            return items.Sum(item => InsertOrReplace(item));
 
         }
 
