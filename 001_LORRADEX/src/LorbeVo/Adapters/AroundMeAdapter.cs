@@ -194,7 +194,7 @@ namespace LorbeVo.Adapters
                     txtName.Text = item.myCustomPoi.Title;
 
                     // Brand is used as a drawable resource name; an unknown name returns 0.
-                    int Idx = m_context.ApplicationContext.Resources.GetIdentifier(item.myCustomPoi.Brand, "drawable", m_context.PackageName);
+                    int Idx = item.myCustomPoi.Brand != null ? m_context.ApplicationContext.Resources.GetIdentifier(item.myCustomPoi.Brand, "drawable", m_context.PackageName) : 0;
 
                     var iconImageId = item.myCustomPoi.Brand != null ? Idx : Resource.Drawable.ic_generica;
                     imgIcon.SetImageResource(iconImageId);
