@@ -14,7 +14,7 @@ namespace LorbeVo.Adapters
 {
     /// <summary>
     /// Shows live arrival rows; the rows titled ADD_FAV, PATH_FROM, PATH_TO and SEPARATOR produce
-    /// no view.
+    /// an empty view.
     /// </summary>
     public class BusDetailsAdapter : BaseAdapter<Status>
     {
@@ -93,6 +93,7 @@ namespace LorbeVo.Adapters
 				case "PATH_FROM":
 				case "PATH_TO":
 				case "SEPARATOR":
+					view = new View(m_context);
 					break;
 				default:
 
