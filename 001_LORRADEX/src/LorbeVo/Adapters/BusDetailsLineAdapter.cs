@@ -176,6 +176,7 @@ namespace LorbeVo.Adapters
                     else 
                     {
                         textViewSort.Text = (((ItemTableBusStop)(m_items[position])).sort).ToString();
+                        textViewSort.Visibility = ViewStates.Visible;
                     }
 
                 }
