@@ -241,6 +241,7 @@ namespace LorbeVo.Adapters
                     if (section.Header != null)
                     {
                         textview.Text = section.Header;
+                        view.Visibility = ViewStates.Visible;
                     }
                     else
                     {
