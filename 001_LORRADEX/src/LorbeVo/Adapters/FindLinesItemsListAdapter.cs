@@ -75,9 +75,9 @@ namespace LorbeVo.Adapters
                 // The tag holds the position so the shared click handler can find the item.
                 cbStop.Tag = position;
                 cbStop.Checked = line.Selected;
-                // The handler is added again every time the view is bound. A recycled checkbox can
-                // therefore carry several copies, and each click then raises the event more than
-                // once.
+                // The handler is removed before it is added, so a recycled checkbox carries only
+                // one copy and each click raises the event once.
+                cbStop.Click -= checkBox_Click;
                 cbStop.Click += checkBox_Click;
             }
 
