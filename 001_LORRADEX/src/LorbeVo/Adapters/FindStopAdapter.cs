@@ -128,9 +128,8 @@ namespace LorbeVo.Adapters
                     int poi_type = item.myPoi != null ? m_poiTypeIcons.GetResId(item.myPoi.poi_type) : Resource.Drawable.img_other;
                     imageViewPoi.SetImageResource(poi_type);
 
-                    // myPoi is dereferenced here even though the icon line above allows null, so a
-                    // name row needs a poi.
-                    textPoiName.Text = item.myPoi.title;
+                    // A name row without a poi shows an empty title, matching the icon line above.
+                    textPoiName.Text = item.myPoi != null ? item.myPoi.title : string.Empty;
                     view.SetBackgroundResource(Resource.Color.bianco_2);
 
                     break;
@@ -176,10 +175,12 @@ namespace LorbeVo.Adapters
                     TextView textViewDescrCapolinea = view.FindViewById<TextView>(Resource.Id.textView1);
                     TextView textViewTempoPasaggio = view.FindViewById<TextView>(Resource.Id.textView2);
 
-                    // With no status the whole row is hidden. Those Invisible settings are not
-                    // undone when the view is reused for a row that has status.
+                    // With no status the whole row is hidden. The text views are shown again
+                    // when the view is reused for a row that has status.
                     if (item.myStatus != null)
                     {
+                        textViewDescrCapolinea.Visibility = ViewStates.Visible;
+                        textViewTempoPasaggio.Visibility = ViewStates.Visible;
                         if (item.myStatus.Alert != null)
                         {
                             // A null Alert is treated the same as false.
