@@ -68,8 +68,9 @@ namespace LorbeVo.Adapters
             {
                 var direction = this[position];
                 // The direction and message rows share a layout. A recycled cell may come from the
-                // message row with realTimetextView Gone, and this branch does not make it visible
-                // again.
+                // message row with realTimetextView Gone, so such a cell is inflated afresh.
+                if (convertView?.FindViewById<TextView>(Resource.Id.realTimetextView)?.Visibility == ViewStates.Gone)
+                    convertView = null;
                 convertView = convertView ?? ((Activity)m_context).LayoutInflater.Inflate(Resource.Layout.cell_metro_single_line_status_big_with_right_line_img_arrow, parent, false);
                 convertView.FindViewById<TextView>(Resource.Id.mainTextView).Text = direction.Direction;
                 convertView.FindViewById<TextView>(Resource.Id.realTimetextView).Text = direction.Description;
@@ -78,9 +79,8 @@ namespace LorbeVo.Adapters
             }
             else if (m_lineType == LineType.METRO)
             {
-                // Every METRO row past the items shows the first network line, whatever its
-                // position.
-                var network = LorbeVo.Fragments.MetroStatusFragment.MetroStatus.NetworkLines.FirstOrDefault();
+                // Every METRO row past the items shows the network line at its position.
+                var network = LorbeVo.Fragments.MetroStatusFragment.MetroStatus.NetworkLines.ElementAtOrDefault(position);
                 convertView = convertView ?? ((Activity)m_context).LayoutInflater.Inflate(Resource.Layout.cell_metro_single_line_of_metro_status, parent, false);
                 convertView.FindViewById<TextView>(Resource.Id.mainTextView).Text = network.Description;
 
