@@ -25,15 +25,15 @@ namespace LorbeVo.Adapters
         public TravelCardsItemsAdapter(Android.App.Activity context, List<CustomTicket> customTicket)
         {
             this.context = context;
-            // Groups are sorted by Type here, but the rows are flattened from the argument as
-            // passed, so row order follows the caller's order, not this sorted copy.
+            // Groups are sorted by Type here, and the rows are flattened from this sorted copy,
+            // so row order follows the Type order, not the caller's order.
             this.customTicket = customTicket.OrderBy(x => x.Type).ToList();
             FlatExtendedCards = new List<ExtendedCard>();
             if(customTicket != null)
             {
                 // A group whose Card list is null adds no rows; the row count is the sum of all
                 // groups' card counts, e.g. groups of 2 and 3 cards give 5 rows.
-                FlatExtendedCards = customTicket.SelectMany(s => s.Card ?? new List<ExtendedCard>()).ToList();
+                FlatExtendedCards = this.customTicket.SelectMany(s => s.Card ?? new List<ExtendedCard>()).ToList();
             }
         }
 
