@@ -21,6 +21,7 @@ namespace LorbeVo
         protected List<Adapters.CustomStatusPoi> m_items;
         protected Activity m_context;
         protected bool m_showArrow = false;
+        private readonly Dictionary<ImageView, EventHandler> m_arrowClickHandlers = new Dictionary<ImageView, EventHandler>();
 
         public event EventHandler OnRemoveFavourite;
 
@@ -220,12 +221,17 @@ namespace LorbeVo
 
                             var imgArrow = view.FindViewById<ImageView>(Resource.Id.imageViewArrow);
                             imgArrow.Visibility = ViewStates.Invisible;
+                            if (m_arrowClickHandlers.TryGetValue(imgArrow, out EventHandler oldHandler))
+                            {
+                                imgArrow.Click -= oldHandler;
+                                m_arrowClickHandlers.Remove(imgArrow);
+                            }
 
                             if (item.myPoi.PoiType != null && item.myPoi.PoiType.bhomeflag && item.myPoi.PoiType.id == 11 || item.myPoi.PoiType.id == 27)
                             {
                                 imgArrow.Visibility = ViewStates.Visible;
 
-                                imgArrow.Click += (sender, e) =>
+                                EventHandler arrowHandler = (sender, e) =>
                                 {
                                     // Display menu.
                                     var popup = new PopupMenu(m_context, imgArrow);
@@ -274,6 +280,8 @@ namespace LorbeVo
                                     };
                                     popup.Show();
                                 };
+                                imgArrow.Click += arrowHandler;
+                                m_arrowClickHandlers[imgArrow] = arrowHandler;
                             }
                             else
                             {
