@@ -76,7 +76,13 @@ namespace LorbeVo
         {
             if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
             {
-                request.Grant(request.GetResources());
+                var resources = request.GetResources();
+                var alert = new MaterialAlertDialogBuilder(mActivity);
+                alert.SetMessage(request.Origin + "\n" + string.Join("\n", resources));
+                alert.SetPositiveButton(LocalizedString.OK, (sender1, e1) => request.Grant(resources));
+                alert.SetNegativeButton(LocalizedString.Annulla, (sender1, e1) => request.Deny());
+                alert.SetCancelable(false);
+                alert.Show();
             }
         }
 

@@ -8,7 +8,7 @@ using Android.Views;
 
 namespace Android.Webkit
 {
-    public enum MixedContentHandling { AlwaysAllow = 0 }
+    public enum MixedContentHandling { AlwaysAllow = 0, CompatibilityMode = 2 }
     public enum CacheModes { Default = -1 }
 
     public class WebSettings : Java.Lang.Object
@@ -57,6 +57,8 @@ namespace Android.Webkit
         string[] resources = Array.Empty<string>();
         public string[] GetResources() => resources;
         public void Grant(string[] r) { }
+        public void Deny() { }
+        public Android.Net.Uri Origin { get; init; }
     }
 
     public class WebChromeClient : Java.Lang.Object
