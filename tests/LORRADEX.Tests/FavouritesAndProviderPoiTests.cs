@@ -15,6 +15,10 @@ namespace LORRADEX.Tests
             shell.Run("tap imageButton6");
             shell.Run("tap " + LocalizedString.Poi + " 40");
             Assert.Contains("Bike station Piazza Centrale", shell.Run("back"));
+            // Switched off again, the type's points leave the map.
+            shell.Run("tap imageButton6");
+            shell.Run("tap " + LocalizedString.Poi + " 40");
+            Assert.DoesNotContain("Bike station Piazza Centrale", shell.Run("back"));
         }, language: "en");
 
         [Fact]

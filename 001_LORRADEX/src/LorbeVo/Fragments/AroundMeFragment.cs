@@ -343,10 +343,10 @@ namespace LorbeVo.Fragments
             ReloadPoisList();
             tokenMapCameraSource = new CancellationTokenSource();
             tokenMapCamera = tokenMapCameraSource.Token;
-            // The load runs before LoadPoiButtonOnMap.
-            await LoadLocalPoiAsync(tokenMapCamera);
+            // The buttons are set up before the load.
             // Also stores each button's Tag, which the click handlers cast back to int.
             LoadPoiButtonOnMap();
+            await LoadLocalPoiAsync(tokenMapCamera);
         }
 
         public override void OnPrepareOptionsMenu(IMenu menu)
@@ -778,15 +778,18 @@ namespace LorbeVo.Fragments
             List<CustomPoi> cvisiblesCustomPois = new List<CustomPoi>();
 
 
-            // Otherwise the previously fetched custom POIs are reused unchanged.
+            // Otherwise the previously fetched custom POIs are reused unchanged; with no provider
+            // type on, none are kept and the saved area is cleared, so the next type turned on loads again.
             if (updateAllCustomPois && providerPoiArray.Count > 0)
                  cvisiblesCustomPois = await Task.Run(() =>
                  {
                      // generate a process separate from UI process
                      return LoadCustomPoiList(mapBsaved, cancellationToken);
                  });
-            else
+            else if (providerPoiArray.Count > 0)
                 cvisiblesCustomPois = visibleCustomPois;
+            else
+                mapBsaved.Northeast.Latitude = 0;
 
             visibleCustomPois = cvisiblesCustomPois;
 
