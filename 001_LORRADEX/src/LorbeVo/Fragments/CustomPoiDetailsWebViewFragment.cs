@@ -72,11 +72,11 @@ namespace LorbeVo.Fragments
                 // id (1) and the platform (2), in that order.
                 var url = string.Format(m_poi.PoiType.url_detail, AppPreferences.LanguageApp, m_poi.Id, "android");
 
-                // Mixed content is allowed so that a secure page can load plain-HTTP resources.
+                // Mixed content is limited so that a secure page cannot load plain-HTTP scripts.
                 // This setting exists only from API 21 on.
                 if ((int)Build.VERSION.SdkInt >= 21)
                 {
-                    m_webView.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+                    m_webView.Settings.MixedContentMode = MixedContentHandling.CompatibilityMode;
                 }
                 m_webView.SetWebViewClient(new MyWebViewClient(Activity, view.Context, false));
                 if (url != null)
