@@ -186,11 +186,11 @@ namespace LorbeVo.Fragments
                         listMarkersStatus.ForEach(itemStatus =>
                         {
 
-                            // Poi can be null when the status refers to an id not in pois; the
-                            // next lines read Poi.PoiType without a check, and any exception lands
-                            // in the outer catch, which leaves the list unchanged and the progress
-                            // bar visible.
+                            // Poi can be null when the status refers to an id not in pois; such a
+                            // status entry is skipped so the rest of the list still loads.
                             var Poi = pois.FirstOrDefault(x => x.id == itemStatus.poi_id);
+                            if (Poi == null)
+                                return;
 
                             // Each stop begins with a name row, so the adapter shows a header row
                             // followed by its detail rows; a stop with an empty status still gets
@@ -362,6 +362,7 @@ namespace LorbeVo.Fragments
                     await LoadFavouritesInfo();
                     // The click handler is attached only after a successful online load; OnPause
                     // and OnStop detach it, so each resume adds it once.
+                    ListView.ItemClick -= ListFavourites_ItemClick;
                     ListView.ItemClick += ListFavourites_ItemClick;
                 }
                 else
