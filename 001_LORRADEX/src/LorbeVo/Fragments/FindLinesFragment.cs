@@ -102,8 +102,8 @@ namespace LorbeVo.Fragments
 			listLines.Adapter = linesAdapter;
 			listLines.ItemClick += ListLines_ItemClick;
 
-			// This is read before layout has run, so it may be 0. HideDisplayOptionButton restores
-			// the list to this stored height.
+			// This is read before layout has run, so it may be 0. ShowDisplayOptionButton replaces it
+			// with the container height that HideDisplayOptionButton restores.
 			listLinesHeight = listLines.Height;
 			numSelectedLines = 0;
 			multipleLinesSelected = false;
@@ -361,6 +361,7 @@ namespace LorbeVo.Fragments
 			// This subtracts 48 from the current height each time it is called. It relies on show
 			// and hide calls alternating, since hide resets the height to the stored
 			// listLinesHeight.
+			listLinesHeight = layoutForListView.LayoutParameters.Height;
 			layoutForListView.LayoutParameters.Height = layoutForListView.LayoutParameters.Height - Utility.PixelsToDp(48);
 			textVisualizza.LayoutParameters.Height = Utility.PixelsToDp(48);
 			textVisualizza.Visibility = ViewStates.Visible;
