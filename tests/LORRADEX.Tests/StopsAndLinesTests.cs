@@ -76,6 +76,13 @@ namespace LORRADEX.Tests
             Assert.Contains("listvw_Stop (0 rows)", shell.Run("screen"));
             var found = Until(shell, "type editTextFilterTextSearch Piazza", "Q1 direzione Borgo Orientale");
             Assert.Contains("M2 direzione Navigli Sud", found);
+            // A term that finds nothing empties the list; after the cross, the same term is searched again.
+            shell.Run("type editTextFilterTextSearch Zzzzz");
+            Thread.Sleep(1500);
+            Assert.Contains("listvw_Stop (0 rows)", shell.Run("screen"));
+            Until(shell, "type editTextFilterTextSearch Piazza", "Q1 direzione Borgo Orientale");
+            shell.Run("tap ic_delBtn");
+            Until(shell, "type editTextFilterTextSearch Piazza", "Q1 direzione Borgo Orientale");
             Assert.Contains("BusDetailsBusStopFragment", shell.Run("item listvw_Stop 4"));
             var recents = shell.Run("back");
             Assert.Contains("[0] \"Piazza Centrale\"", recents);

@@ -112,6 +112,7 @@ namespace LorbeVo.Fragments
 
             filterEditText.Text = string.Empty;
             filterEditText.ClearFocus();
+            searchTerm = string.Empty;
 
             FilterIsActive = false;
 
@@ -283,7 +284,7 @@ namespace LorbeVo.Fragments
         /// <summary>
         /// Results are shown in two passes. The first pass lists stops and their lines from the
         /// local database straight away. The second pass replaces that list with live status rows
-        /// once the web call returns. An empty or null list shows nothing and makes no web call.
+        /// once the web call returns. An empty or null list empties the list and makes no web call.
         /// </summary>
         public async void LoadListPoiInTable(List<Poi> listPoi, CancellationToken ct)
         {
@@ -325,9 +326,9 @@ namespace LorbeVo.Fragments
                         });
                     }
                 });
-
-                LoadListViewStop(m_listPoiItemsInternal);
             }
+
+            LoadListViewStop(m_listPoiItemsInternal);
 
             // With no connection, the database rows from the first pass stay on screen and only
             // the alert is added.
