@@ -1183,7 +1183,10 @@ namespace LorbeVo.Fragments
                         }
                     case MapViewType.Open:
                         {
-                            m_map.MyLocationEnabled = true;
+                            if ((int)Build.VERSION.SdkInt < 23 || (Permission)Context.CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Permission.Granted && (Permission)Context.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Permission.Granted)
+                            {
+                                m_map.MyLocationEnabled = true;
+                            }
                             m_map.SetPadding(0, 0, 0, 0);
                             break;
                         }
