@@ -818,7 +818,6 @@ namespace LorbeVo.Fragments
                     double[] range = GetViewportCoordinatesRange(mapBbox);
                     // The visibleLayers field is replaced here from a pool thread. LoadLayers then
                     // overwrites it again with the returned list.
-                    visibleLayers.Clear();
                     visibleLayers = DataLayersController.GetLayersByCoords(range, myLayersTypeArray).ToList();
                     ct.ThrowIfCancellationRequested();
                 }
