@@ -92,6 +92,11 @@ namespace LorbeVo.Fragments
             // Reloads on every resume, so returning from the details screen refreshes the list.
             RunTaskLoadDataFromWS();
         }
+        public override void OnDestroy()
+        {
+            tokenUpdateSource?.Cancel();
+            base.OnDestroy();
+        }
         void listview_ItemClick(object sender, AdapterView.ItemClickEventArgs args)
         {
             if (SharedUtility.IsConnectionAvailable())
@@ -152,12 +157,19 @@ namespace LorbeVo.Fragments
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
                         // Sorts by publish date parsed with the current culture, newest first; an
-                        // unparsable date throws inside the main-thread callback, which the
-                        // surrounding catch does not cover.
-                        listNews = listNews.Select(x => x).OrderByDescending(x => Convert.ToDateTime(x.tsdatepublish)).ToList();
-                        m_adapter = new InfoTrafficoAdapter(Activity, listNews);
+                        // unparsable date throws inside the main-thread callback and is caught
+                        // and tracked there.
+                        try
+                        {
+                            listNews = listNews.Select(x => x).OrderByDescending(x => Convert.ToDateTime(x.tsdatepublish)).ToList();
+                            m_adapter = new InfoTrafficoAdapter(Activity, listNews);
 
-                        m_listNews.Adapter = m_adapter;
+                            m_listNews.Adapter = m_adapter;
+                        }
+                        catch (Exception e)
+                        {
+                            FirebaseAnalyticsManager.TrackError(Activity, "InfoTrafficoNewLineFragment - LoadNews" + e.Message);
+                        }
                     });
                 }
             }
@@ -184,7 +196,7 @@ namespace LorbeVo.Fragments
                 {
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        if (item != null)
+                        if (item != null && Activity != null)
                         {
                             // Assumes the host activity is a DetailsActivity; it receives the
                             // item's HTML and is switched to the news detail fragment.
