@@ -363,6 +363,14 @@ namespace LorbeVo.Fragments
             catch (Exception ex)
             {
                 FirebaseAnalyticsManager.TrackError(Activity, "MetroDetailsFragment - GetAsyncPoiStatus" + ex.Message);
+                if (loaderPageEnabled)
+                {
+                    MainThread.BeginInvokeOnMainThread(() =>
+                    {
+                        if (pb != null)
+                            pb.Visibility = ViewStates.Gone;
+                    });
+                }
             }
         }
 
