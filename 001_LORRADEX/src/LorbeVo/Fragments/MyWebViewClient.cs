@@ -93,7 +93,14 @@ namespace LorbeVo.Fragments
 				{
 					var result = url.Substring(externalPrefix.Length, url.Length - externalPrefix.Length);
 
-					context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(result)));
+					try
+					{
+						context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(result)));
+					}
+					catch (ActivityNotFoundException e)
+					{
+						Console.WriteLine(e.Message);
+					}
 				}
 				else if (url.StartsWith(customPortalUrl, StringComparison.Ordinal))
 				{
@@ -124,7 +131,14 @@ namespace LorbeVo.Fragments
 					}
 					else
 					{
-						context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
+						try
+						{
+							context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
+						}
+						catch (ActivityNotFoundException e)
+						{
+							Console.WriteLine(e.Message);
+						}
 					}
 				}
 			}
@@ -182,7 +196,14 @@ namespace LorbeVo.Fragments
                         LORRADEX.CoreShared.FirebaseAnalyticsManager.TrackEvent(Activity, "carsharing", "drivenow", "");
                     }
 
-                    context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
+                    try
+                    {
+                        context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
+                    }
+                    catch (ActivityNotFoundException e)
+                    {
+                        Console.WriteLine(e.Message);
+                    }
                 }
             }
 
