@@ -136,6 +136,12 @@ namespace LORRADEX.Tests
             Assert.Contains("tv_start_descr \"Porta Sud (Tram 9, Bus 401)\"", again);
             Assert.Contains("tv_end_descr \"Tabaccheria Via Roma (Biglietti)\"", again);
             Assert.Single(DataRecentiPercorsoController.GetRecentiPercorsos());
+            // The options chosen on the spinners go with the next calculation.
+            shell.Run("back");
+            shell.Run("item spinner_path_mode 1");
+            shell.Run("item spinner_path_by 1");
+            shell.Run("tap show_path_text");
+            Assert.Contains("\"With metro only And fewest changes\"", shell.Run("back"));
         }, language: "en");
     }
 }

@@ -195,6 +195,8 @@ namespace LorbeVo.Fragments
 				// language.
 				myKeyPathBy = adapterPathBy.GetItem(0);
 				myKeyPathMode = adapterPathMode.GetItem(0);
+				SharedUtility.tempReq.option = null;
+				SharedUtility.tempReq.transportMean = null;
 			}
 
 
@@ -244,6 +246,7 @@ namespace LorbeVo.Fragments
 			// LoadFavouritesInfo runs again.
 			if (favouritesSectionedListAdapter != null)
 			{
+				listFavourites.Adapter = null;
 				favouritesSectionedListAdapter.Dispose();
 			}
 
@@ -492,13 +495,23 @@ namespace LorbeVo.Fragments
 			Spinner spinner = (Spinner)sender;
 			// The stored value is the displayed key. CalculatePath maps it back to a numeric code
 			// through the dictionary for the same language.
-			myKeyPathBy = (string)spinner.GetItemAtPosition(e.Position);
+			var key = (string)spinner.GetItemAtPosition(e.Position);
+			if (key != myKeyPathBy)
+			{
+				SharedUtility.tempReq.option = null;
+			}
+			myKeyPathBy = key;
 
 		}
 		protected void SpinnerMode_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
 		{
 			Spinner spinner = (Spinner)sender;
-			myKeyPathMode = (string)spinner.GetItemAtPosition(e.Position);
+			var key = (string)spinner.GetItemAtPosition(e.Position);
+			if (key != myKeyPathMode)
+			{
+				SharedUtility.tempReq.transportMean = null;
+			}
+			myKeyPathMode = key;
 		}
 
 		protected bool CheckParamsForPathCalculation()
