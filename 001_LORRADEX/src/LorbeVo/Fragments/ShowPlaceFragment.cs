@@ -104,7 +104,7 @@ namespace LorbeVo.Fragments
             // Coordinates are stored as [lon, lat]. For example, ["9.19", "45.46"] gives lat 45.46
             // and lon 9.19. They are parsed with the invariant culture so a "." decimal point
             // works whatever the device locale.
-            if (rowSelected.coordinates != null && rowSelected.coordinates.Count > 0)
+            if (rowSelected.coordinates != null && rowSelected.coordinates.Count > 1)
             {
                 coord = new Coordinates()
                 {
