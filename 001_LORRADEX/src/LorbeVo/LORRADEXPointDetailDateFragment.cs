@@ -204,7 +204,16 @@ namespace LorbeVo
             {
                 dataHasLoaded = 3;
                 Console.WriteLine(ex.Message);
-
+                var waiting = caricaWaiting;
+                caricaWaiting = null;
+                if (waiting != null)
+                {
+                    Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                    {
+                        waiting.Dismiss();
+                    });
+                }
+                ViewUtility.DisplayAlert(Activity, LocalizedString.Attenzione, LocalizedString.MsgErrorGeneric);
             }
         }
 
@@ -393,6 +402,7 @@ namespace LorbeVo
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    ViewUtility.DisplayAlert(Activity, LocalizedString.Attenzione, LocalizedString.MsgErrorGeneric);
                 }
             }
             else
