@@ -148,9 +148,11 @@ namespace LorbeVo
         {
             try
             {
-                // Needs the current branch Id; the result replaces branch even when null, and the
-                // adapter is then built from it.
-                branch = await new WsLORRADEXPointController().GetLORRADEXPointDetailAsync(branch.Id);
+                // Needs the current branch Id; the result replaces branch only when not null, and the
+                // adapter is then built from branch.
+                var detail = await new WsLORRADEXPointController().GetLORRADEXPointDetailAsync(branch.Id);
+                if (detail != null)
+                    branch = detail;
 
                 if (branch != null && branch.Services != null && branch.Services.Count > 0)
                 {
