@@ -214,9 +214,8 @@ namespace LorbeVo
         /// </summary>
         void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // The count comes from the static field, not from lorradexPointAdapter, so it matches
-            // the most recent UpdateData call.
-            int numberOfReservation = (NumberOfReservation > 0) ? NumberOfReservation : 0;
+            // The count comes from lorradexPointAdapter, so it matches the rows currently shown.
+            int numberOfReservation = (lorradexPointAdapter.reservations != null) ? lorradexPointAdapter.reservations.Count : 0;
             if (e.Position > 1 && numberOfReservation > 0 && (e.Position - 1) <= numberOfReservation)
             {
                 //Reservation Detail
@@ -292,7 +291,7 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// Rows are the description (1 if ViewDescription is not empty), then the branches, then
+        /// Rows are the description (always 1 when the status is set), then the branches, then
         /// the reservations. Example: a description, 3 branches and 2 bookings give 6 rows.
         /// </summary>
         public override int Count
@@ -302,9 +301,8 @@ namespace LorbeVo
                 int counter = 0;
                 if (lorraDexPointStatus != null)
                 {
-                    // ViewDescription must not be null whenever the status is not null, because
-                    // Length is read without a null check.
-                    counter += lorraDexPointStatus.ViewDescription.Length > 0 ? 1 : 0;
+                    // GetView always draws position 0 as the description row, so it is always counted.
+                    counter += 1;
 
                     if (lorraDexPointStatus.Branches != null && lorraDexPointStatus.Branches.Count > 0)
                     {
