@@ -256,15 +256,15 @@ namespace LorbeVo.MobileTicketing
             var renewEventArgs = (RenewEventArgs)e;
 
             ShowProgressBar(true);
-            // Result is read inside the continuation, so a faulted task throws there and the
-            // spinner remains visible.
+            // Result is read only after IsCompletedSuccessfully, so a faulted task shows the
+            // error alert instead of throwing.
             _ = renewEventArgs.ContractSelected.RealReceiptUrl().ContinueWith(realReceiptUrl =>
             {
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     ShowProgressBar(false);
 
-                    if (!string.IsNullOrEmpty(realReceiptUrl.Result))
+                    if (realReceiptUrl.IsCompletedSuccessfully && !string.IsNullOrEmpty(realReceiptUrl.Result))
                     {
                         _ = Browser.OpenAsync(realReceiptUrl.Result);
                         // Marks that an external browser tab is open, for use by WebViewActivity.
