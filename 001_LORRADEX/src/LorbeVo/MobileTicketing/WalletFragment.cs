@@ -19,15 +19,27 @@ namespace LorbeVo.MobileTicketing
         private FragmentID fragmentID;
         private bool isTicketView = false;
 
+        public WalletFragment()
+        {
+        }
+
         public WalletFragment(FragmentID fragmentID)
         {
             this.fragmentID = fragmentID;
             isTicketView = fragmentID == FragmentID.Tickets;
+            var args = new Bundle();
+            args.PutInt("WALLET_FRAGMENT_ID", (int)fragmentID);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null && Arguments.ContainsKey("WALLET_FRAGMENT_ID"))
+            {
+                fragmentID = (FragmentID)Arguments.GetInt("WALLET_FRAGMENT_ID");
+                isTicketView = fragmentID == FragmentID.Tickets;
+            }
             HasOptionsMenu = true;
         }
 
