@@ -258,7 +258,7 @@ namespace LorbeVo.MobileTicketing
                 {
                     Console.WriteLine("Start 1 at {0}", DateTime.Now.ToLocalTime());
                     var ci = GetTicketInUseWallet();
-                    TicketsFromWS.Add(ci);
+                    lock (TicketsFromWS) TicketsFromWS.Add(ci);
                     Console.WriteLine("End 1 at {0}", DateTime.Now.ToLocalTime());
                 }, cancellationToken);
 
@@ -266,7 +266,7 @@ namespace LorbeVo.MobileTicketing
                 {
                     Console.WriteLine("Start 2 at {0}", DateTime.Now.ToLocalTime());
                     var ci = await GetTicketingWallet();
-                    TicketsFromWS.Add(ci);
+                    lock (TicketsFromWS) TicketsFromWS.Add(ci);
                     Console.WriteLine("End 2 at {0}", DateTime.Now.ToLocalTime());
                 }, cancellationToken);
 
@@ -274,7 +274,7 @@ namespace LorbeVo.MobileTicketing
                 {
                     Console.WriteLine("Start 3 at {0}", DateTime.Now.ToLocalTime());
                     var ci = await GetTicketingHystoryWallet();
-                    TicketsFromWS.Add(ci);
+                    lock (TicketsFromWS) TicketsFromWS.Add(ci);
                     Console.WriteLine("End 3 at {0}", DateTime.Now.ToLocalTime());
                 }, cancellationToken);
 
@@ -473,7 +473,7 @@ namespace LorbeVo.MobileTicketing
             customTickets = ticketsFromWS;
             // A throwaway button carries the tab index to select. This reuses the click handler
             // without touching a real tab.
-            TicketsSelector_ValueChanged(new Button(Context) { Tag = customTickets.FirstOrDefault(x => x.Type == TypeTicket.InUso).Ticket == null ? 0 : 1 }, new EventArgs());
+            TicketsSelector_ValueChanged(new Button(Context) { Tag = customTickets.FirstOrDefault(x => x.Type == TypeTicket.InUso)?.Ticket == null ? 0 : 1 }, new EventArgs());
         }
 
         void TicketsSelector_ValueChanged(object sender, EventArgs e)
