@@ -26,20 +26,34 @@ namespace LorbeVo
         public int SelectedRow = -1;
         public EventHandler ValueChanged;
 
+        public SlotDialogFragment()
+        {
+        }
+
         public SlotDialogFragment(List<string> Items, bool IsSelectingDate)
         {
             this.Items = Items;
             this.IsSelectingDate = IsSelectingDate;
+            var args = new Bundle();
+            args.PutStringArrayList("items", Items);
+            args.PutBoolean("isSelectingDate", IsSelectingDate);
+            Arguments = args;
         }
 
         public override Android.App.Dialog OnCreateDialog(Bundle savedInstanceState)
         {
             base.OnCreateDialog(savedInstanceState);
+            var items = Items;
+            if (items == null && Arguments != null)
+            {
+                items = Arguments.GetStringArrayList("items")?.ToList() ?? new List<string>();
+                IsSelectingDate = Arguments.GetBoolean("isSelectingDate");
+            }
 
             MaterialAlertDialogBuilder alert = new MaterialAlertDialogBuilder(Activity);
             alert.SetCancelable(false);
             alert.SetTitle(LocalizedString.Quando + "?");
-            alert.SetView(InitializeDialog(LayoutInflater.From(Activity).Inflate(Resource.Layout.timepicker_fragment, null, false), Items));
+            alert.SetView(InitializeDialog(LayoutInflater.From(Activity).Inflate(Resource.Layout.timepicker_fragment, null, false), items));
             return alert.Create();
         }
 

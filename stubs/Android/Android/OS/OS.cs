@@ -32,6 +32,8 @@ namespace Android.OS
         public void PutString(string key, string value) => Map[key] = value;
         public void PutInt(string key, int value) => Map[key] = value;
         public void PutBoolean(string key, bool value) => Map[key] = value;
+        public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
+        public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
         public string GetString(string key) => Get<string>(key, null);
         public int GetInt(string key, int def = 0) => Get(key, def);
         public bool GetBoolean(string key, bool def = false) => Get(key, def);
