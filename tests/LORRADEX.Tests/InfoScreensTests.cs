@@ -39,6 +39,7 @@ namespace LORRADEX.Tests
         {
             Assert.Contains("WebView#webView " + SharedUtility.Instance().InfoUrlIT, shell.Run("tap textViewTravelWithLorradex"));
             Assert.Contains("WebView#webView " + SharedUtility.Instance().OrariPerViaggiareInfoIT, shell.Run("menu nav_orari_per_viaggiare"));
+            Assert.DoesNotContain("crash:", shell.Run("link whatsapp://send?text=x"));
             Assert.Contains("WebView#webView " + SharedUtility.Instance().InfoUrlIT, shell.Run("menu nav_about"));
             Device.SetOnline(false);
             var offline = shell.Run("menu nav_orari_per_viaggiare");
@@ -56,6 +57,9 @@ namespace LORRADEX.Tests
             shell.Run("menu item_Profilo");
             Assert.Contains("WebView#m_webview " + string.Format(SharedUtility.Instance().TicketingMembershipUrl, "it"), shell.Run("tap notLoggedRegister"));
             Assert.Contains("opened outside the app: android.intent.action.VIEW https://elsewhere.example/", shell.Run("link https://elsewhere.example/"));
+            // A trusted host's name in a foreign link's query doesn't make it trusted; a link that no app takes is dropped.
+            Assert.Contains("opened outside the app: android.intent.action.VIEW https://elsewhere.example/?next=help.lorradex.example", shell.Run("link https://elsewhere.example/?next=help.lorradex.example"));
+            Assert.DoesNotContain("crash:", shell.Run("link whatsapp://send?text=y"));
             Assert.Contains("Registrazione", shell.Run("link inapp:error"));
             shell.Run("dialog OK");
             Assert.Contains("== DetailsActivity", shell.Run("link atmapp:wallet"));

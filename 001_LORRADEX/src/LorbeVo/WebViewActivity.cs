@@ -243,7 +243,14 @@ namespace LorbeVo
                 else
                 {
                     var browserIntent = new Intent(Intent.ActionView, url);
-                    Activity.StartActivity(browserIntent);
+                    try
+                    {
+                        Activity.StartActivity(browserIntent);
+                    }
+                    catch (ActivityNotFoundException e)
+                    {
+                        System.Console.WriteLine(e.Message);
+                    }
                 }
                 
                 return true;
@@ -381,7 +388,7 @@ namespace LorbeVo
             webSettings.DomStorageEnabled = true;
             webSettings.JavaScriptEnabled = true;
             webSettings.LoadWithOverviewMode = zoomOut;
-            webSettings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+            webSettings.MixedContentMode = MixedContentHandling.CompatibilityMode;
             webSettings.SetAppCacheEnabled(true);
             webSettings.SetSupportZoom(zoomOut);
             webSettings.UseWideViewPort = zoomOut;
