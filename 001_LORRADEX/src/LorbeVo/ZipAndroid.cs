@@ -66,8 +66,9 @@ namespace LorbeVo
                             System.Console.WriteLine("Decompress skipped entry outside destination : " + zipEntry.Name);
                             continue;
                         }
-                        // Parent folders are not created here; files rely on earlier directory
-                        // entries, otherwise the exception ends extraction.
+                        // Parent folders are created here, so files do not rely on earlier
+                        // directory entries.
+                        new Java.IO.File(entryPath).ParentFile?.Mkdirs();
                         var fileOut = new FileOutputStream(entryPath);
                         var buffer = new byte[1024];
                         int len;

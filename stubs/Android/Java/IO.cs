@@ -19,6 +19,7 @@ namespace Java.IO
         }
         public bool IsDirectory => Directory.Exists(Path);
         public bool Mkdirs() { Directory.CreateDirectory(Path); return true; }
+        public File ParentFile => System.IO.Path.GetDirectoryName(Path) is string p && p.Length > 0 ? new File(p) : null;
         public override string ToString() => Path;
     }
 
