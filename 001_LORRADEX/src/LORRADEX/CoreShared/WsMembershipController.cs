@@ -201,7 +201,7 @@ namespace LORRADEX.CoreShared
             }
             else
             {
-                // Failures other than 500 and 404 are not raised and return null.
+                // A 404 returns null; every other failure throws.
                 if (serviceResponse.InternalServerError)
                 {
                     // If ExceptionMessage is absent, TryGetValue sets status to null and the next
@@ -213,7 +213,7 @@ namespace LORRADEX.CoreShared
 
                     throw new Exception(status.ToString());
                 }
-                else if (serviceResponse.NotFound)
+                else if (!serviceResponse.NotFound)
                 {
 
                     throw new Exception(string.Format("ChangePasswordAsync--ResponseCode:{0}----{1}", serviceResponse.statusCode, serviceResponse.Response));
