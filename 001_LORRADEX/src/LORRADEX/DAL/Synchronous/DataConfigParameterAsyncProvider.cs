@@ -42,11 +42,11 @@ namespace LORRADEX.DAL.Synchronous
         }
 
         /// <summary>
-        /// Bulk insert through the database's InsertItem overload that takes a sequence.
+        /// All rows of the sequence are inserted in one transaction.
         /// </summary>
         public override Task<int> InsertAllItem(IEnumerable<ConfigParameter> items)
         {
-            return DB.InsertItem(items);
+            return DB.InsertAllItem(items);
         }
 
         public override Task<int> UpdateAllItem(IEnumerable<ConfigParameter> items)
