@@ -9,10 +9,10 @@ namespace LORRADEX.DL
     {
         public ConfigParameterAsyncDatabase(string path) : base(path, storeDateTimeAsTicks: true)
         {
-            // Neither call is awaited, so the constructor returns before the timeout is set or the
-            // table exists; the first query may run against a table not yet created.
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<ConfigParameter>();
+            // Both calls are waited on, so the timeout is set and the table exists before the
+            // constructor returns.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+            CreateTableAsync<ConfigParameter>().GetAwaiter().GetResult();
         }
 
         public Task<List<T>> GetItems<T>() where T : ConfigParameter, new()
