@@ -14,9 +14,9 @@ namespace LORRADEX.DL
 
         public NewsTwitterAsyncDatabase(string path): base (path, storeDateTimeAsTicks: true)
         {
-            // Setup tasks are not awaited, so early queries may run before the table is created.
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<NewsTwitter>();
+            // Both setup tasks are waited on, so the table exists before any query is queued.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+            CreateTableAsync<NewsTwitter>().GetAwaiter().GetResult();
         }
 
         public Task<List<T>> GetItems<T >() where T : NewsTwitter, new()
