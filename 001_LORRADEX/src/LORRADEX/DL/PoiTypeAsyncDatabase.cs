@@ -13,10 +13,10 @@ namespace LORRADEX.DL
     {
         public PoiTypeAsyncDatabase(string path) : base(path, true)
         {
-            // Neither the timeout nor the table creation is awaited, so early calls can race with
-            // them.
-            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout);
-            CreateTableAsync<PoiType>();
+            // Both calls are waited on, so the timeout is set and the table exists before the
+            // constructor returns.
+            SetBusyTimeoutAsync(SqliteExtensions.BusyTimeout).GetAwaiter().GetResult();
+            CreateTableAsync<PoiType>().GetAwaiter().GetResult();
         }
 
         public Task<List<T>> GetItems<T>()
