@@ -29,7 +29,7 @@ namespace LorbeVo.Fragments
                 webView.Settings.JavaScriptEnabled = true;
                 // url_detail takes the language (0), the POI's object id (1) and the platform (2).
                 var url = string.Format(m_poi.PoiType.url_detail, AppPreferences.LanguageApp, m_poi.poi_object_id, "android");
-                webView.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+                webView.Settings.MixedContentMode = MixedContentHandling.CompatibilityMode;
                 webView.SetWebViewClient(new MyWebViewClient(Activity, view.Context, false));
                 webView.LoadUrl(url);
             }
