@@ -32,7 +32,9 @@ namespace LORRADEX.CoreShared
                     }
                     else
                     {
-                        // Parent folders must already exist from earlier directory entries.
+                        // Parent folders are created here, so files do not rely on earlier
+                        // directory entries.
+                        new File(pathOut + "/" + ze.Name).ParentFile?.Mkdirs();
                         FileOutputStream fout = new FileOutputStream(pathOut + "/" + ze.Name);
                         byte[] buffer = new byte[1024];
                         int count;
