@@ -678,7 +678,7 @@ namespace LorbeVo.Fragments
                 // MixedContentMode is only available from API 21.
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                 {
-                    webViewOrari.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+                    webViewOrari.Settings.MixedContentMode = MixedContentHandling.CompatibilityMode;
                 }
 
                 string url;
