@@ -73,13 +73,13 @@ namespace LorbeVo.Fragments
         {
             global::Android.Util.Log.Info("ShowResultPathFragment", "NewInstance");
 
-            var taxiToLORRADEXFragment = new ShowResultPathFragment {
+            var fragment = new ShowResultPathFragment {
                 Arguments = new Bundle()
             };
-            taxiToLORRADEXFragment.Arguments.PutString(PERCORSI, percorsi);
-            taxiToLORRADEXFragment.Arguments.PutString(REQUEST, request);
+            fragment.Arguments.PutString(PERCORSI, percorsi);
+            fragment.Arguments.PutString(REQUEST, request);
 
-            return taxiToLORRADEXFragment;
+            return fragment;
         }
 
         public override void OnCreate(Bundle savedInstanceState)

@@ -27,11 +27,11 @@ namespace LORRADEX.CoreShared
 
                     if (myMessage.IsValid)
                     {
-                        var issues = JsonConvert.DeserializeObject<Banners>(myMessage.Response);
+                        var banners = JsonConvert.DeserializeObject<Banners>(myMessage.Response);
                         // The parsed object is serialized again before storing, so the stored JSON
                         // holds only the fields Banners maps.
-                        Inizializzazione.SetUpBannersJson( JsonConvert.SerializeObject(issues));
-                        return issues.BannerVer;
+                        Inizializzazione.SetUpBannersJson( JsonConvert.SerializeObject(banners));
+                        return banners.BannerVer;
                     }
                     else
                     {

@@ -27,8 +27,8 @@ namespace LORRADEX.CoreShared
                 {
                     // Location may itself be null if the reply lacks it, so callers should not
                     // rely on a non-empty result.
-                    var issues = JsonConvert.DeserializeObject<UpdateStatus>(myUpdateStatus.Response);
-                    dbUrl = issues.Location;                 
+                    var updateStatus = JsonConvert.DeserializeObject<UpdateStatus>(myUpdateStatus.Response);
+                    dbUrl = updateStatus.Location;                 
                     Console.WriteLine("WsDBController - Db Url: " + dbUrl);
                 }
                 else

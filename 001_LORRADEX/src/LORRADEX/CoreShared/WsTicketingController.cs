@@ -63,8 +63,8 @@ namespace LORRADEX.CoreShared
 
             if (serviceResponse.IsValid)
             {
-                JObject jon = JObject.Parse(serviceResponse.Response);
-                returnValue = (string)jon["Url"];
+                JObject json = JObject.Parse(serviceResponse.Response);
+                returnValue = (string)json["Url"];
             }
             else
             {

@@ -28,15 +28,15 @@ namespace LORRADEX.CoreShared
             var serviceResponse = await WsProvider.AddCard( simpleCard);
             if (serviceResponse.IsValid)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
                 // Throws if the body has no Status field, because the indexer then yields null.
-                return jon["Status"].Value<string>();
+                return json["Status"].Value<string>();
             }
            
             else if (serviceResponse.BadRequest)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                throw new ArgumentException(jon[ErrorNameField].Value<string>());
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                throw new ArgumentException(json[ErrorNameField].Value<string>());
             }
             else if (serviceResponse.Unauthorized)
             {
@@ -53,14 +53,14 @@ namespace LORRADEX.CoreShared
             var serviceResponse = await WsProvider.RemoveCard(simpleCard);
             if (serviceResponse.IsValid)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                return jon["Status"].Value<string>();
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                return json["Status"].Value<string>();
             }
             else if (serviceResponse.BadRequest)
             {
 
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                throw new ArgumentException(jon[ErrorNameField].Value<string>());
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                throw new ArgumentException(json[ErrorNameField].Value<string>());
 
             }
             else if (serviceResponse.Unauthorized)
@@ -82,14 +82,14 @@ namespace LORRADEX.CoreShared
             var serviceResponse = await WsProvider.GetKey(card);
             if (serviceResponse.IsValid)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
                 
-                return jon["Url"].Value<string>();
+                return json["Url"].Value<string>();
             }
             else if (serviceResponse.BadRequest)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                throw new ArgumentException(jon[ErrorNameField].Value<string>());
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                throw new ArgumentException(json[ErrorNameField].Value<string>());
             }
             else if (serviceResponse.Unauthorized)
             {
@@ -114,8 +114,8 @@ namespace LORRADEX.CoreShared
             }
             else if (serviceResponse.BadRequest)
              {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                throw new ArgumentException(jon[ErrorNameField].Value<string>());
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                throw new ArgumentException(json[ErrorNameField].Value<string>());
 
             }
             else if (serviceResponse.NotFound)
@@ -143,13 +143,13 @@ namespace LORRADEX.CoreShared
             var serviceResponse = await WsProvider.GetTravelCardPhoto(card);
             if (serviceResponse.IsValid)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                return jon["TravelCard"].Value<string>();
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                return json["TravelCard"].Value<string>();
             }
             else if (serviceResponse.BadRequest)
             {
-                var jon = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
-                throw new ArgumentException(jon[ErrorNameField].Value<string>());
+                var json = (JObject)JsonConvert.DeserializeObject(serviceResponse.Response);
+                throw new ArgumentException(json[ErrorNameField].Value<string>());
             }
             else if (serviceResponse.Unauthorized)
             {

@@ -587,30 +587,30 @@ namespace LorbeVo.Fragments
         public static string[] titlesIT = { LocalizedString.NewsMenu, LocalizedString.ATMinforma, LocalizedString.Twitter };
         public static string[] titlesEN = { LocalizedString.NewsMenu, LocalizedString.Twitter };
 
-        private readonly List<Fragment> fgls = new List<Fragment>();
+        private readonly List<Fragment> fragments = new List<Fragment>();
 
         /// <summary>
         /// Tab order must match titlesIT and titlesEN: with "it" the tabs are info, informa, social
         /// (3); otherwise info, social (2). GetItem, the page titles and Count each check the
         /// language separately, so if it changes after this constructor, Count can disagree with
-        /// fgls and GetItem can index past it.
+        /// fragments and GetItem can index past it.
         /// </summary>
         public NewsPagerAdapter(FragmentManager fm) : base(fm, FragmentPagerAdapter.BehaviorResumeOnlyCurrentFragment)
         {
-            fgls.Add(InfoTrafficoFragment.NewInstance());
+            fragments.Add(InfoTrafficoFragment.NewInstance());
 
 			// The informa tab is added only for Italian. That is why the social tab is at position
 			// 2 in Italian and at position 1 in any other language.
 			if (AppPreferences.LanguageApp == "it")
 			{
-                fgls.Add(LORRADEXInformaFragment.NewInstance()); 
+                fragments.Add(LORRADEXInformaFragment.NewInstance()); 
             }
-            fgls.Add(TabTwitterFragment.NewInstance());
+            fragments.Add(TabTwitterFragment.NewInstance());
         }
 
         public override Fragment GetItem(int position)
         {
-            return fgls[position];
+            return fragments[position];
         }
 
         public override Java.Lang.ICharSequence GetPageTitleFormatted(int position)

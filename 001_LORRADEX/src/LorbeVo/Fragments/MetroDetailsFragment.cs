@@ -302,10 +302,10 @@ namespace LorbeVo.Fragments
                     });
                 }
 
-                WsPoiController requesW = new WsPoiController();
+                WsPoiController poiController = new WsPoiController();
                 // The status is requested by m_poi.id, while favourites and analytics use
                 // poi_object_id.
-                var listStatus = await requesW.GetAsyncPoiStatus(m_poi.id.ToString());
+                var listStatus = await poiController.GetAsyncPoiStatus(m_poi.id.ToString());
 
                 if (ct.IsCancellationRequested)
                     return;

@@ -58,9 +58,9 @@ namespace LorbeVo.Fragments
                 // here, at attach time.
                 mCallback = (ISearchPreferredPlace)context;
             }
-            catch (InvalidCastException wTx)
+            catch (InvalidCastException ex)
             {
-                throw new InvalidCastException(context + " must implement IShowPlace" + wTx.Message);
+                throw new InvalidCastException(context + " must implement IShowPlace" + ex.Message);
             }
         }
 

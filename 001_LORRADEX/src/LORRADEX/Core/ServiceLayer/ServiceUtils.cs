@@ -43,8 +43,8 @@ namespace LORRADEX.Core.ServiceLayer
 
             // Values are joined without URL encoding, so the same text appears in both the URL and
             // the signature.
-            var lstpars = pars.Select(pair => string.Format("{0}={1}", pair.Key, pair.Value));
-            return string.Join("&", lstpars);
+            var pairs = pars.Select(pair => string.Format("{0}={1}", pair.Key, pair.Value));
+            return string.Join("&", pairs);
         }
     }
 }

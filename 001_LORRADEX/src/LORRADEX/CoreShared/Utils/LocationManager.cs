@@ -94,9 +94,7 @@ namespace LORRADEX.CoreShared.Utils
             if (resultCode== ConnectionResult.Success)
             {
 
-                bool isreadingyet = ContextCompat.CheckSelfPermission(context, Android.Manifest.Permission.AccessFineLocation) == Permission.Granted;
-
-                return isreadingyet;
+                return ContextCompat.CheckSelfPermission(context, Android.Manifest.Permission.AccessFineLocation) == Permission.Granted;
             }
             else if (GoogleApiAvailability.Instance.IsUserResolvableError(resultCode))
             {
