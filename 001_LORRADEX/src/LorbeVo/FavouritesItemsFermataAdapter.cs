@@ -79,7 +79,7 @@ namespace LorbeVo
                             if (m_showArrow)
                             {
                                 imgArrow.SetImageResource(Resource.Drawable.home);
-                                imgArrow.LayoutParameters.Width = Utility.PixelsToDp(30);
+                                imgArrow.LayoutParameters.Width = Utility.DpToPixelsInt(30);
 
                                 view.SetBackgroundColor(new Android.Graphics.Color(ContextCompat.GetColor(m_context, Resource.Color.grayatmTDismissable)));
                             }

@@ -144,14 +144,14 @@ namespace LorbeVo.Fragments
             //test se messagio vuoto allora nascondi controllo. Mod 30/09/2021
             if (percorsoData.Message.Equals(string.Empty))
             {
-                ll_root.SetPadding(0, Utility.PixelsToDp(20), 0, 0);
+                ll_root.SetPadding(0, Utility.DpToPixelsInt(20), 0, 0);
                 radiobus_message.Visibility = ViewStates.Invisible;
                 divider_radiobus_message.Visibility = ViewStates.Invisible;
                 text_radiobus_message.Visibility = ViewStates.Invisible;
             }
             else
             {
-                ll_root.SetPadding(0, Utility.PixelsToDp(200), 0, 0);
+                ll_root.SetPadding(0, Utility.DpToPixelsInt(200), 0, 0);
                 divider_radiobus_message.Visibility = ViewStates.Visible;
                 text_radiobus_message.Text = percorsoData.Message;
                 // Only this branch wires the click, so tapping the message area opens the

@@ -43,7 +43,7 @@ namespace LorbeVo
         /// <summary>
         /// Density-independent pixels to screen pixels, e.g. 48 dp at density 3 gives 144.
         /// </summary>
-        public static int PixelsToDp(int dp) => (int)DpToPixels(dp);
+        public static int DpToPixelsInt(int dp) => (int)DpToPixels(dp);
 
         public static float DpToPixels(float dp) => dp * Application.Context.Resources.DisplayMetrics.Density;
 

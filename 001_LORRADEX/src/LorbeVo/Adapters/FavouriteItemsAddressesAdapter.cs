@@ -93,8 +93,8 @@ namespace LorbeVo.Adapters
             {
                 imageArrow.SetImageResource(Resource.Drawable.refresh_square_primary);
 
-                // Sized to Utility.PixelsToDp(30) for the refresh icon.
-                imageArrow.LayoutParameters.Width = Utility.PixelsToDp(30);
+                // Sized to Utility.DpToPixelsInt(30) for the refresh icon.
+                imageArrow.LayoutParameters.Width = Utility.DpToPixelsInt(30);
             }
             else
             {

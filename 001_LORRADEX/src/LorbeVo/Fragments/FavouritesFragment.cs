@@ -517,7 +517,7 @@ namespace LorbeVo.Fragments
         {
             // Each call shrinks the list by 48 dp more, so calling it twice without a matching
             // restore shrinks it twice.
-            layoutForListView.LayoutParameters.Height -= Utility.PixelsToDp(48);
+            layoutForListView.LayoutParameters.Height -= Utility.DpToPixelsInt(48);
             if (favSectionsAdapter != null)
                 favSectionsAdapter.NotifyDataSetChanged();
         }

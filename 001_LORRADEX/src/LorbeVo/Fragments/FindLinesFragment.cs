@@ -362,8 +362,8 @@ namespace LorbeVo.Fragments
 			// and hide calls alternating, since hide resets the height to the stored
 			// listLinesHeight.
 			listLinesHeight = layoutForListView.LayoutParameters.Height;
-			layoutForListView.LayoutParameters.Height = layoutForListView.LayoutParameters.Height - Utility.PixelsToDp(48);
-			textVisualizza.LayoutParameters.Height = Utility.PixelsToDp(48);
+			layoutForListView.LayoutParameters.Height = layoutForListView.LayoutParameters.Height - Utility.DpToPixelsInt(48);
+			textVisualizza.LayoutParameters.Height = Utility.DpToPixelsInt(48);
 			textVisualizza.Visibility = ViewStates.Visible;
 			linesAdapter.NotifyDataSetChanged();
 			numSelectedLines = 0;

@@ -256,9 +256,9 @@ namespace LorbeVo.Fragments
 				if (lines != null && lines.polylines != null && lines.polylines.Count > 0)
 				{
 					// The panel gets 48 units per line, for example 3 lines give a panel of
-					// PixelsToDp(144). The map's bottom margin is set to the same value so the
+					// DpToPixelsInt(144). The map's bottom margin is set to the same value so the
 					// list does not cover it.
-					var slidingLayoutHeight = Utility.PixelsToDp(m_listLines.Count * 48);
+					var slidingLayoutHeight = Utility.DpToPixelsInt(m_listLines.Count * 48);
 					try
 					{
 						var param = (ViewGroup.MarginLayoutParams)layout.LayoutParameters;

@@ -475,7 +475,7 @@ namespace LorbeVo.Fragments
             // list from a previous load is shown again even if the database now returns none.
             if (recentsAdapter != null && recentsAdapter.Count > 0)
             {
-                layoutRecents.LayoutParameters.Height = Utility.PixelsToDp(30);
+                layoutRecents.LayoutParameters.Height = Utility.DpToPixelsInt(30);
                 listViewStop.Adapter = recentsAdapter;
             }
 

@@ -318,7 +318,7 @@ namespace LorbeVo.Fragments
                         // the timetable is allowed only once a status has been received.
                         if (listStatus.Count > 0)
                         {
-                            layoutHeaderDetails.LayoutParameters.Height = Utility.PixelsToDp(60);
+                            layoutHeaderDetails.LayoutParameters.Height = Utility.DpToPixelsInt(60);
                             textHeaderPoi.Text = listStatus[0].PoiLinea.descr;
 
                             m_context.lineId = listStatus[0].Line.Value.ToString();

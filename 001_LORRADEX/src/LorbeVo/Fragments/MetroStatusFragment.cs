@@ -141,7 +141,7 @@ namespace LorbeVo.Fragments
                     alertHeaderView.Click += LayoutAlertBanner_Click;
                     alertHeaderView.LayoutParameters = new ViewGroup.LayoutParams(ListView.LayoutParameters)
                     {
-                        Height = Utility.PixelsToDp(50),
+                        Height = Utility.DpToPixelsInt(50),
                         Width = ViewGroup.LayoutParams.MatchParent
                     };
 

@@ -472,10 +472,10 @@ namespace LorbeVo.Fragments
 			if (favouritesSectionedListAdapter != null && favouritesSectionedListAdapter.Count > 0)
 			{
 
-				// The list height is fixed to the item count times 80 converted by PixelsToDp. For
-				// example, 5 items give 5 × PixelsToDp(80). With no items the height and adapter
+				// The list height is fixed to the item count times 80 converted by DpToPixelsInt. For
+				// example, 5 items give 5 × DpToPixelsInt(80). With no items the height and adapter
 				// stay unchanged.
-				var sizeItem = favouritesSectionedListAdapter.Count * Utility.PixelsToDp(80);
+				var sizeItem = favouritesSectionedListAdapter.Count * Utility.DpToPixelsInt(80);
 				listFavourites.LayoutParameters.Height = sizeItem;
 				listFavourites.Adapter = favouritesSectionedListAdapter;
 			}
