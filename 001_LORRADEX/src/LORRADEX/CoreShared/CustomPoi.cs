@@ -89,7 +89,7 @@ namespace LORRADEX.CoreShared
         /// </summary>
         /// <value>The type of the poi.</value>
         [JsonIgnore, Ignore]
-        public PoiType PoiType { get => DataPoiTypeController.GetPoiTipe(this.poi_type); }
+        public PoiType PoiType { get => DataPoiTypeController.GetPoiType(this.poi_type); }
 
         #endregion
     }

@@ -585,7 +585,7 @@ namespace LorbeVo.Fragments
         {
             try
             {
-                poiTypesAll = DataPoiTypeController.GetPoiTipes().ToList();
+                poiTypesAll = DataPoiTypeController.GetPoiTypes().ToList();
             }
             catch (Exception err)
             {
@@ -1159,9 +1159,9 @@ namespace LorbeVo.Fragments
         /// </summary>
         private void ReloadPoisList()
         {
-            myPoiTypeArray = DataPoiTypeController.GetPoiTipes().Where(x => x.IndVisualizzaSuMappa && !x.islayer && string.IsNullOrEmpty(x.url_provider)).Select(t => t.id).ToArray();
-            providerPoiArray = DataPoiTypeController.GetPoiTipes().Where(x => x.IndVisualizzaSuMappa && x.url_provider != null && x.url_provider != "" && !x.islayer).ToDictionary(t => t.id, t => t.url_provider);
-            myLayersTypeArray = DataPoiTypeController.GetPoiTipes().Where(x => x.IndVisualizzaSuMappa && x.islayer).Select(t => t.id).ToArray();
+            myPoiTypeArray = DataPoiTypeController.GetPoiTypes().Where(x => x.IndVisualizzaSuMappa && !x.islayer && string.IsNullOrEmpty(x.url_provider)).Select(t => t.id).ToArray();
+            providerPoiArray = DataPoiTypeController.GetPoiTypes().Where(x => x.IndVisualizzaSuMappa && x.url_provider != null && x.url_provider != "" && !x.islayer).ToDictionary(t => t.id, t => t.url_provider);
+            myLayersTypeArray = DataPoiTypeController.GetPoiTypes().Where(x => x.IndVisualizzaSuMappa && x.islayer).Select(t => t.id).ToArray();
         }
 
         /// <summary>

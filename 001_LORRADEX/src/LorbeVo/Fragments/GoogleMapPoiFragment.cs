@@ -317,7 +317,7 @@ namespace LorbeVo.Fragments
         {
             try
             {
-                poiTypesAll = DataPoiTypeController.GetPoiTipes().ToList();
+                poiTypesAll = DataPoiTypeController.GetPoiTypes().ToList();
             }
             catch (Exception ex)
             {
@@ -843,14 +843,14 @@ namespace LorbeVo.Fragments
         private void ReloadPoisList()
         {
             Console.WriteLine("ReloadPoisList" + myPoiTypeArray?.ToString());
-            myPoiTypeArray = DataPoiTypeController.GetPoiTipes()
+            myPoiTypeArray = DataPoiTypeController.GetPoiTypes()
                 .Where(x => x.IndVisualizzaSuMappaAlternate && !x.islayer && string.IsNullOrEmpty(x.url_provider))
                 .Select(t => t.id)
                 .ToArray();
-            providerPoiArray = DataPoiTypeController.GetPoiTipes()
+            providerPoiArray = DataPoiTypeController.GetPoiTypes()
                 .Where(x => x.IndVisualizzaSuMappaAlternate && x.url_provider != null && x.url_provider != string.Empty && !x.islayer)
                 .ToDictionary(t => t.id, t => t.url_provider);
-            myLayersTypeArray = DataPoiTypeController.GetPoiTipes()
+            myLayersTypeArray = DataPoiTypeController.GetPoiTypes()
                 .Where(x => x.IndVisualizzaSuMappaAlternate && x.islayer)
                 .Select(t => t.id)
                 .ToArray();

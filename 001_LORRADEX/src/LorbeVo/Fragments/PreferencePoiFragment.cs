@@ -44,7 +44,7 @@ namespace LorbeVo.Fragments
             m_alternate = Arguments?.GetBoolean(ALTERNATE, false) ?? false;
             var poiTypes = Arguments?.GetString(POI_TYPES);
             // Without a list from the caller the types are read from the store.
-            m_poiTypes = poiTypes != null ? JsonConvert.DeserializeObject<List<PoiType>>(poiTypes) : DataPoiTypeController.GetPoiTipes().ToList();
+            m_poiTypes = poiTypes != null ? JsonConvert.DeserializeObject<List<PoiType>>(poiTypes) : DataPoiTypeController.GetPoiTypes().ToList();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -47,7 +47,7 @@ namespace LORRADEX.BL.Entity
         /// <summary>
         /// Looked up again on every access through the PoiType controller.
         /// </summary>
-        public PoiType PoiType =>LORRADEX.Core.BusinessLayer.Controller.Data.DataPoiTypeController.GetPoiTipe(poi_type);
+        public PoiType PoiType =>LORRADEX.Core.BusinessLayer.Controller.Data.DataPoiTypeController.GetPoiType(poi_type);
     }
 
     public class LineaPolyline

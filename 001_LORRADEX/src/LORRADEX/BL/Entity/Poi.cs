@@ -33,7 +33,7 @@ namespace LORRADEX.BL.Entity
 			string.IsNullOrEmpty(PoiJsonDetail) ? null : JsonConvert.DeserializeObject<Dictionary<string, string>>(PoiJsonDetail);
 
 		[JsonIgnore]
-		public PoiType PoiType => DataPoiTypeController.GetPoiTipe(poi_type);
+		public PoiType PoiType => DataPoiTypeController.GetPoiType(poi_type);
 
 		public bool IsTerminal() => terminal;
 	}

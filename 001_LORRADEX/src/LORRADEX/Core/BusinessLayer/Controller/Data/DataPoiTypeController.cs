@@ -47,15 +47,12 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
         /// Sorted by sort ascending, an order other callers depend on (DataPreferitiController
         /// joins on it).
         /// </summary>
-        public static IEnumerable<PoiType> GetPoiTipes()
+        public static IEnumerable<PoiType> GetPoiTypes()
         {
             return PoiTData.GetAll().OrderBy(t => t.sort);
         }
 
-        /// <summary>
-        /// poiId here is the POI type's id, not a POI's.
-        /// </summary>
-        public static PoiType GetPoiTipe(int poiId) => PoiTData.GetByID(poiId);
+        public static PoiType GetPoiType(int poiTypeId) => PoiTData.GetByID(poiTypeId);
 
         public static Task<int> InsertOrReplaceAllPoiTypeAsync(IEnumerable<PoiType> items)
         {
@@ -70,7 +67,7 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
             return PoiTAsyncData.DeleteAllItem();
         }
 
-        public static bool GetPoiTypeInHome(int poiId) => PoiTData.PoiTypeInHomeByID(poiId);
+        public static bool GetPoiTypeInHome(int poiTypeId) => PoiTData.PoiTypeInHomeByID(poiTypeId);
 
         /// <summary>
         /// Returns the provider's count for the reset of the alternate visibility flag on POI

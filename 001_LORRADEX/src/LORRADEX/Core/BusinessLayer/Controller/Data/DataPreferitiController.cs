@@ -58,7 +58,7 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
         public static IEnumerable<Preferiti> GetPreferitisPoiOrdered()
         {
             var tPreferitis = GetPreferitis();
-            var tPoiTypes = DataPoiTypeController.GetPoiTipes().ToList();
+            var tPoiTypes = DataPoiTypeController.GetPoiTypes().ToList();
             // Inner join: a stop favourite whose id_PoiType has no matching type is dropped from
             // the result, and duplicate type ids would repeat it. Example: types A(sort 2) and
             // B(sort 1) place B stops before A stops.
