@@ -136,7 +136,7 @@ namespace LorbeVo
 			{
 				Linee myLine = JsonConvert.DeserializeObject<Linee>(idPoi);
 				Intent intent = new Intent(this, typeof(DetailsActivity));
-				intent.PutExtra("FRAGMENT_ID", 125);
+				intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsLineByLineId);
 				intent.PutExtra("LINE_ID", myLine.id.ToString());
 				intent.PutExtra("DETAILS_TITLE", LocalizedString.Radiobus + " " + myLine.name);
 				StartActivityForResult(intent, (int)AttraversamentoActivity.eResultCodeDetails);

@@ -1126,8 +1126,7 @@ namespace LorbeVo.Fragments
                         if ((poiClicked.myPoi.PoiType.id == 11)|| (poiClicked.myPoi.PoiType.id ==27))
                         {
                             Intent intent = new Intent(Activity, typeof(DetailsActivity));
-                            // 110 is the fragment id DetailsActivity reads to pick the screen.
-                            intent.PutExtra("FRAGMENT_ID", 110);
+                            intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsBusStop);
                             intent.PutExtra("LINE_STATUS", JsonConvert.SerializeObject(poiClicked.myStatus));
                             intent.PutExtra("POI", JsonConvert.SerializeObject(poiClicked.myPoi));
                             intent.PutExtra("DETAILS_TITLE", poiClicked.myPoi.title);

@@ -432,7 +432,7 @@ namespace LorbeVo.Fragments
                 // 110 is the screen id passed to the activity for the selected line's stop list.
                 // Failures, such as a position outside the adapter, are only written to the
                 // console.
-                m_context.SetFragmentToShow(110, busAdapter[e.Position], m_poi);
+                m_context.SetFragmentToShow(DetailsActivity.BusDetailsBusStop, busAdapter[e.Position], m_poi);
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); }
         }

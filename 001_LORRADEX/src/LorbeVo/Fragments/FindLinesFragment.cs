@@ -221,7 +221,7 @@ namespace LorbeVo.Fragments
 
 			DetailsActivity.linesParam = fFindLinesParameter;
 
-			intent.PutExtra("FRAGMENT_ID", 170);
+			intent.PutExtra("FRAGMENT_ID", DetailsActivity.FindLinesMap);
 
 			// The title is built from a descr prefix, not from line_type. Both "Linea" and "Metro"
 			// prefixes get the metro title with veletta, and any other prefix falls back to the
@@ -253,7 +253,7 @@ namespace LorbeVo.Fragments
 			switch (line.line_type)
 			{
 				case (int)Linee.LineType.Metro:
-					intent.PutExtra("FRAGMENT_ID", 100);
+					intent.PutExtra("FRAGMENT_ID", DetailsActivity.MetroDetailsLine);
 					intent.PutExtra("LINE_ID", line.id.ToString());
 					intent.PutExtra("DETAILS_TITLE", LocalizedString.Metropolitana + " " + line.veletta);
 					intent.PutExtra("LINE_DESC_HTML", line.descrHTML);
@@ -261,7 +261,7 @@ namespace LorbeVo.Fragments
 					break;
 				case (int)Linee.LineType.Tram:
 				case (int)Linee.LineType.Bus:
-					intent.PutExtra("FRAGMENT_ID", 125);
+					intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsLineByLineId);
 					intent.PutExtra("LINE_ID", line.id.ToString());
 					// If descr starts with neither "Tram" nor "Bus", no DETAILS_TITLE extra is
 					// set.
@@ -277,7 +277,7 @@ namespace LorbeVo.Fragments
 				default:
 					break;
 				case (int)Linee.LineType.Radiobus:
-					intent.PutExtra("FRAGMENT_ID", 125);
+					intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsLineByLineId);
 					intent.PutExtra("LINE_ID", line.id.ToString());
 					intent.PutExtra("DETAILS_TITLE", LocalizedString.Radiobus + " " + line.name);
 					Activity.StartActivityForResult(intent, 1);

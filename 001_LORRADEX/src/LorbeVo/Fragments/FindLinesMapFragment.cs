@@ -203,7 +203,7 @@ namespace LorbeVo.Fragments
 			if (sect == (int)Linee.LineType.Metro)
 			{
 				Intent intent = new Intent(Activity, typeof(DetailsActivity));
-				intent.PutExtra("FRAGMENT_ID", 100);
+				intent.PutExtra("FRAGMENT_ID", DetailsActivity.MetroDetailsLine);
 				intent.PutExtra("LINE_ID", line.id.ToString());
 				intent.PutExtra("DETAILS_TITLE", LocalizedString.Metropolitana + " " + line.veletta);
 				intent.PutExtra("LINE_DESC_HTML", line.descrHTML);
@@ -213,7 +213,7 @@ namespace LorbeVo.Fragments
 			else
 			{
 				Intent intent = new Intent(Activity, typeof(DetailsActivity));
-				intent.PutExtra("FRAGMENT_ID", 125);
+				intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsLineByLineId);
 				intent.PutExtra("LINE_ID", line.id.ToString());
 
 				if (line.descr.StartsWith("Tram", StringComparison.CurrentCultureIgnoreCase))
