@@ -91,10 +91,10 @@ namespace LorbeVo
                                     var popup = new PopupMenu(m_context, imgArrow);
                                     popup.Menu.Add(0, 100, 0, LocalizedString.Elimina);
                                     // Verifico se home aggiungo altra voce
-                                    if (item.myPoi.PoiType.bhomeflag && item.myPoi.poi_type != 11 && item.myPoi.poi_type != 27)
+                                    if (item.myPoi.PoiType.bhomeflag && item.myPoi.poi_type != (int)PoiTypeID.FermateSup && item.myPoi.poi_type != (int)PoiTypeID.Radiobus)
                                     {
                                         // Verifico stazioni.
-                                        if (item.myPoi.poi_type == 10)
+                                        if (item.myPoi.poi_type == (int)PoiTypeID.Metro)
                                         {
                                             if (FavouriteManager.IsFavouriteStopInHome(Convert.ToInt32(item.myPoi.poi_object_id), 0))
                                             {
@@ -126,7 +126,7 @@ namespace LorbeVo
                                         {
                                             case 100: // elimina.
                                                                  // Verifico la tipologia per capire quale elimina mdputo.
-                                                if (item.myPoi.poi_type != 10 && item.myPoi.poi_type != 11 && item.myPoi.poi_type != 27)
+                                                if (item.myPoi.poi_type != (int)PoiTypeID.Metro && item.myPoi.poi_type != (int)PoiTypeID.FermateSup && item.myPoi.poi_type != (int)PoiTypeID.Radiobus)
                                                 {
                                                     DataFavouritePoisController.DeleteFavouritePois(DataFavouritePoisController.GetFavouritePoiByPoiId(item.myPoi.poi_object_id).Id);
                                                 }
@@ -139,7 +139,7 @@ namespace LorbeVo
                                                 break;
                                             case 200: // home.
                                                       // In verifico la tipologia.
-                                                if (item.myPoi.poi_type == 10)
+                                                if (item.myPoi.poi_type == (int)PoiTypeID.Metro)
                                                 {
                                                     FavouriteStops favStops = DataFavouriteStopsController.GetFavouriteStopsByPoiAndLineId(Convert.ToInt32(item.myPoi.poi_object_id), 0);
                                                     if (favStops != null)
@@ -216,7 +216,7 @@ namespace LorbeVo
                             var txtInfo = view.FindViewById<TextView>(Resource.Id.txtStopInfo);
 
                             img.Visibility = item.myStatus.Alert.Value ? ViewStates.Visible : ViewStates.Invisible;
-                            txtStop.Text = item.myStatus.PoiLinea != null && item.myStatus.PoiLinea.line_type == 7 ? item.myStatus.PoiLinea.descr : item.myStatus.Title;
+                            txtStop.Text = item.myStatus.PoiLinea != null && item.myStatus.PoiLinea.line_type == (int)Linee.LineType.Radiobus ? item.myStatus.PoiLinea.descr : item.myStatus.Title;
                             txtInfo.Text = item.myStatus.RealTime;
 
                             var imgArrow = view.FindViewById<ImageView>(Resource.Id.imageViewArrow);
@@ -227,7 +227,7 @@ namespace LorbeVo
                                 m_arrowClickHandlers.Remove(imgArrow);
                             }
 
-                            if (item.myPoi.PoiType != null && item.myPoi.PoiType.bhomeflag && item.myPoi.PoiType.id == 11 || item.myPoi.PoiType.id == 27)
+                            if (item.myPoi.PoiType != null && item.myPoi.PoiType.bhomeflag && item.myPoi.PoiType.id == (int)PoiTypeID.FermateSup || item.myPoi.PoiType.id == (int)PoiTypeID.Radiobus)
                             {
                                 imgArrow.Visibility = ViewStates.Visible;
 
@@ -237,7 +237,7 @@ namespace LorbeVo
                                     var popup = new PopupMenu(m_context, imgArrow);
 
                                     // Verifico fermata, dmdpuo eliminare.
-                                    if (item.myPoi.PoiType.id == 11 || item.myPoi.PoiType.id == 27)
+                                    if (item.myPoi.PoiType.id == (int)PoiTypeID.FermateSup || item.myPoi.PoiType.id == (int)PoiTypeID.Radiobus)
                                     {
                                         popup.Menu.Add(0, 100, 0, LocalizedString.Elimina);
                                         // Verifico se home aggiungo altra voce

@@ -1258,7 +1258,7 @@ namespace LorbeVo
                 {
                     // Poi type 10 with entry points shows one turnstile row per entry point taken
                     // from the first status. Other types get one row per status.
-                    if (stop.PoiType.id == 10 && itemStatus.status.Count > 0 && itemStatus.status[0].CountEntryPoint > 0)
+                    if (stop.PoiType.id == (int)PoiTypeID.Metro && itemStatus.status.Count > 0 && itemStatus.status[0].CountEntryPoint > 0)
                     {
                         foreach (var entryPoint in itemStatus.status[0].EntryPoints)
                         {
@@ -1353,7 +1353,7 @@ namespace LorbeVo
                                 textViewPoi.Text = stop.myStatus.Title;
                                 // Line type 7 shows the line description in place of the status
                                 // title.
-                                if (stop.myStatus.PoiLinea.line_type == 7)
+                                if (stop.myStatus.PoiLinea.line_type == (int)Linee.LineType.Radiobus)
                                 {
                                     textViewPoi.Text = stop.myStatus.PoiLinea.descr;
                                 }
@@ -1364,7 +1364,7 @@ namespace LorbeVo
                                     // Poi types 11 and 27 open the find-stop page with the line
                                     // status. Other types open the page keyed by their poi type
                                     // id.
-                                    if (stop.myPoi.PoiType.id == 11 || stop.myPoi.PoiType.id == 27)
+                                    if (stop.myPoi.PoiType.id == (int)PoiTypeID.FermateSup || stop.myPoi.PoiType.id == (int)PoiTypeID.Radiobus)
                                     {
                                         intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_FRAGMENT_ID, (int)DetailsPageID.FindStop);
                                         intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_LINE_STATUS, JsonConvert.SerializeObject(stop.myStatus));
@@ -1495,7 +1495,7 @@ namespace LorbeVo
                                 alarmImage.Visibility = (stop.myStatus.Alert.Value == true) ? ViewStates.Visible : ViewStates.Invisible;
                                 // Poi type 27 shows the line description and other types show the
                                 // status title.
-                                textView_nomepoi.Text = stop.myPoi.PoiType.id == 27 ? stop.myStatus.PoiLinea.descr : stop.myStatus.Title;
+                                textView_nomepoi.Text = stop.myPoi.PoiType.id == (int)PoiTypeID.Radiobus ? stop.myStatus.PoiLinea.descr : stop.myStatus.Title;
                                 textView_oraPoi.Text = stop.myStatus.RealTime;
 
                                 view.Click += (sender, e) =>

@@ -13,6 +13,7 @@ using AndroidX.Fragment.App;
 using LorbeVo.Fragments;
 using Android.Gms.Maps.Model;
 using LORRADEX.CoreShared;
+using LORRADEX.CoreShared.Utils;
 using LORRADEX.BL.Entity;
 using static LorbeVo.Fragments.ShowGoogleMapFragment;
 using Android.Content.PM;
@@ -152,7 +153,7 @@ namespace LorbeVo
 			Poi myPoi = DataPoiController.GetPoiById(id_poi);
 			// POI types 10, 11 and 27 always open their own detail page keyed by the type id,
 			// whatever their detail fields hold.
-			if (myPoi != null && myPoi.PoiType != null && (myPoi.PoiType.id == 10 || myPoi.PoiType.id == 11 || myPoi.PoiType.id == 27))
+			if (myPoi != null && myPoi.PoiType != null && (myPoi.PoiType.id == (int)PoiTypeID.Metro || myPoi.PoiType.id == (int)PoiTypeID.FermateSup || myPoi.PoiType.id == (int)PoiTypeID.Radiobus))
 			{
 				Intent intent = new Intent(this, typeof(DetailsActivity));
 				intent.PutExtra("FRAGMENT_ID", myPoi.PoiType.id);

@@ -1046,7 +1046,7 @@ namespace LorbeVo.Fragments
 
                             if (itemStatus.status != null && itemStatus.status.Count > 0)
                             { 
-                                if (Poi.PoiType.id == 10 && itemStatus.status.Count > 0 && itemStatus.status[0].CountEntryPoint>0)
+                                if (Poi.PoiType.id == (int)PoiTypeID.Metro && itemStatus.status.Count > 0 && itemStatus.status[0].CountEntryPoint>0)
                                 {
                                     foreach(var ep in itemStatus.status[0].EntryPoints)
                                     {
@@ -1123,7 +1123,7 @@ namespace LorbeVo.Fragments
                 {
                     if (poiClicked.myCustomPoi == null)
                     {
-                        if ((poiClicked.myPoi.PoiType.id == 11)|| (poiClicked.myPoi.PoiType.id ==27))
+                        if ((poiClicked.myPoi.PoiType.id == (int)PoiTypeID.FermateSup)|| (poiClicked.myPoi.PoiType.id == (int)PoiTypeID.Radiobus))
                         {
                             Intent intent = new Intent(Activity, typeof(DetailsActivity));
                             intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsBusStop);

@@ -137,7 +137,7 @@ namespace LorbeVo.Fragments
             // The header icon and most of the layout depend on line_type. Type 7 gets drawable
             // "icon27", and every other type gets "icon11". The drawable is resolved by name at
             // runtime, so renaming those resources breaks this line without a compile error.
-            var icon = "icon" + (m_status.PoiLinea.line_type == 7 ? "27" : "11");
+            var icon = "icon" + (m_status.PoiLinea.line_type == (int)Linee.LineType.Radiobus ? "27" : "11");
             iconImage.SetImageResource(m_context.ApplicationContext.Resources.GetIdentifier(icon, "drawable", m_context.PackageName));
             titleView.Text = m_status.PoiLinea.descr;
             if (Utility.ShowMapLink)
@@ -162,7 +162,7 @@ namespace LorbeVo.Fragments
             var textRealtimeTitle = m_view.FindViewById<TextView>(Resource.Id.textRealtimeTitle);
             textRealtimeTitle.Text = LocalizedString.TempoAttesa;
 
-            if (m_status.PoiLinea.line_type == 7)
+            if (m_status.PoiLinea.line_type == (int)Linee.LineType.Radiobus)
             {
                 layoutRealtime.Visibility = ViewStates.Gone;
             }
@@ -223,7 +223,7 @@ namespace LorbeVo.Fragments
             // Pull-to-refresh and the radiobus footer button are mutually exclusive. Type 7 lines
             // keep the booking button and disable the swipe. All other lines hide the button and
             // refresh the waiting time on swipe.
-            if (m_status.PoiLinea.line_type != 7)
+            if (m_status.PoiLinea.line_type != (int)Linee.LineType.Radiobus)
             {
                 busDetailsBusstopFragmentFooterLayoutRadiobus.Visibility = ViewStates.Gone;
                 swipeRefreshLayout.Refresh += HandleRefresh;
@@ -236,7 +236,7 @@ namespace LorbeVo.Fragments
             // For type 7 lines, the timetable row is shown and opens the radiobus PDF only at a
             // terminal stop. For other lines, the row opens whatever timetable LoadData has
             // cached.
-            if (m_status.PoiLinea.line_type == 7)
+            if (m_status.PoiLinea.line_type == (int)Linee.LineType.Radiobus)
             {
                 if (m_status.IsTerminal)
                 {
@@ -427,7 +427,7 @@ namespace LorbeVo.Fragments
         {
             // Lines with line_type 7 have no waiting time. They only load the info page into the
             // web view. Every other line queries the web services and then refreshes the panels.
-            if (m_status.PoiLinea.line_type == 7)
+            if (m_status.PoiLinea.line_type == (int)Linee.LineType.Radiobus)
             {
                 LoadWebView();
             }

@@ -245,7 +245,7 @@ namespace LorbeVo.Fragments
                             var il = DataLineeController.GetLineaById(l.line_id);
                             // Lines with line_type 7 are listed by their description. All other
                             // lines are listed as "id - veletta".
-                            ritems[count] = il.line_type == 7 ? il.descr : il.line_id + " - " + il.veletta;
+                            ritems[count] = il.line_type == (int)Linee.LineType.Radiobus ? il.descr : il.line_id + " - " + il.veletta;
                             selected[count] = FavouriteManager.IsFavouriteStop(Convert.ToInt32(m_poi.poi_object_id), l.line_id);
                             count++;
                         }

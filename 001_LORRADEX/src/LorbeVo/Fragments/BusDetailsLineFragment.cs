@@ -359,7 +359,7 @@ namespace LorbeVo.Fragments
                     // second OrderBy is a stable sort on the terminal flag, so the title order is
                     // kept within each group. Stops whose POI is missing from allPois drop out of
                     // the join.
-                    if (LineType == 7) listPois = _listPoiLinea.Join(allPois,
+                    if (LineType == (int)Linee.LineType.Radiobus) listPois = _listPoiLinea.Join(allPois,
                                                                   fermate => fermate.poi_id,
                                                                   poi => poi.id,
                                                                   (fermate, poi) => new GlobalItems.ItemTableBusStop { sort = fermate.sort, poi = poi, terminal = fermate.IsTerminal() })

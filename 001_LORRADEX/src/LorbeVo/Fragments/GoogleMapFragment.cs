@@ -691,7 +691,7 @@ namespace LorbeVo.Fragments
             {
                 marker.SetIcon(IconPoiType(string.Empty));
             }
-            else if (item.IsTerminal() && item.PoiType.id == 27)
+            else if (item.IsTerminal() && item.PoiType.id == (int)PoiTypeID.Radiobus)
             {
                 marker.SetIcon(IconPoiType($"{item.PoiType.id}t"));
             }
@@ -1091,7 +1091,7 @@ namespace LorbeVo.Fragments
         private static bool PoiIsBusOrMetro(Poi p)
         {
             // PoiType ids 10, 11 and 27 always count as having a detail page.
-            return p != null && p.PoiType != null && (p.PoiType.id == 10 || p.PoiType.id == 11 || p.PoiType.id == 27);
+            return p != null && p.PoiType != null && (p.PoiType.id == (int)PoiTypeID.Metro || p.PoiType.id == (int)PoiTypeID.FermateSup || p.PoiType.id == (int)PoiTypeID.Radiobus);
         }
 
         public static bool PoiHasDetail(Poi poi)

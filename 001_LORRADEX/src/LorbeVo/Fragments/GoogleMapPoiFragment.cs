@@ -1193,7 +1193,7 @@ namespace LorbeVo.Fragments
             {
                 options.SetIcon(IconPoiType(string.Empty));
             }
-            else if (item.IsTerminal() && item.PoiType.id == 27)
+            else if (item.IsTerminal() && item.PoiType.id == (int)PoiTypeID.Radiobus)
             {
                 options.SetIcon(IconPoiType(item.PoiType.id.ToString() + "t"));
             }
@@ -1675,7 +1675,7 @@ namespace LorbeVo.Fragments
         private static bool PoiIsBusOrMetro(Poi p)
         {
             // Types 10, 11 and 27 always have a detail page.
-            return p != null && p.PoiType != null && (p.PoiType.id == 10 || p.PoiType.id == 11 || p.PoiType.id == 27);
+            return p != null && p.PoiType != null && (p.PoiType.id == (int)PoiTypeID.Metro || p.PoiType.id == (int)PoiTypeID.FermateSup || p.PoiType.id == (int)PoiTypeID.Radiobus);
         }
 
         public static bool PoiHasDetail(Poi poi)

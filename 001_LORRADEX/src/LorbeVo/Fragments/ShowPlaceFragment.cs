@@ -170,8 +170,8 @@ namespace LorbeVo.Fragments
                 {
                     recent.idPoi = poi.id;
                     recent.id_Poi = poi.poi_id;
-                    recent.indFermata = poi.poi_type == 11 ||
-                                        poi.poi_type == 10;
+                    recent.indFermata = poi.poi_type == (int)PoiTypeID.FermateSup ||
+                                        poi.poi_type == (int)PoiTypeID.Metro;
                     recent.id_PoiType = poi.poi_type;
                     recent.DataVisualizzazione = DateTime.Now;
                 }
