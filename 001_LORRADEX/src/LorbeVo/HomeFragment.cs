@@ -1341,7 +1341,7 @@ namespace LorbeVo
                                     intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_FRAGMENT_ID, stop.myPoi.PoiType.id);
                                     intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_POI, JsonConvert.SerializeObject(stop.myPoi));
                                     intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_DETAILS_TITLE, stop.myPoi.title);
-                                    (this as HomeFragment).StartActivityForResult(intent_details, 0);
+                                    StartActivityForResult(intent_details, 0);
                                 };
                                 break;
                             case TypeRow.Details:
@@ -1375,7 +1375,7 @@ namespace LorbeVo
                                     }
                                     intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_POI, JsonConvert.SerializeObject(stop.myPoi));
                                     intent_details.PutExtra(DetailsActivity.DETAILS_INTENT_DETAILS_TITLE, stop.myPoi.title);
-                                    (this as HomeFragment).StartActivityForResult(intent_details, 0);
+                                    StartActivityForResult(intent_details, 0);
                                 };
                                 break;
                         }

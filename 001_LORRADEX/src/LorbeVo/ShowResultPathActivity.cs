@@ -140,7 +140,7 @@ namespace LorbeVo
 				intent.PutExtra("FRAGMENT_ID", DetailsActivity.BusDetailsLineByLineId);
 				intent.PutExtra("LINE_ID", myLine.id.ToString());
 				intent.PutExtra("DETAILS_TITLE", LocalizedString.Radiobus + " " + myLine.name);
-				StartActivityForResult(intent, (int)AttraversamentoActivity.eResultCodeDetails);
+				StartActivityForResult(intent, AttraversamentoActivity.eResultCodeDetails);
 			}
 			catch (Exception e)
 			{
@@ -159,7 +159,7 @@ namespace LorbeVo
 				intent.PutExtra("FRAGMENT_ID", myPoi.PoiType.id);
 				intent.PutExtra("POI", JsonConvert.SerializeObject(myPoi));
 				intent.PutExtra("DETAILS_TITLE", myPoi.title);
-				StartActivityForResult(intent, (int)AttraversamentoActivity.eResultCodeDetails);
+				StartActivityForResult(intent, AttraversamentoActivity.eResultCodeDetails);
 				return;
 			}
 			if (myPoi == null || myPoi.PoiType == null)
@@ -175,7 +175,7 @@ namespace LorbeVo
 												IntentOfWebViewPoiDetail(myPoi) :
 												IntentOfGenericPoiDetail(myPoi);
 
-			StartActivityForResult(intentDetailPoi, (int)AttraversamentoActivity.eResultCodeDetails);
+			StartActivityForResult(intentDetailPoi, AttraversamentoActivity.eResultCodeDetails);
 
 			FirebaseAnalyticsManager.TrackView(this, "dettaglio_POI");
 		}
@@ -218,7 +218,7 @@ namespace LorbeVo
 
 			// An OK result from a detail screen is passed up unchanged and closes this screen too,
 			// returning straight to the caller.
-			if (requestCode == (int)AttraversamentoActivity.eResultCodeDetails && resultCode == Result.Ok)
+			if (requestCode == AttraversamentoActivity.eResultCodeDetails && resultCode == Result.Ok)
 			{
 				SetResult(resultCode, data);
 				Finish();
@@ -250,7 +250,7 @@ namespace LorbeVo
 		{
 			Intent intentDetailPoi = IntentOfWebViewCustomPoiDetail(customPoi);
 
-			StartActivityForResult(intentDetailPoi, (int)AttraversamentoActivity.eResultCodeDetails);
+			StartActivityForResult(intentDetailPoi, AttraversamentoActivity.eResultCodeDetails);
 			FirebaseAnalyticsManager.TrackView(this, "dettaglio_POI");
 		}
 

@@ -206,7 +206,7 @@ namespace LorbeVo.Fragments
             // stop types pass their own type id as the fragment id.
             if (selectedItem.myPoi.PoiType.id == (int)PoiTypeId.Tram || selectedItem.myPoi.PoiType.id == (int)PoiTypeId.Bus)
             {
-                intent.PutExtra("FRAGMENT_ID", (int)TransizioneStatusFragment.TransizioneViewFragment);
+                intent.PutExtra("FRAGMENT_ID", TransizioneStatusFragment.TransizioneViewFragment);
                 intent.PutExtra("LINE_STATUS", JsonConvert.SerializeObject(selectedItem.myStatus));
             }
             else
