@@ -11,7 +11,7 @@ using Xunit;
 namespace LORRADEX.Tests
 {
     /// <summary>
-    /// Radiobus rides (issue 13) and LORRADEX Point bookings (issue 14), as a user makes them.
+    /// Radiobus rides and LORRADEX Point bookings, as a user makes them.
     /// </summary>
     public class BookingTests
     {

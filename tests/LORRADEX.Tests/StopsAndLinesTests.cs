@@ -12,7 +12,7 @@ using Device = Android.App.Device;
 namespace LORRADEX.Tests
 {
     /// <summary>
-    /// Favourites, line and stop search, stop and line details (issue 10, jobs 1-5), as a user runs
+    /// Favourites, line and stop search, stop and line details, as a user runs
     /// them from the home screen.
     /// </summary>
     public class StopsAndLinesTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace LORRADEX.Tests
 {
     /// <summary>
-    /// Sign-in and the user's area (issue 11); tickets, purchase and travel cards (issue 12), as a user goes through them.
+    /// Sign-in and the user's area; tickets, purchase and travel cards, as a user goes through them.
     /// </summary>
     public class WalletTests
     {
