@@ -14,7 +14,7 @@ string Opt(string name, string env, string def)
     return i >= 0 && i + 1 < args.Length ? args[i + 1] : Environment.GetEnvironmentVariable(env) ?? def;
 }
 var projectDir = typeof(Store).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "ProjectDir").Value;
-Network.DbPath = Path.GetFullPath(Opt("db", "STANDIN_DB", Path.Combine(projectDir, "../../001_LORRADEX/src/LorbeVo/Assets/ATMDB.db")));
+Network.DbPath = Path.GetFullPath(Opt("db", "STANDIN_DB", Path.Combine(projectDir, "../../LORRADEX/src/LorbeVo/Assets/ATMDB.db")));
 Load(Opt("data", "STANDIN_DATA", Path.Combine(projectDir, "data.json")));
 
 var builder = WebApplication.CreateBuilder(args);
