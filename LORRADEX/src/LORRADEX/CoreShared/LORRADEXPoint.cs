@@ -177,8 +177,7 @@ namespace LORRADEX.CoreShared
                 // sub-service has the key.
                 try
                 {
-                    var val = Service.Services.Where(x => x.Key == SubService).FirstOrDefault().Descr;
-                    return val;
+                    return Service.Services.Where(x => x.Key == SubService).FirstOrDefault().Descr;
                 }
                 catch
                 {

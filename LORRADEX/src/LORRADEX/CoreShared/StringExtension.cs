@@ -55,8 +55,7 @@ namespace LORRADEX.CoreShared
                     queryParameters[paramenter] = value;
                     // Replacing updates every key with its value unescaped; ContainsKey is
                     // case-sensitive.
-                    string changedQuery = uri.ToString().Replace(uri.Query, "?" + string.Join("&", queryParameters.Select(kvp => string.Format("{0}={1}", kvp.Key, kvp.Value))));
-                    return changedQuery;
+                    return uri.ToString().Replace(uri.Query, "?" + string.Join("&", queryParameters.Select(kvp => string.Format("{0}={1}", kvp.Key, kvp.Value))));
                 }
 
                 // New parameters are appended without escaping.
@@ -99,14 +98,12 @@ namespace LORRADEX.CoreShared
 		{
 			public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content)
 			{
-				var result = RenderMatrix(matrix);
-				return result;
+				return RenderMatrix(matrix);
 			}
 
 			public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options)
 			{
-				var result = RenderMatrix(matrix);
-				return result;
+				return RenderMatrix(matrix);
 			} 
 		}
 
@@ -120,8 +117,7 @@ namespace LORRADEX.CoreShared
 			qrWriter.Renderer = new CustumBarcodeRenderer();
 			// Spaces become '+', so data with '+' and spaces both read the same in the code.
 			QrCodeData = QrCodeData.Replace(" ", "+");
-			Bitmap bitmap = qrWriter.Write(QrCodeData);
-			return bitmap;
+			return qrWriter.Write(QrCodeData);
 		}
 
 		private static Bitmap RenderMatrix(BitMatrix matrix)

@@ -102,8 +102,7 @@ namespace LorbeVo.Fragments
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            View view = inflater.Inflate(Resource.Layout.fragment_search_preferred_place, null);
-            return view;
+            return inflater.Inflate(Resource.Layout.fragment_search_preferred_place, null);
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)

@@ -33,8 +33,7 @@ namespace LorbeVo.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = inflater.Inflate(Resource.Layout.showplace_fragment, null);
-            return view;
+            return inflater.Inflate(Resource.Layout.showplace_fragment, null);
         }
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {

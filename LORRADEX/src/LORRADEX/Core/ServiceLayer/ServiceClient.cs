@@ -184,8 +184,7 @@ namespace LORRADEX.Core.ServiceLayer
                             }
                             // The same request object is resent, so DateUTC and the signature come
                             // from the first attempt.
-                            ServiceResponse repeatResult = await GetServiceAsync(serviceRequest, false, cancellationToken);
-                            return repeatResult;
+                            return await GetServiceAsync(serviceRequest, false, cancellationToken);
                         }
                         finally
                         {
