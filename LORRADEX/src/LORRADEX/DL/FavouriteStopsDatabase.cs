@@ -143,11 +143,7 @@ namespace LORRADEX.DL
     /// Not under the lock, unlike the other writes.
     /// </summary>
     public int InsertOrReplaceItem<T>(IEnumerable<T> items) {
-      int count = 0;
-      foreach (var item in items) {
-        count += InsertOrReplace(item, typeof(T));
-      }
-      return count;
+      return this.InsertOrReplaceAllExt(items, false);
     }
 
     public int DeleteAllItem<T>(IEnumerable<T> items) {

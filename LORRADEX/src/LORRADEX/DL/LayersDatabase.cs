@@ -110,7 +110,7 @@ namespace LORRADEX.DL
     /// Runs outside the lock, unlike the other writes.
     /// </summary>
     public int InsertOrReplaceItem<T>(IEnumerable<T> items) {
-      return items.Sum(item => InsertOrReplace(item));
+      return this.InsertOrReplaceAllExt(items, false);
     }
 
     public int DeleteAllItem<T>() {

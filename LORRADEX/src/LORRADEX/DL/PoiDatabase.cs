@@ -229,7 +229,7 @@ namespace LORRADEX.DL
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
             // This call and DeleteAll below run without the lock, unlike the other members.
-            return items.Sum(item => InsertOrReplace(item));
+            return this.InsertOrReplaceAllExt(items, false);
         }
 
         public int DeleteAllItem<T>()

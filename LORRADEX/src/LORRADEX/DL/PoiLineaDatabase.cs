@@ -198,7 +198,7 @@ namespace LORRADEX.DL
         /// </summary>
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
-            return items.Sum(item => InsertOrReplace(item));
+            return this.InsertOrReplaceAllExt(items, false);
         }
 
         public int DeleteAllItem<T>()

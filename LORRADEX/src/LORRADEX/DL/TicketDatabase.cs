@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LORRADEX.BL.Entity;
 using LORRADEX.DL;
+using SQLite;
 
 namespace LORRADEX.DL
 {
@@ -108,7 +109,7 @@ namespace LORRADEX.DL
 
         public int InsertOrReplaceItem<T>(IEnumerable<T> items)
         {
-            return items.Sum(item => InsertOrReplace(item));
+            return this.InsertOrReplaceAllExt(items, false);
 
         }
 
