@@ -93,14 +93,7 @@ namespace LorbeVo.Fragments
 				{
 					var result = url.Substring(externalPrefix.Length, url.Length - externalPrefix.Length);
 
-					try
-					{
-						context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(result)));
-					}
-					catch (ActivityNotFoundException e)
-					{
-						Console.WriteLine(e.Message);
-					}
+					OpenOutside(result);
 				}
 				else if (url.StartsWith(customPortalUrl, StringComparison.Ordinal))
 				{
@@ -131,14 +124,7 @@ namespace LorbeVo.Fragments
 					}
 					else
 					{
-						try
-						{
-							context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
-						}
-						catch (ActivityNotFoundException e)
-						{
-							Console.WriteLine(e.Message);
-						}
+						OpenOutside(url);
 					}
 				}
 			}
@@ -196,18 +182,26 @@ namespace LorbeVo.Fragments
                         LORRADEX.CoreShared.FirebaseAnalyticsManager.TrackEvent(Activity, "carsharing", "drivenow", "");
                     }
 
-                    try
-                    {
-                        context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
-                    }
-                    catch (ActivityNotFoundException e)
-                    {
-                        Console.WriteLine(e.Message);
-                    }
+                    OpenOutside(url);
                 }
             }
 
 			return true;
+		}
+
+		/// <summary>
+		/// Opens the address in an outside app; one that no installed app takes is dropped.
+		/// </summary>
+		void OpenOutside(string url)
+		{
+			try
+			{
+				context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)));
+			}
+			catch (ActivityNotFoundException e)
+			{
+				Console.WriteLine(e.Message);
+			}
 		}
     }
 }
