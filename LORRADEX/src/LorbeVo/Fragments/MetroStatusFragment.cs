@@ -186,7 +186,7 @@ namespace LorbeVo.Fragments
         /// </summary>
         private void ListNetwork_ItemClick(object sender, AdapterView.ItemClickEventArgs args)
         {
-            if (((MetroStatus.Alert != null && args.Position == 2) || (MetroStatus.Alert == null && args.Position == 1)) && MetroStatus.NetworkLines != null && MetroStatus.NetworkLines.Count > 0 && MetroStatus.NetworkLines.FirstOrDefault() != null)
+            if (((MetroStatus.Alert != null && args.Position == 2) || (MetroStatus.Alert == null && args.Position == 1)) && MetroStatus.NetworkLines?.FirstOrDefault() != null)
             {
                 // A new GUID is appended as a query string on every open, so the network diagram
                 // image is never served from cache.
