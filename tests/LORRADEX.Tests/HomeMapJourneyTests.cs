@@ -29,6 +29,13 @@ namespace LORRADEX.Tests
             shell.Run("menu nav_metro");
             home = shell.Run("menu nav_home");
             Assert.True(home.IndexOf("TextView_News") < home.IndexOf("textView_favuorites_stop_label"));
+
+            // A pull reloads the sections: a stop kept since shows.
+            FavouriteManager.UpdateFavouritePois(null, "10106", 10, true);
+            Assert.Contains("textViewPoiCell \"Stazione Nord\"", shell.Run("pull swipeRefresh"));
+            // Home was loaded twice, yet a tap on the banner opens its page once.
+            shell.Run("tap ImageView_Banner2");
+            Assert.Contains("== MainActivity", shell.Run("back"));
         }, language: "en");
 
         [Fact]
@@ -63,6 +70,9 @@ namespace LORRADEX.Tests
             shell.Run("tap search_to_text");
             var found = shell.Run("type action_search Stazione Nord");
             shell.Run("item listViewCommands " + Regex.Match(found, @"\[(\d+)\] ""Stazione Nord \(Tram 9\)""").Groups[1].Value);
+            // The field opens the search with the place it holds, already looked up.
+            Assert.Contains("fragments: ShowPlaceFragment", shell.Run("tap search_to_text"));
+            shell.Run("back");
             var results = shell.Run("tap show_path_text");
             Assert.Contains("== ShowResultPathActivity", results);
             Assert.Contains("[1] <tram> \"9\"", results);

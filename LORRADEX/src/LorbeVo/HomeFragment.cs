@@ -42,6 +42,7 @@ namespace LorbeVo
         protected string m_locationProvider, alertDetails, alertTitle;
         protected FrameLayout layoutMap;
         protected ImageView imageViewArrowUpFavAddress, imageViewArrowUpFavPois, imageViewArrowUpNews, imageViewArrowUpTravelCard, imageViewArrowUpTickets, imageViewArrowUpUnderground, imageViewArrowUpUndergroundStatus, imageViewBanner1, imageViewBanner2, imageViewMap, imageViewPosition, imageViewUnderground;
+        private EventHandler banner1Click, banner2Click;
         protected LinearLayout fascetta, layoutAllnews, layoutAround, layoutLorradexPoint, layoutButtonNews, layoutBuy, layoutCellsRoot, layoutFavAddressesBuy, layoutFavAddressesRoot, layoutFavPoisBuy, layoutFavPoisRoot, layoutFavStopsRoot, layoutNewsRoot, layoutRadiobus, layoutRootContainer, layoutRout, layoutSearchAddress, layoutSearchLines, layoutStops, layoutTicketsRoot, layoutTravelWithLorradex, layoutVirtualTravelCardRoot;
 
         protected List<Ticket> mTickets;
@@ -54,6 +55,7 @@ namespace LorbeVo
         public List<FavouriteStops> myListFavPois;
         protected CancellationToken tokenUpdate;
         protected CancellationTokenSource tokenUpdateSource;
+        private bool refreshRunning;
 
         private IFavourites mCallback;
         protected bool flagFavStops = false;
@@ -157,7 +159,7 @@ namespace LorbeVo
 
             // The home section always goes first (index 0). The move, arrow and save logic all
             // depend on that index.
-            layoutRootContainer.AddView(homeSection);
+            AddView(layoutRootContainer, homeSection);
 
             // Sections are added in the saved order. The virtual travel card section has no case
             // here, so it is never placed in the container.
@@ -305,17 +307,18 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// A cached section may still be attached to the container. It is detached first so AddView
-        /// does not fail for a child that already has a parent, and it ends up at the end in order.
+        /// A cached section may still be attached to this container or to the one of an earlier
+        /// view. It is detached first so AddView does not fail for a child that already has a
+        /// parent, and it ends up at the end in order.
         /// </summary>
         private void AddView(LinearLayout root, View child)
         {
             try
             {
 
-                if (child.Parent == root)
+                if (child.Parent != null)
                 {
-                    root.RemoveView(child);
+                    (child.Parent as ViewGroup).RemoveView(child);
                 }
 
                 root.AddView(child);
@@ -717,17 +720,19 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// Reloads every section. A call while the swipe spinner is already showing returns at
-        /// once, which blocks overlapping refreshes from a gesture.
+        /// Reloads every section. A call with the spinner while an earlier one is still running
+        /// returns at once, which blocks overlapping refreshes from a gesture; the gesture shows
+        /// the spinner itself before it calls here, so the spinner alone does not tell.
         /// </summary>
         public void HandleRefresh(object sender, EventArgs e)
         {
             if (sender != null)
             {
-                if ((sender as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout).Refreshing)
+                if (refreshRunning)
                 {
                     return;
                 }
+                refreshRunning = true;
             }
 
             // Runs on a worker thread. Every UI change inside is posted back to the main thread.
@@ -789,6 +794,7 @@ namespace LorbeVo
 
                     if (sender != null)
                     {
+                        refreshRunning = false;
                         (sender as AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout).Refreshing = false;
                     }
 
@@ -1161,31 +1167,35 @@ namespace LorbeVo
                                 string tempUrlBanner = AppSettings.ServerUrl + (isTabletDevice ? bannerItem.img_tablet : bannerItem.img_smartphone);
 
                                 // Sort 0 goes to the first banner slot and any other sort to the
-                                // second. A later match overwrites the image but adds another
-                                // click handler each time.
+                                // second. A later match overwrites the image and replaces the
+                                // click handler that an earlier one set.
                                 if (bannerItem.sort == 0)
                                 {
                                     ImageService.Instance.LoadUrl(tempUrlBanner).Finish((obj) => { progressBarBanner1.Visibility = ViewStates.Gone; }).Into(imageViewBanner1);
 
-                                    imageViewBanner1.Click += (sender, e) =>
+                                    imageViewBanner1.Click -= banner1Click;
+                                    banner1Click = (sender, e) =>
                                     {
                                         if (bannerItem.target != null)
                                         {
                                             BannerUrlManager(bannerItem.id, bannerItem.target, bannerItem.webview, bannerItem.targetLabel);
                                         }
                                     };
+                                    imageViewBanner1.Click += banner1Click;
                                     banner1Section.Visibility = ViewStates.Visible;
                                 }
                                 else
                                 {
                                     ImageService.Instance.LoadUrl(tempUrlBanner).Finish((obj) => { progressBarBanner2.Visibility = ViewStates.Gone; }).Into(imageViewBanner2);
-                                    imageViewBanner2.Click += (sender, e) =>
+                                    imageViewBanner2.Click -= banner2Click;
+                                    banner2Click = (sender, e) =>
                                     {
                                         if (bannerItem.target != null)
                                         {
                                             BannerUrlManager(bannerItem.id, bannerItem.target, bannerItem.webview, bannerItem.targetLabel);
                                         }
                                     };
+                                    imageViewBanner2.Click += banner2Click;
                                     banner2Section.Visibility = ViewStates.Visible;
                                 }
                             }
