@@ -553,7 +553,8 @@ app.MapGet("/v2/{lang}/geocoder/giromilano", (string searchterm) =>
     var number = words.Length > 1 && int.TryParse(words[^1], out _) ? words[^1] : "";
     var street = number == "" ? term : string.Join(' ', words[..^1]);
     if (term.Length < 2) return NotFound();
-    var rows = Net().Pois.Values.Where(p => p.Title.Contains(term, StringComparison.OrdinalIgnoreCase)).OrderBy(p => p.Title).Select(p => (JsonNode)new JsonObject
+    // A place is found by its title or by the whole name this search gives it.
+    var rows = Net().Pois.Values.Where(p => p.Title.Contains(term, StringComparison.OrdinalIgnoreCase) || $"{p.Title} ({p.Descr})".Equals(term, StringComparison.OrdinalIgnoreCase)).OrderBy(p => p.Title).Select(p => (JsonNode)new JsonObject
     {
         ["id"] = p.PoiId, ["id_poitype"] = p.Type.ToString(), ["name"] = $"{p.Title} ({p.Descr})", ["place"] = "", ["address"] = p.Title, ["house_number"] = "",
         ["coordinates"] = new JsonArray(p.Lon.ToString(inv), p.Lat.ToString(inv))

@@ -81,17 +81,6 @@ namespace LorbeVo
 				myView.SetIconifiedByDefault(false);
 				myView.OnActionViewExpanded();
                 myView.QueryHint = LocalizedString.PlaceholderPaginaCerca;
-                // Submitting the current term re-runs the search if the menu is rebuilt after
-                // typing.
-                myView.SetQuery(searchTerm, true);
-                
-                // The incoming address prefills the query only on first open and never when it is
-                // the "my position" label, since that is not a searchable address.
-                if (string.IsNullOrEmpty(searchTerm) && !string.IsNullOrEmpty(queryAddress) && !queryAddress.Equals(LocalizedString.MiaPosizione))
-                {
-                    myView.SetQuery(queryAddress, true);
-                }
-
 				myView.QueryTextChange += async (s, args) =>
                 {
                     if (IsConnectionAvailable())
@@ -107,9 +96,8 @@ namespace LorbeVo
                         }
                         else
                         {
-                            // Each change starts its own request, and none is cancelled here. A
-                            // slower reply to an older term can therefore overwrite the results of
-                            // a newer one.
+                            // Each change starts its own request, and none is cancelled here; a
+                            // reply to a term that is no longer the one typed is not shown.
                             await ShowResultsAsync(searchTerm);
                         }
                     }
@@ -118,6 +106,17 @@ namespace LorbeVo
                         DisplayAlertNoConnection(this);
                     }
                 };
+
+                // Set once the handler above is attached, so that it runs the search. Submitting
+                // the current term re-runs the search if the menu is rebuilt after typing.
+                myView.SetQuery(searchTerm, true);
+                
+                // The incoming address prefills the query only on first open and never when it is
+                // the "my position" label, since that is not a searchable address.
+                if (string.IsNullOrEmpty(searchTerm) && !string.IsNullOrEmpty(queryAddress) && !queryAddress.Equals(LocalizedString.MiaPosizione))
+                {
+                    myView.SetQuery(queryAddress, true);
+                }
 
                 return base.OnCreateOptionsMenu(menu);
             }
@@ -143,9 +142,9 @@ namespace LorbeVo
             try
             {
                 // An empty or null result keeps whatever fragment is on screen, so the previous
-                // results stay visible.
+                // results stay visible; so does a late reply to a term that the user has changed.
                 mySearch = await new WsGeoCoderController().GetAsyncGeoGiromilano(query);
-                if (mySearch != null && mySearch.rows != null && mySearch.rows.Count > 0)
+                if (query == searchTerm && mySearch != null && mySearch.rows != null && mySearch.rows.Count > 0)
                 {
 					ShowSearchResultFragment();
 					showPlaceFragment.UpdateSearchResults(mySearch.rows);
@@ -340,7 +339,10 @@ namespace LorbeVo
 		public void OnRowSelected(Adapters.CustomStatusPoi preferito)
 		{
 			var poi = DataPoiController.GetPoiByPoiId(preferito.myPoi.poi_id);
-			// No null check here: the favourite POI is expected to exist in local data.
+			// A favourite whose POI is no longer in local data returns nothing, as an unresolved
+			// POI id does in SetResultOkOfActivity.
+			if (poi == null)
+				return;
 			SetResultOkOfActivity(poi.title, poi.lat, poi.lon, poi.poi_id);
 		}
 
