@@ -51,8 +51,11 @@ namespace LORRADEX.Tests
 
             DataTicketController.DeleteAll();
             Device.Language = "it";
+            // The copy leaves nothing of a local database that had grown longer than the bundled one.
+            File.AppendAllText(Inizializzazione.DatabaseFilePath, new string('x', 4096));
             Start();
             Assert.NotEmpty(DataLineeController.GetLinees());
+            Assert.Equal(new FileInfo(Path.Combine(Device.AssetsDir, "ATMDB.db")).Length, new FileInfo(Inizializzazione.DatabaseFilePath).Length);
         }
     }
 }

@@ -400,9 +400,8 @@ namespace LORRADEX.CoreShared
 					try
 					{
 						string dbFile = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "ATMDB.db");
-						// OpenOrCreate does not truncate, so if the existing file is longer than
-						// the bundled one, its trailing bytes remain.
-						using (FileStream tempFileStream = new FileStream(dbFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+						// Create truncates, so no bytes of a longer existing file remain.
+						using (FileStream tempFileStream = new FileStream(dbFile, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
 						{
 							ReadWriteStream(fs, tempFileStream);
 							tempFileStream.Close();
