@@ -40,7 +40,8 @@ namespace LorbeVo
         }
 
         /// <summary>
-        /// Errors are only logged, so a partial extraction can remain and the caller is not told.
+        /// Errors are logged and passed on, so a partial extraction can remain but the caller is
+        /// told.
         /// </summary>
         public void Unzip(string pathIn, string pathOut)
         {
@@ -87,6 +88,7 @@ namespace LorbeVo
             catch (Exception e)
             {
                 System.Console.WriteLine("Decompress Error UnZip" + e);
+                throw;
             }
         }
     }

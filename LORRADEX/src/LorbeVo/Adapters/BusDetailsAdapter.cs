@@ -58,11 +58,15 @@ namespace LorbeVo.Adapters
         }
 
         /// <summary>
-        /// Clears the old list, which may be the caller's own list, before taking the new one.
+        /// Clears the old list, which may be the caller's own list, before taking the new one,
+        /// unless the two are the same list.
         /// </summary>
         public void ReplaceListData(List<Status> items)
         {
-            RemoveAllData();
+            if (m_items != items)
+            {
+                RemoveAllData();
+            }
             m_items = items;
         }
 

@@ -84,7 +84,10 @@ namespace LorbeVo.Adapters
 
         public void ReplaceListData(List<object> items)
         {
-            RemoveAllData();
+            if (m_items != items)
+            {
+                RemoveAllData();
+            }
             m_items = items;
         }
 

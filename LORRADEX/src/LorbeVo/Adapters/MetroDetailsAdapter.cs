@@ -91,12 +91,15 @@ namespace LorbeVo.Adapters
         }
 
         /// <summary>
-        /// This clears the old list before replacing it. If that list was passed in by a caller,
-        /// the caller's list is emptied as well.
+        /// This clears the old list before replacing it, unless it is the new one. If that list
+        /// was passed in by a caller, the caller's list is emptied as well.
         /// </summary>
         public void ReplaceListData(List<Status> items)
         {
-            RemoveAllData();
+            if (m_items != items)
+            {
+                RemoveAllData();
+            }
             this.m_items = items;
         }
 

@@ -160,15 +160,19 @@ namespace LorbeVo.MobileTicketing
                     Activity.Window.SetFlags(WindowManagerFlags.KeepScreenOn, WindowManagerFlags.KeepScreenOn);
                 // The current brightness is saved so OnStop can restore it. This must run before
                 // the overwrite on the next line.
-                brightness = Activity.Window.Attributes.ScreenBrightness;
-                Activity.Window.Attributes.ScreenBrightness = 1;
+                var attributes = Activity.Window.Attributes;
+                brightness = attributes.ScreenBrightness;
+                attributes.ScreenBrightness = 1;
+                Activity.Window.Attributes = attributes;
             }
             else
             {
                 // OnStop always clears the flag and restores the saved brightness, even if the
                 // flag was never set.
                 Activity.Window.ClearFlags(WindowManagerFlags.KeepScreenOn);
-                Activity.Window.Attributes.ScreenBrightness = brightness;
+                var attributes = Activity.Window.Attributes;
+                attributes.ScreenBrightness = brightness;
+                Activity.Window.Attributes = attributes;
             }
         }
 
@@ -338,8 +342,7 @@ namespace LorbeVo.MobileTicketing
                 height = qrImageView.Height;
             });
             // The continuation runs off the UI thread; only the dispatched block touches the image
-            // view. If GenerateQR faults, reading bitmap.Result throws inside that block and
-            // qrInView stays false.
+            // view. If GenerateQR faults, the continuation does not run and qrInView stays false.
             ticket.GenerateQR(width,height).ContinueWith((Task<Bitmap> bitmap) =>
             {
                 MainThread.BeginInvokeOnMainThread(() => {
@@ -348,7 +351,7 @@ namespace LorbeVo.MobileTicketing
                     // the counter clears it again when the ticket needs a new code.
                     qrInView = true;
                 });
-            });
+            }, TaskContinuationOptions.OnlyOnRanToCompletion);
         }
 
         private async void GetQR()

@@ -72,12 +72,11 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
             return LineeData.GetItemsByLineIds(ids);
         }
         /// <summary>
-        /// The name differs from GetLineeByIds by one letter, yet this passes ids to
-        /// GetItemsByLineTypes, so they are read as line types.
+        /// Selects lines by their ids, as GetLineeByIds does.
         /// </summary>
         public static IEnumerable<Linee> GetLineaByIds(int[] ids)
         {
-            return LineeData.GetItemsByLineTypes(ids);
+            return LineeData.GetItemsByLineIds(ids);
         }
     }
 }
