@@ -554,9 +554,10 @@ app.MapGet("/v2/{lang}/geocoder/giromilano", (string searchterm) =>
     var street = number == "" ? term : string.Join(' ', words[..^1]);
     if (term.Length < 2) return NotFound();
     // A place is found by its title or by the whole name this search gives it.
-    var rows = Net().Pois.Values.Where(p => p.Title.Contains(term, StringComparison.OrdinalIgnoreCase) || $"{p.Title} ({p.Descr})".Equals(term, StringComparison.OrdinalIgnoreCase)).OrderBy(p => p.Title).Select(p => (JsonNode)new JsonObject
+    string Name(Poi p) => $"{p.Title} ({p.Descr})";
+    var rows = Net().Pois.Values.Where(p => p.Title.Contains(term, StringComparison.OrdinalIgnoreCase) || Name(p).Equals(term, StringComparison.OrdinalIgnoreCase)).OrderBy(p => p.Title).Select(p => (JsonNode)new JsonObject
     {
-        ["id"] = p.PoiId, ["id_poitype"] = p.Type.ToString(), ["name"] = $"{p.Title} ({p.Descr})", ["place"] = "", ["address"] = p.Title, ["house_number"] = "",
+        ["id"] = p.PoiId, ["id_poitype"] = p.Type.ToString(), ["name"] = Name(p), ["place"] = "", ["address"] = p.Title, ["house_number"] = "",
         ["coordinates"] = new JsonArray(p.Lon.ToString(inv), p.Lat.ToString(inv))
     }).Concat(Streets().Where(a => ((string)a["address"]).Contains(street, StringComparison.OrdinalIgnoreCase)).Select(a => (JsonNode)new JsonObject
     {

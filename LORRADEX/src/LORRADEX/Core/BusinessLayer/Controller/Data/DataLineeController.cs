@@ -76,7 +76,7 @@ namespace LORRADEX.Core.BusinessLayer.Controller.Data
         /// </summary>
         public static IEnumerable<Linee> GetLineaByIds(int[] ids)
         {
-            return LineeData.GetItemsByLineIds(ids);
+            return GetLineeByIds(ids);
         }
     }
 }
